@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BatterySignalPanel : MonoBehaviour
+{
+    void Awake()
+    {
+        
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LocationButton : MonoBehaviour
+{
+    public Text locationText;
+    public Text cityandStateText;
+    public Image buttonImage;
+
+
+    private void Awake()
+    {
+        // Replaces any Inspector value with this object's own Image, or null if there is none.
+        buttonImage = GetComponent<Image>();
+    }
+}

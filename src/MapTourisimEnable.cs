@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class MapTourisimEnable : MonoBehaviour
+{
+    public GameObject mapNormal;
+    public GameObject mapTourisim;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Only mode "3" swaps in the tour map. Other modes leave both objects as the scene set
+        // them.
+        if(GameStateManager.gameMode == "3")
+        {
+            mapTourisim.SetActive(true);
+            mapNormal.SetActive(false);
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

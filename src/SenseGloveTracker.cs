@@ -1,0 +1,22 @@
+using SG;
+using SGCore;
+using SGCore.SG;
+using UnityEngine;
+
+public class SenseGloveTracker : MonoBehaviour
+{
+    public float[][] encoderReadings;
+    public float[] flexion;
+
+    // Update is called once per frame
+    void Update()
+    {
+        // The && short-circuits, so sensor data is read only when a glove is found. Flexion is
+        // read every frame, and this requires an SG_TrackedHand on the same object.
+        if (SenseGlove.GetSenseGlove(out SenseGlove val) && val.GetSensorData(out SG_SensorData val2))
+        {
+            encoderReadings = val2.SensorAngles;
+        }
+        GetComponent<SG_TrackedHand>().GetNormalizedFlexion(out flexion);
+    }
+}
