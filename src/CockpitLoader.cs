@@ -1,5 +1,3 @@
-using Mesh;
-using RestApi;
 using Unity.WebRTC;
 using UnityEngine;
 using UnityEngine.Events;
@@ -216,7 +214,7 @@ public class CockpitLoader : MonoBehaviour
     {
         if (currentCockpit != null)
             Destroy(currentCockpit);
-        if (XRManager.xrType == XrType.MOBILE)
+        if (XRManager.xrType == XRType.MOBILE)
         {
             currentCockpit = Instantiate(Resources.Load("Cockpits/cockpit" + cockpitSeleted), Vector3.zero, Quaternion.identity) as GameObject;
             currentCockpitData = currentCockpit.GetComponent<CockpitData>();

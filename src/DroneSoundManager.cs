@@ -4,7 +4,6 @@ using DG.Tweening.Core;
 using Sfs2X.Entities.Data;
 using Unity.XR.CoreUtils;
 using UnityEngine;
-using UserControl;
 
 
 /// <summary>

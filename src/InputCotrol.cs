@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class InputCotrol : MonoBehaviour
 {
     public GameObject takeoffObject;
-    public ButtonToggle takeOffToggle;
+    public ToggleButton takeOffToggle;
     public Text toggleText;
     public Text statusText;
     public GameObject mobileInputObject;

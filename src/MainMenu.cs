@@ -496,7 +496,7 @@ public class MainMenu : MonoBehaviour
     public void StartSimulator(JSONObject data)
     {
         // The drone type is set before the session starts.
-        DroneSettings.droneType = (int)DroneType.Simulator;
+        DroneSettings.droneType = (int)DroneType.SIMULATOR;
         StartSession();
     }
     enum MainmenuState

@@ -1,6 +1,5 @@
 using Sfs2X.Entities.Data;
 using UnityEngine;
-using XRInputList;
 using UnityEngine.UI;
 /// <summary>
 /// Only control-mode cycling is handled here, and controlModeText must be assigned.

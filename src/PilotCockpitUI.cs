@@ -91,7 +91,7 @@ public class PilotCockpitUI : MonoBehaviour
 
 	[SerializeField] private Slider forwardSlider;
 
-	[SerializeField] private ToggleImage rotationToggle;
+	[SerializeField] private ToggleButtonImage rotationToggle;
 	[SerializeField]
 	private RectTransform thumbPos;
 

@@ -1,15 +1,3 @@
-using DroneSim.AR.Design;
-using DroneSim.Measurement;
-using DroneSim.Networking;
-using DroneSim.Recorder.Design;
-using DroneSim.Spectator.Autopilot;
-using DroneSim.Spectator.Camera.Analog;
-using DroneSim.Spectator.Camera.Polus;
-using DroneSim.Spectator.Context;
-using DroneSim.Spectator.Context.Design;
-using DroneSim.Spectator.CoverageScan;
-using DroneSim.Spectator.Design;
-using DroneSim.Spectator.Drone;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities;
@@ -23,7 +11,6 @@ using SFSOBJ = Sfs2X.Entities.Data.SFSObject;
 using SFSARR = Sfs2X.Entities.Data.SFSArray;
 
 using Sfs2X.Util;
-using DroneSim.Localization.Services;
 
 
 /// <summary>

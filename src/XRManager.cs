@@ -10,7 +10,13 @@ public enum ControllerType{
     ValveIndex,
     HTCVive,
     HTCVivepro,
-    HP
+    HP,
+    None,
+    Quest2,
+    QuestRiftS,
+    Rift,
+    Vive,
+    ViveIndex
 }
 public enum XRType{
     AntMedia,
@@ -20,7 +26,10 @@ public enum XRType{
     Jabra,
     Patch,
     Psves,
-    Test
+    Test,
+    Normal,
+    AR,
+    MOBILE
 }
 
 /// <summary>

@@ -1,0 +1,8 @@
+public enum DroneGameState
+{
+    CodeEntry,
+    WaitingScreen,
+    Cockpit,
+    MissionRoom,
+    ControlRoom
+}

@@ -1,0 +1,4 @@
+public enum DroneType
+{
+    SIMULATOR = DroneSettings.DRONE_SIMULATOR
+}

@@ -1,0 +1,33 @@
+// Sends the messages of the open group channel.
+using System;
+using Sendbird.Chat;
+
+public class GroupMessageManger
+{
+    SbGroupChannel channel;
+
+    public bool InitDone { get; private set; }
+
+    public void OnOpenState(SbGroupChannel groupChannel)
+    {
+        channel = groupChannel;
+        InitDone = true;
+    }
+
+    public void OnCloseState()
+    {
+        channel = null;
+        InitDone = false;
+    }
+
+    public void SendMessage(string text, Action onSent)
+    {
+        channel?.SendUserMessage(new SbUserMessageCreateParams { Message = text }, (message, error) =>
+        {
+            if (error == null)
+            {
+                onSent();
+            }
+        });
+    }
+}

@@ -1,0 +1,8 @@
+// Kinds of JSON menu items.
+namespace JsonUI
+{
+    public enum MenuItemType
+    {
+        Button,
+    }
+}

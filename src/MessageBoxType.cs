@@ -1,0 +1,7 @@
+// Colour of a warning box.
+public enum MessageBoxType
+{
+    GREEN,
+    YELLOW,
+    RED,
+}

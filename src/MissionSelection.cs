@@ -1,0 +1,10 @@
+// The selected scan mission: its id, its server object and the selection event.
+using System;
+using Sfs2X.Entities.Data;
+
+public static class MissionSelection
+{
+    public static int selectedMissionId;
+    public static ISFSObject selectedObject;
+    public static event Action<int, int> OnmissionSelect = (scanMode, missionId) => { };
+}

@@ -1,0 +1,11 @@
+public enum PowerUpType
+{
+    Power,
+    Health,
+    Ammo,
+    Shield,
+    SheildFront,
+    SheildBack,
+    SheildLeft,
+    SheildRight
+}

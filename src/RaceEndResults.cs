@@ -1,0 +1,24 @@
+using TMPro;
+using UnityEngine;
+
+public class RaceEndResults : MonoBehaviour
+{
+    public static RaceEndResults Instance;
+
+    public TMP_Text status;
+    public TMP_Text time;
+    public TMP_Text shieldScore;
+    public TMP_Text attackScore;
+    public TMP_Text positionText;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this)
+            Instance = null;
+    }
+}

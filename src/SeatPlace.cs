@@ -1,0 +1,6 @@
+public enum SeatPlace
+{
+    LEFT,
+    RIGHT,
+    BACK
+}

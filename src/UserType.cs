@@ -1,0 +1,10 @@
+public enum UserType
+{
+    NONE,
+    PILOT,
+    COPILOT,
+    OBSERVER,
+    PUBLIC_OBSERVER,
+    CAMERA_OBSERVER,
+    WEB_PILOT
+}

@@ -1,0 +1,7 @@
+public enum VideoMode
+{
+    MONO,
+    STEREO,
+    V360,
+    SECOND_PERSON
+}

@@ -1,0 +1,6 @@
+public enum WeaponType
+{
+    Lazer,
+    Missile,
+    Flare
+}

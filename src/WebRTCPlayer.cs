@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+public class WebRTCPlayer : MonoBehaviour
+{
+    public enum VideoStatus
+    {
+        Loading,
+        Loaded,
+        Disconnected
+    }
+
+    public string streamingId;
+    public float fRatio = 0.5625f;
+    public VideoStatus status;
+
+    public event Action OnVideoConnect = delegate { };
+    public event Action OnVideoDissconnect = delegate { };
+    public event Action OnScreenSizeChange = delegate { };
+
+    public void SetVideoSize(int width, int height)
+    {
+        fRatio = (float)height / width;
+        OnScreenSizeChange();
+    }
+
+    public void SetConnected(bool connected)
+    {
+        status = connected ? VideoStatus.Loaded : VideoStatus.Disconnected;
+        if (connected)
+            OnVideoConnect();
+        else
+            OnVideoDissconnect();
+    }
+}

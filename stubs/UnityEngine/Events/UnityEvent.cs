@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent listener lists.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase<TAction> where TAction : Delegate
+    {
+        protected readonly List<TAction> listeners = new List<TAction>();
+
+        public void AddListener(TAction call) => listeners.Add(call);
+
+        public void RemoveListener(TAction call) => listeners.Remove(call);
+
+        public void RemoveAllListeners() => listeners.Clear();
+
+        protected List<TAction> Snapshot() => new List<TAction>(listeners);
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase<UnityAction>
+    {
+        public void Invoke()
+        {
+            foreach (UnityAction a in Snapshot())
+            {
+                a();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
+    {
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> a in Snapshot())
+            {
+                a(arg0);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
+    {
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> a in Snapshot())
+            {
+                a(arg0, arg1);
+            }
+        }
+    }
+}
