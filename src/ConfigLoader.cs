@@ -41,13 +41,13 @@ public class ConfigLoader : MonoBehaviour
     static bool isProLoaded = false;
     static bool isEnterpriseLoaded = false;
     /// <summary>
-    /// This is true once any single tier has downloaded, not all of them.
+    /// This is true once the selected tier has downloaded, so that configData is set.
     /// </summary>
     public static bool isConfigLoaded
     {
         get
         {
-            return isBasicLoaded || isProLoaded || isEnterpriseLoaded;
+            return currentConfig == CONFIG_ENTERPRISE ? isEnterpriseLoaded : currentConfig == CONFIG_PRO ? isProLoaded : isBasicLoaded;
         }
     }
 

@@ -268,11 +268,11 @@ public class ResourceCheck : MonoBehaviour
                 }
             }
                // Runs after success or failure and saves the current video quality under
-               // "videoQuality".
+               // "VideoQuality", the key LocalDataStore reads.
                EnableStart();
                bandwidthLoading.SetActive(false);
                           
-               PlayerPrefs.SetInt("videoQuality", DroneSettings.videoQuality);
+               PlayerPrefs.SetInt("VideoQuality", DroneSettings.videoQuality);
                PlayerPrefs.Save();
         }
     }

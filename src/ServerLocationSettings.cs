@@ -27,6 +27,8 @@ public class ServerLocationSettings
     public void Load()
     {
         Debug.Log("load server");
+        LoadServers();
+        LoadAutoLocationVideo();
     }
 
     async void LoadServers()
