@@ -43,6 +43,7 @@ namespace UnityEngine
             SendToActive("LateUpdate");
             StepCoroutines(true);
             Input.EndFrame();
+            InputSystem.Controls.ButtonControl.EndFrame();
             Object.ProcessDestroyQueue();
             frameCount++;
         }
@@ -114,6 +115,10 @@ namespace UnityEngine
 
         internal static void EndDefer()
         {
+            if (deferDepth == 1)
+            {
+                SerializedFields.Fill(Deferred);
+            }
             if (--deferDepth == 0)
             {
                 List<MonoBehaviour> pending = Deferred.ToList();

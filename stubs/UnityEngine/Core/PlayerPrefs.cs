@@ -11,19 +11,23 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        static Dictionary<string, int> ints;
+        static Dictionary<string, object> prefs;
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
-        static Dictionary<string, int> Ints => ints ??= File.Exists(FilePath)
-            ? JsonConvert.DeserializeObject<Dictionary<string, int>>(File.ReadAllText(FilePath))
-            : new Dictionary<string, int>();
+        static Dictionary<string, object> Prefs => prefs ??= File.Exists(FilePath)
+            ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
+            : new Dictionary<string, object>();
 
-        public static int GetInt(string key, int defaultValue) => Ints.TryGetValue(key, out int v) ? v : defaultValue;
+        public static int GetInt(string key, int defaultValue) => Prefs.TryGetValue(key, out object v) && v is long or int ? Convert.ToInt32(v) : defaultValue;
 
-        public static void SetInt(string key, int value) => Ints[key] = value;
+        public static void SetInt(string key, int value) => Prefs[key] = value;
 
-        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Ints, Formatting.Indented));
+        public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+
+        public static void SetString(string key, string value) => Prefs[key] = value;
+
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs, Formatting.Indented));
     }
 
     public static class JsonUtility
