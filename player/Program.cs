@@ -128,6 +128,10 @@ static class Program
         {
             s += (t.isOn ? " [toggle on" : " [toggle off") + Quote(label) + "]";
         }
+        if (g.GetComponent<TMP_Dropdown>() is TMP_Dropdown d)
+        {
+            s += " [dropdown" + Quote(string.Join("|", d.options.Select(o => o.text))) + ", " + d.value + "]";
+        }
         return s;
     }
 

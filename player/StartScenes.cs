@@ -11,6 +11,8 @@ static class StartScenes
         Scene("Loading", Loading);
         Scene("LoadingScene", LoadingScene);
         Scene("MenuPC", MenuPC);
+        RoomScenes.Register();
+        WaitingScene.Register();
     }
 
     // Kept for the whole run; GameStateManager.Awake reads LoadingFade.Instance, so LoadingFade comes first.
@@ -27,6 +29,7 @@ static class StartScenes
         GameObject rig = Child(root, "CameraController");
         rig.AddComponent<CameraController>();
         Child(rig, "MainCamera").AddComponent<Camera>().tag = "MainCamera";
+        RoomScenes.Managers(root);
     }
 
     static void Loading()
@@ -101,6 +104,8 @@ static class StartScenes
         var selection = Child(panel, "CockpitSelection").AddComponent<CockpitSelection>();
         Set(selection, "buttonText", Button(selection.gameObject, "CockpitButton", "cockpit 1", selection.OnCockpitChangeClick).GetComponentInChildren<Text>());
         Set(selection, "avtarText", Button(selection.gameObject, "AvatarButton", "Avatar: Male 1", selection.OnAvatarChangeClick).GetComponentInChildren<Text>());
+        var servers = Child(panel, "ServerSelection").AddComponent<TMP_Dropdown>();
+        servers.onValueChanged.AddListener(servers.gameObject.AddComponent<ServerSelection>().OnValueChanged);
         Button(panel, "ExitButton", "Exit", menu.OnExitClicked);
 
         // The code keyboard is both EnterCodeObject and passcodeKeyboard: EnterCodeClicked shows it, a submit hides it.

@@ -177,7 +177,7 @@ public class CockpitLoader : MonoBehaviour
         }
 
         // The 360 player gets no camera stack.
-        if (DroneSettings.videoMode == VideoMode.V360)
+        else if (DroneSettings.videoMode == VideoMode.V360)
         {
             playerSTreem = GameObject.Instantiate(webRTCPlayer360Prefab);
         }

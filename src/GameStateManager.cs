@@ -875,6 +875,7 @@ public class GameStateManager : MonoBehaviour
                 yield return LoadImageStatilite (resultData["info"][0]["map_satellite_download_link"].str);
                 yield return LoadImageNormal (resultData["info"][0]["map_download_link"].str);
                     isMapLoaded = true;
+                SmartfoxManager.OnMapReady -= ReloadMap;
                 SmartfoxManager.OnMapReady += ReloadMap;
                 if (DroneSettings.isReplayRoom)
                 {
@@ -904,6 +905,12 @@ public class GameStateManager : MonoBehaviour
         else
         {
             Debug.Log("loading Map failed");
+        }
+        // A failed load is tried again while a transition waits for the map.
+        if (!isMapLoaded && loadingState != LoadingState.None)
+        {
+            yield return new WaitForSeconds(1);
+            StartCoroutine(LoadMap());
         }
     }
 

@@ -897,10 +897,12 @@ public class SmartfoxManager : MonoBehaviour
     #region Server_Error
     // Handle connection to SmartFoxServer
     // error
+    public static event Action<string> onLoginError = (string a) => { };
     void OnLoginError(BaseEvent evt)
     {
         sfs.Disconnect();
         Debug.Log("OnLoginError " + (String)evt.Params["errorMessage"]);
+        onLoginError((String)evt.Params["errorMessage"]);
         foreach (String key in evt.Params.Keys)
         {
             Debug.Log("key " + key);
@@ -2228,17 +2230,18 @@ public class SmartfoxManager : MonoBehaviour
         isQuiting = true;
         exitScreen.SetActive(true);
         Debug.Log("CloseAndExitApp 1" + Time.time);
-        StartCoroutine(SendVideoServerNotification(0));
+        quitNotice = StartCoroutine(SendVideoServerNotification(0));
         StartCoroutine(CloseAPP());
         Debug.Log("CloseAndExitApp 2" + Time.time);
     }
 
+    Coroutine quitNotice;
     IEnumerator CloseAPP()
     {
         Debug.Log("CloseAPP 1 " + Time.time);
-        yield return new WaitForEndOfFrame();
+        yield return quitNotice;
         isAllConnectionCloded = true;
-        sfs = null;
+        OnDestroy();
         myRoom = null;
         Application.Quit();
         Debug.Log("CloseAPP 4" + Time.time);

@@ -38,7 +38,17 @@ public class WaitingScreenControl : MonoBehaviour
         // Polling starts as soon as the screen starts and ends only when the session starts or the
         // object is deactivated or destroyed, which stops its coroutines in Unity.
         StartCoroutine(CheckForSession());
+        SmartfoxManager.onLoginError += ShowStatus;
 
+    }
+    void OnDestroy()
+    {
+        SmartfoxManager.onLoginError -= ShowStatus;
+    }
+    // A refused SmartFox login shows the server's message, as a refused passcode does.
+    void ShowStatus(string message)
+    {
+        statusText.text = message;
     }
     public void OnExitButtonClicked()
     {

@@ -17,7 +17,10 @@ static class PlayerRun
     }
 
     // Element 0 is the output before the first command, element i the i-th command's line and output.
-    public static string[] Run(string dataDir, params string[] script)
+    public static string[] Run(string dataDir, params string[] script) => RunWith(new string[0], dataDir, script);
+
+    // The same, with command-line arguments for the player.
+    public static string[] RunWith(string[] args, string dataDir, params string[] script)
     {
         var info = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
         {
@@ -25,6 +28,10 @@ static class PlayerRun
             RedirectStandardOutput = true,
         };
         info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+        foreach (string arg in args)
+        {
+            info.ArgumentList.Add(arg);
+        }
         info.Environment["DRONE_DATA_DIR"] = dataDir;
         using Process p = Process.Start(info);
         p.StandardInput.Write(string.Join("\n", script) + "\n");

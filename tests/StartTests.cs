@@ -24,7 +24,7 @@ public class TermsTest
         Assert.DoesNotContain("TermsWindow", next);
 
         string[] refused = PlayerRun.Run(PlayerRun.NewDataDir(), "wait 2.2", "click Canvas/TermsWindow/DisagreeButton", "wait 2", "show");
-        Assert.StartsWith("click Canvas/TermsWindow/DisagreeButton", refused[^1]);
+        Assert.DoesNotContain(refused, r => r.StartsWith("show"));
         Assert.EndsWith("[player] quit\n", refused[^1]);
     }
 }

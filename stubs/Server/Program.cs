@@ -58,11 +58,15 @@ internal static class Program
             case "rv":
                 sfs.RoomVariable(int.Parse(w[1]), w[2], Value(w[3]));
                 break;
+            case "kick":
+            case "drop":
+                sfs.Kick(int.Parse(w[1]), w[0] == "kick");
+                break;
             case "users":
                 sfs.ListUsers();
                 break;
             default:
-                Console.WriteLine("pub ROOM MESSAGE [json-params] | ext ROOM CMD [json-params] | rv ROOM NAME VALUE | users | help | quit");
+                Console.WriteLine("pub ROOM MESSAGE [json-params] | ext ROOM CMD [json-params] | rv ROOM NAME VALUE | kick USER | drop USER | users | help | quit");
                 Console.WriteLine("JSON: integers are int, decimals double; tag other types as {\"$t\":\"float\",\"v\":1.5} (byte, float, text, byte_array as base64, int_array, ...)");
                 break;
         }

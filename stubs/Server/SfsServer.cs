@@ -38,6 +38,16 @@ internal class SfsServer
 
     public void RoomVariable(int room, string name, SFSDataWrapper value) => Locked(() => SetRoomVars(FindRoom(room), new[] { Var(name, value) }));
 
+    // The link to a user is closed; a kick tells the user first, a drop is a lost connection.
+    public void Kick(int id, bool tell) => Locked(() => clients.Where(c => c.Id == id).ToList().ForEach(c =>
+    {
+        if (tell)
+        {
+            Send(c, "kick", new SFSObject());
+        }
+        c.Stream.Close();
+    }));
+
     public void ListUsers() => Locked(() => clients.ForEach(c => Console.WriteLine($"{c.Id} {c.Name} zone={c.Zone} room={c.Room?.Id} {Arr(c.Vars.Values).ToJson()}")));
 
     private void Locked(Action a)
@@ -108,6 +118,7 @@ internal class SfsServer
                     break;
                 case "PublicMessage":
                     Public(p.ContainsKey("r") ? FindRoom(p.GetInt("r")) : c.Room, User(c), p.GetUtfString("m"), p.GetSFSObject("p"));
+                    Reply(c, p.GetUtfString("m"), p.GetSFSObject("p"), data["replies"]?[p.GetUtfString("m")] ?? new JArray());
                     break;
                 case "PrivateMessage":
                     SFSObject msg = O("s", User(c), "m", p.GetUtfString("m"), "p", p.GetSFSObject("p"));
@@ -132,7 +143,7 @@ internal class SfsServer
         string zone = p.GetUtfString("zn");
         string code = p.GetSFSObject("p")?.GetUtfString("passcode");
         string error = !data["zones"].Values<string>().Contains(zone) ? $"Zone {zone} does not exist"
-            : !Program.Load("sessions.json")["sessions"].Any(s => (string)s["passcode"] == code) ? $"Invalid passcode {code}" : null;
+            : !data["passcodes"].Values<string>().Contains(code) ? $"Invalid passcode {code}" : null;
         if (error != null)
         {
             Send(c, "loginError", O("m", error));

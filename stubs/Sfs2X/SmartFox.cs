@@ -88,7 +88,13 @@ namespace Sfs2X
                 NetworkStream s = c.GetStream();
                 while (true)
                 {
-                    Dispatch(new BaseEvent(FRAME, new Dictionary<string, object> { [FRAME] = Frame.Read(s) }));
+                    SFSObject f = Frame.Read(s);
+                    if (f.GetUtfString("a") == "kick")
+                    {
+                        Lost("kick");
+                        return;
+                    }
+                    Dispatch(new BaseEvent(FRAME, new Dictionary<string, object> { [FRAME] = f }));
                 }
             }
             catch (Exception) when (link == c)
