@@ -29,9 +29,9 @@ static class RoomScenes
         return go;
     }
 
-    static T Tmp<T>(GameObject parent, string name, string text) where T : TMP_Text
+    static TMP_Text Tmp(GameObject parent, string name, string text)
     {
-        var t = Child(parent, name).AddComponent<T>();
+        var t = Child(parent, name).AddComponent<TextMeshProUGUI>();
         t.text = text;
         return t;
     }
@@ -83,12 +83,12 @@ static class RoomScenes
         loader.simulatorPrefab = Asset("Simulator", false);
         loader.simulatorPrefab.AddComponent<SimulationManager>();
         GameObject menuButton = Asset("JsonMenuButton", false);
-        Add<JsonUI.ButtonItem>(menuButton, ("button", menuButton.AddComponent<Button>()), ("title", Tmp<TextMeshProUGUI>(menuButton, "Text", "")));
+        Add<JsonUI.ButtonItem>(menuButton, ("button", menuButton.AddComponent<Button>()), ("title", Tmp(menuButton, "Text", "")));
         GameObject photo = Asset("PhotoButton", false);
         photo.AddComponent<PhotoButton>();
         Button(photo, "TakePhoto", "Photo", null);
         Button(photo, "TakePhotoMulti", "Multi photo", null);
-        Tmp<TextMeshProUGUI>(photo, "MediaCountText", "0");
+        Tmp(photo, "MediaCountText", "0");
         GameObject users = Asset("UserList", false);
         GameObject row = Asset("UserListItem", false);
         Add<UserListItem>(row, ("userName", Text(row, "Name", "")));
@@ -144,7 +144,7 @@ static class RoomScenes
         foreach (string side in new[] { "left", "right" })
         {
             GameObject seat = Child(canvas, side == "left" ? "LeftPilot" : "RightPilot");
-            Set(menu, side + "PilotName", Tmp<TextMeshProUGUI>(seat, "Name", ""));
+            Set(menu, side + "PilotName", Tmp(seat, "Name", ""));
             Set(menu, side == "left" ? "LeftPilotImage" : "rightPilotImage", Child(seat, "Avatar", false).AddComponent<Image>());
         }
         menu.readyButton = Button(canvas, "ReadyButton", "Ready", menu.OnReadyClick).gameObject;
@@ -158,7 +158,7 @@ static class RoomScenes
         GameObject status = Child(canvas, "ConnectionStatus");
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
-        Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp<TextMeshProUGUI>(message, "Text", "")));
+        Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
     }
 
     static void ControlRoom()
@@ -168,9 +168,9 @@ static class RoomScenes
         GameObject item = Prefab("ControlListItem");
         item.AddComponent<Button>();
         var row = Add<ControlListItem>(item, ("bg", new[] { item.AddComponent<Image>() }));
-        row.snText = Tmp<TextMeshProUGUI>(item, "SN", "");
-        row.id = Tmp<TextMeshProUGUI>(item, "Id", "");
-        row.itemName = Tmp<TextMeshProUGUI>(item, "Name", "");
+        row.snText = Tmp(item, "SN", "");
+        row.id = Tmp(item, "Id", "");
+        row.itemName = Tmp(item, "Name", "");
         Add<ControlRoomManager>(canvas, ("listItemPrefab", row), ("listParent", Child(canvas, "DroneList").transform));
     }
 }

@@ -62,7 +62,7 @@ sealed class LivePlayer : IDisposable
     {
         int from = Output.Length;
         Type(command, "wait 0");
-        int end = WaitFor("> wait 0", from);
+        int end = WaitFor("> wait 0\n", from);
         return Output.Substring(from, end - from);
     }
 
