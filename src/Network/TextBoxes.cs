@@ -1,4 +1,4 @@
-// The shared text-box list (room variable "textboxes", array "texts").
+// The shared text-box list (room variable "textboxes", array "texts"), read and published as one room variable.
 using System;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;

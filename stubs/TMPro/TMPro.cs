@@ -44,53 +44,6 @@ namespace TMPro
         public void ActivateInputField() => Select();
     }
 
-    public class TMP_Dropdown : Selectable
-    {
-        [Serializable]
-        public class OptionData
-        {
-            public OptionData(string text) => this.text = text;
-
-            public string text { get; set; }
-        }
-
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int> { }
-
-        int current;
-        DropdownEvent changed;
-        List<OptionData> list;
-
-        public DropdownEvent onValueChanged => Owned(ref changed);
-
-        public List<OptionData> options => Owned(ref list);
-
-        protected override void ResetCopiedFields()
-        {
-            changed = new DropdownEvent();
-            list = list?.Select(o => new OptionData(o.text)).ToList() ?? new List<OptionData>();
-        }
-
-        public int value
-        {
-            get => current;
-            set
-            {
-                int v = Math.Max(0, Math.Min(value, options.Count - 1));
-                if (v != current)
-                {
-                    current = v;
-                    onValueChanged.Invoke(v);
-                }
-            }
-        }
-
-        public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            current = 0;
-        }
-    }
+    // The same control as uGUI's Dropdown here: options, a value kept within them, and its change event.
+    public class TMP_Dropdown : Dropdown { }
 }
