@@ -76,8 +76,6 @@ namespace Dissonance
 
         public string LocalPlayerName { get; set; }
 
-        public event Action<VoicePacket> VoicePacketReceived;
-
         void Start()
         {
             LocalPlayerName ??= Guid.NewGuid().ToString();
@@ -91,7 +89,7 @@ namespace Dissonance
             network.PlayerLeft += OnPlayerLeft;
             network.PlayerStartedSpeaking += name => SetSpeaking(name, true);
             network.PlayerStoppedSpeaking += name => SetSpeaking(name, false);
-            network.VoicePacketReceived += packet => VoicePacketReceived?.Invoke(packet);
+            network.VoicePacketReceived += packet => { };
             network.Initialize(LocalPlayerName, new Rooms(), new PlayerChannels(), roomChannels, new CodecSettings(Codec.Opus, 960, 48000));
         }
 
