@@ -15,7 +15,7 @@ using UnityEngine.InputSystem.Controls;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+static partial class Program
 {
     static readonly BlockingCollection<string> Commands = new BlockingCollection<string>();
 
@@ -70,7 +70,7 @@ static class Program
                 "call" => Call(Arg(1), Arg(2), Arg(3)),
                 "wait" => Wait(float.Parse(Arg(1), CultureInfo.InvariantCulture)),
                 "quit" => Quit(),
-                _ => "unknown command",
+                _ => Extra(a[0], line.Split(' ', 2).ElementAtOrDefault(1) ?? ""),
             });
         }
         catch (Exception e)
@@ -162,31 +162,50 @@ static class Program
         return "ok";
     }
 
+    // The other commands: a method of this class marked [Command("name")], given the rest of the line.
+    static string Extra(string name, string rest)
+    {
+        MethodInfo m = typeof(Program).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            .FirstOrDefault(x => x.GetCustomAttribute<CommandAttribute>()?.Name == name);
+        return m == null ? "unknown command" : (string)m.Invoke(null, new object[] { rest });
+    }
+
     // Down for one frame, up the next, on the Input System keyboard and the legacy Input.
     static string Key(string name)
     {
-        string[] names = { name, name + "Key", "digit" + name + "Key", name + "ArrowKey", "Alpha" + name, name + "Arrow", name == "enter" ? "Return" : name };
-        bool Match(string n) => names.Any(c => c.Equals(n, StringComparison.OrdinalIgnoreCase));
-        ButtonControl key = typeof(Keyboard).GetProperties().Where(p => p.PropertyType == typeof(KeyControl) && Match(p.Name))
-            .Select(p => (ButtonControl)p.GetValue(Keyboard.current)).FirstOrDefault();
-        string code = Enum.GetNames(typeof(KeyCode)).FirstOrDefault(Match);
-        if (key == null && code == null)
+        if (!KeyControls(name, out ButtonControl key, out string code))
         {
             return "not found";
         }
         foreach (bool pressed in new[] { true, false })
         {
-            key?.SetPressed(pressed);
-            if (code != null)
-            {
-                Input.SetKey(Enum.Parse<KeyCode>(code), pressed);
-            }
+            SetKey(key, code, pressed);
             if (pressed)
             {
                 FrameLoop.RunFor(0);
             }
         }
         return "ok";
+    }
+
+    static void SetKey(ButtonControl key, string code, bool pressed)
+    {
+        key?.SetPressed(pressed);
+        if (code != null)
+        {
+            Input.SetKey(Enum.Parse<KeyCode>(code), pressed);
+        }
+    }
+
+    // A key by name on the Input System keyboard and as a legacy KeyCode; false if neither has it.
+    static bool KeyControls(string name, out ButtonControl key, out string code)
+    {
+        string[] names = { name, name + "Key", "digit" + name + "Key", name + "ArrowKey", "Alpha" + name, name + "Arrow", name == "enter" ? "Return" : name };
+        bool Match(string n) => names.Any(c => c.Equals(n, StringComparison.OrdinalIgnoreCase));
+        key = typeof(Keyboard).GetProperties().Where(p => p.PropertyType == typeof(KeyControl) && Match(p.Name))
+            .Select(p => (ButtonControl)p.GetValue(Keyboard.current)).FirstOrDefault();
+        code = Enum.GetNames(typeof(KeyCode)).FirstOrDefault(Match);
+        return key != null || code != null;
     }
 
     // What a UI event would call: a public method of a component, with at most one argument.
@@ -217,4 +236,12 @@ static class Program
         Application.Quit();
         return "ok";
     }
+}
+
+[AttributeUsage(AttributeTargets.Method)]
+sealed class CommandAttribute : Attribute
+{
+    public CommandAttribute(string name) => Name = name;
+
+    public string Name { get; }
 }
