@@ -108,7 +108,9 @@ static class RoomScenes
             Add<CockpitData>(cockpit, ("seatObject", seats), ("seatLeft", Child(seats, "SeatLeft").AddComponent<DroneSeat>()),
                 ("seatRight", Child(seats, "SeatRight").AddComponent<DroneSeat>()));
             Resources.Register("Cockpits/" + model, cockpit);
+            XrScene.Cockpit3D(cockpit);
         }
+        XrScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -159,6 +161,7 @@ static class RoomScenes
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
+        XrScene.Cockpit(canvas);
     }
 
     static void ControlRoom()

@@ -254,11 +254,11 @@ public class HapticsManager : MonoBehaviour {
 
 #else
     public void SetVibrationLeft(int amplitude, int duration) {
-
+        XRManager.Instance.SendLeftHaptics(amplitude / 255f, duration * 0.001f);
     }
 
     public void SetVibrationRight(int amplitude, int duration, int sharpness = 128) {
-
+        XRManager.Instance.SendRightHaptics(amplitude / 255f, duration * 0.001f);
     }
 #endif
 

@@ -115,17 +115,17 @@ public class SenseGloveHandLink : MonoBehaviour
     /// <summary>
     /// duration is in seconds, because both timers are reduced by Time.deltaTime.
     /// </summary>
-    public void HandHapticsUpdate(ISFSArray array, float duration)
+    public void HandHapticsUpdate(int[] array, float duration)
     {
-        for (int i = 0; i < array.Count; i++)
+        for (int i = 0; i < array.Length; i++)
         {
-            fingerForces[i] = array.GetInt(i);
+            fingerForces[i] = array[i];
             fingerGlowValue[i] = fingerForces[i] / 100;
         }
 
         for (int i = 0; i < fingerForces.Length; i++)
         {
-            fingerGlowValue[i] = fingerForces[i];
+            fingerGlowValue[i] = fingerForces[i] / 100f;
         }
 
         fingerForceTimer = duration;
@@ -135,12 +135,12 @@ public class SenseGloveHandLink : MonoBehaviour
     /// The device times the buzz itself through SG_TimedBuzzCmd, so only the glow timer runs here.
     /// Values are divided by 100 for alpha, e.g. 50 gives 0.5.
     /// </summary>
-    public void HandHapticsUpdateBuzz(ISFSArray array, float duration)
+    public void HandHapticsUpdateBuzz(int[] array, float duration)
     {
-        int[] val = new int[array.Count];
-        for (int i = 0; i < array.Count; i++)
+        int[] val = new int[array.Length];
+        for (int i = 0; i < array.Length; i++)
         {
-            val[i] = array.GetInt(i);
+            val[i] = array[i];
             fingerGlowValue[i] = val[i] / 100f;
         }
 

@@ -1419,6 +1419,8 @@ public class SmartfoxManager : MonoBehaviour
         
         Network.NetworkVariables.Instance.ReadVars();
 
+        // Every client keeps the floating screen's layout, so the singleton and its "xrscreen" listener exist on each.
+        XRScreenManager xrScreenManager = XRScreenManager.Instance;
         if (DroneSettings.isMainPilot)
         {
             sfsPublicMessages.sendAllMakers();
@@ -2373,7 +2375,7 @@ public class SmartfoxManager : MonoBehaviour
             ISFSObject dataObj = (SFSObject)evt.Params["data"];
             if (dataObj.ContainsKey("ffb"))
             {
-                ISFSArray ffbList = dataObj.GetSFSArray("ffb");
+                int[] ffbList = dataObj.GetIntArray("ffb");
                 float ffbDuration = 1f;
                 if (dataObj.ContainsKey("ffbDuration"))
                 {
@@ -2391,7 +2393,7 @@ public class SmartfoxManager : MonoBehaviour
             }
             if (dataObj.ContainsKey("buzz"))
             {
-                ISFSArray buzzList = dataObj.GetSFSArray("buzz");
+                int[] buzzList = dataObj.GetIntArray("buzz");
                 float buzzDuration = 1f;
                 if (dataObj.ContainsKey("buzzDuration"))
                 {
@@ -2783,10 +2785,10 @@ public class SmartfoxManager : MonoBehaviour
     public static event Action<User> OnUserEnter = (User a) => { };
     public static event Action<bool> OnAdminUpate = (bool a) => { };
     public static event Action<ISFSObject> onHaptics = (ISFSObject a) => { };
-    public static event Action<ISFSArray, float> leftHandHaptics = (ISFSArray a, float b) => { };
-    public static event Action<ISFSArray, float> rightHandHaptics = (ISFSArray a, float b) => { };
-    public static event Action<ISFSArray, float> leftHandHapticsBuzz = (ISFSArray a, float b) => { };
-    public static event Action<ISFSArray, float> rightHandHapticsBuzz = (ISFSArray a, float b) => { };
+    public static event Action<int[], float> leftHandHaptics = (int[] a, float b) => { };
+    public static event Action<int[], float> rightHandHaptics = (int[] a, float b) => { };
+    public static event Action<int[], float> leftHandHapticsBuzz = (int[] a, float b) => { };
+    public static event Action<int[], float> rightHandHapticsBuzz = (int[] a, float b) => { };
     // User Entered or Exited Room 
     void OnUserEnterRoom(BaseEvent evt)
     {

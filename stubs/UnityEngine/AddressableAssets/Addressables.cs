@@ -1,4 +1,5 @@
-// Stand-in for Addressables (UnityEngine.AddressableAssets): no catalog or asset host is reachable here, so every load fails at once and says so.
+// Stand-in for Addressables (UnityEngine.AddressableAssets): no catalog or asset host is reachable here, so every load fails at once and says so;
+// sprites, missing art, load as blank placeholders.
 using UnityEngine.AddressableAssets.ResourceLocators;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
@@ -11,8 +12,13 @@ namespace UnityEngine.AddressableAssets
             return Fail<IResourceLocator>("catalog " + catalogPath);
         }
 
+        // The project's own sprites are missing art: each loads at once as a blank placeholder named after its key.
         public static AsyncOperationHandle<T> LoadAssetAsync<T>(object key)
         {
+            if (typeof(T) == typeof(Sprite))
+            {
+                return new AsyncOperationHandle<T>(AsyncOperationStatus.Succeeded, (T)(object)new Sprite { name = key.ToString() });
+            }
             return Fail<T>("asset " + key);
         }
 

@@ -224,6 +224,23 @@ namespace UnityEngine
             }
         }
 
+        // The window gains or loses focus: OnApplicationFocus(bool) goes to every active behaviour that has it.
+        public static void Focus(bool focus)
+        {
+            foreach (MonoBehaviour b in Behaviours().Where(b => b.isActiveAndEnabled))
+            {
+                for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    MethodInfo m = t.GetMethod("OnApplicationFocus", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, new[] { typeof(bool) });
+                    if (m != null)
+                    {
+                        m.Invoke(b, new object[] { focus });
+                        break;
+                    }
+                }
+            }
+        }
+
         internal static void Quit()
         {
             foreach (MonoBehaviour b in Behaviours())
