@@ -107,6 +107,7 @@ static class RoomScenes
             GameObject seats = Child(cockpit, "Seats");
             Add<CockpitData>(cockpit, ("seatObject", seats), ("seatLeft", Child(seats, "SeatLeft").AddComponent<DroneSeat>()),
                 ("seatRight", Child(seats, "SeatRight").AddComponent<DroneSeat>()));
+            HudScene.Model(cockpit);
             Resources.Register("Cockpits/" + model, cockpit);
         }
     }
@@ -125,6 +126,7 @@ static class RoomScenes
             Set(loader, button, Child(panels, char.ToUpper(button[0]) + button.Substring(1), false));
         }
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
+        HudScene.Screen(loader, name == "CrewScreen");
 
         return loader;
     }
@@ -159,6 +161,7 @@ static class RoomScenes
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
+        HudScene.Cockpit();
     }
 
     static void ControlRoom()
