@@ -86,7 +86,7 @@ static class HudScene
         drones.droneLocalPrefab = Prefab("LocalDroneLabel");
         drones.droneLocalPrefab.AddComponent<VirtualDroneControl>();
         var curve = Root("FlyingDroneCurve").AddComponent<BansheeGz.BGSpline.Components.BGCcMath>();
-        curve.Math.Points.AddRange(new[] { new Vector3(0, 1, 10), new Vector3(0, 6, 20), new Vector3(8, 6, 30) });
+        curve.Math.Points.AddRange(new[] { new Vector3(0, 1, 10), new Vector3(0, 11, 30), new Vector3(1, 11, 31) });
         Add<FlyingDrone>(Root("FlyingDrone"), ("math", curve));
     }
 }

@@ -172,7 +172,7 @@ public class TwoPlayerSessionTest
 
         // The cockpits by video mode, their panels from the config and the user list (C/J32-J34, C/J54, D1/J4), the cockpit flag (D1/J27).
         Assert.Matches("(?m)^WebRTCPlayer\\(Clone\\)", pCockpit);
-        Assert.Matches("LeftPanel\\s+compassPrefab\\(Clone\\)\\s+altitudePrefab\\(Clone\\)\\s+speedPrefab\\(Clone\\)\\s+JsonMenuButton\\(Clone\\) \\[button \"Lights\"\\]", pCockpit);
+        Assert.Matches("LeftPanel\\s+compassPrefab\\(Clone\\)\\s+yawCircle\\s+altitudePrefab\\(Clone\\)[^(]+speedPrefab\\(Clone\\)[^(]+JsonMenuButton\\(Clone\\) \\[button \"Lights\"\\]", pCockpit);
         Assert.Matches("RightPanel\\s+PhotoButton\\(Clone\\)", pCockpit);
         Assert.Matches("SettingsButton\\s+TakeofflandButton\\s+CameratiltButton\\s+CamerazoomButton\\s+ChangecontrolButton\\s+CameraTilt", pCockpit);
         Assert.Contains("cockpitForAvatars(Clone)", pCockpit);
