@@ -1,5 +1,5 @@
 // The cockpit HUD jobs (E1/J1-J9, E2/J33, D1/J7, D2/J14 with E1/J26, D2/J24, J25, J31, J32), run through the player against the
-// server stand-in, whose console plays the drone's side: the pilot (1111) and an admin crew viewer (3333) in one run.
+// server stand-in, whose console plays the drone's side: the pilot (1111) and an admin crew viewer (3333) whose session is in gimbal mode ("6"), in one run.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
