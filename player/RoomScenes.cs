@@ -107,6 +107,7 @@ static class RoomScenes
             GameObject seats = Child(cockpit, "Seats");
             Add<CockpitData>(cockpit, ("seatObject", seats), ("seatLeft", Child(seats, "SeatLeft").AddComponent<DroneSeat>()),
                 ("seatRight", Child(seats, "SeatRight").AddComponent<DroneSeat>()));
+            HudScene.Model(cockpit);
             Resources.Register("Cockpits/" + model, cockpit);
             XrScene.Cockpit3D(cockpit);
         }
@@ -127,6 +128,7 @@ static class RoomScenes
             Set(loader, button, Child(panels, char.ToUpper(button[0]) + button.Substring(1), false));
         }
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
+        HudScene.Screen(loader, name == "CrewScreen");
 
         return loader;
     }
@@ -162,6 +164,7 @@ static class RoomScenes
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
         XrScene.Cockpit(canvas);
+        HudScene.Cockpit();
     }
 
     static void ControlRoom()
