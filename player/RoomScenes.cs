@@ -109,6 +109,7 @@ static class RoomScenes
                 ("seatRight", Child(seats, "SeatRight").AddComponent<DroneSeat>()));
             Resources.Register("Cockpits/" + model, cockpit);
         }
+        VideoScene.Managers(root, loader);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -125,6 +126,7 @@ static class RoomScenes
             Set(loader, button, Child(panels, char.ToUpper(button[0]) + button.Substring(1), false));
         }
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
+        VideoScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -159,6 +161,7 @@ static class RoomScenes
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
+        VideoScene.Cockpit(canvas);
     }
 
     static void ControlRoom()

@@ -13,6 +13,7 @@ static class StartScenes
         Scene("MenuPC", MenuPC);
         RoomScenes.Register();
         WaitingScene.Register();
+        VideoScene.Register();
     }
 
     // Kept for the whole run; GameStateManager.Awake reads LoadingFade.Instance, so LoadingFade comes first.

@@ -116,7 +116,7 @@ public class MediaPreviewControl : MonoBehaviour
                 if (totalMedia == 0)
                 {
                     totalImagesText.text = "NA";
-                    currentImageIndexText.text = "";
+                    if (currentImageIndexText != null) currentImageIndexText.text = "";
                 }
             }
         }

@@ -1,3 +1,5 @@
+// The project's WebRTC video player, as a stand-in: no stream can be had here, so it raises connect and disconnect and reports the
+// frame size when the player sets them (`call PATH WebRTCPlayer.SetConnected true`, `videosize W H`).
 using System;
 using UnityEngine;
 
@@ -28,7 +30,11 @@ public class WebRTCPlayer : MonoBehaviour
     {
         status = connected ? VideoStatus.Loaded : VideoStatus.Disconnected;
         if (connected)
+        {
             OnVideoConnect();
+            // A video box holding this player counts its video as loaded (VideoBox.VideoLoaded).
+            SendMessageUpwards("VideoLoaded", SendMessageOptions.DontRequireReceiver);
+        }
         else
             OnVideoDissconnect();
     }

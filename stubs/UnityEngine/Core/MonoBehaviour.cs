@@ -49,6 +49,24 @@ namespace UnityEngine
         }
     }
 
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver,
+    }
+
+    public partial class Component
+    {
+        // The object and each of its parents in turn get the message.
+        public void SendMessageUpwards(string methodName, SendMessageOptions options)
+        {
+            for (Transform t = transform; t; t = t.parent)
+            {
+                t.gameObject.SendMessage(methodName, null);
+            }
+        }
+    }
+
     public partial class ScriptableObject
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
@@ -148,13 +166,30 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-        public event Action<AsyncOperation> completed;
+        private Action<AsyncOperation> handlers;
+
+        // A handler added after the operation has finished is called at once.
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (isDone)
+                {
+                    value(this);
+                }
+                else
+                {
+                    handlers += value;
+                }
+            }
+            remove => handlers -= value;
+        }
 
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
+            handlers?.Invoke(this);
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Networking (UnityWebRequest, download handlers, UnityWebRequestTexture): real HTTP GETs over one shared HttpClient.
+// Stand-in for UnityEngine.Networking (UnityWebRequest, download handlers, UnityWebRequestTexture): real HTTP GETs over one shared HttpClient;
+// file:// addresses are read from the disk.
 using System;
 using System.Net.Http;
 using System.Text;
@@ -60,6 +61,13 @@ namespace UnityEngine.Networking
         {
             try
             {
+                // A file:// address is read from the disk.
+                if (new Uri(url).IsFile)
+                {
+                    downloadHandler?.Receive(await System.IO.File.ReadAllBytesAsync(new Uri(url).LocalPath));
+                    result = Result.Success;
+                    return;
+                }
                 using var message = new HttpRequestMessage(new HttpMethod(method), url);
                 using HttpResponseMessage response = await Client.SendAsync(message);
                 byte[] body = await response.Content.ReadAsByteArrayAsync();
