@@ -36,14 +36,16 @@ public sealed class VideoRoom : IDisposable
         }
     }
 
-    // Repeats a command until its output satisfies done, for at most 40 s; returns the last output.
-    internal static string Until(LivePlayer p, string command, Func<string, bool> done)
+    // Repeats a command, each time after before if given, until its output satisfies done, for at most 40 s; returns the last output.
+    internal static string Until(LivePlayer p, string command, Func<string, bool> done, Action before = null)
     {
         var clock = Stopwatch.StartNew();
         string output;
-        while (!done(output = p.Do(command)) && clock.ElapsedMilliseconds < 40000)
+        do
         {
+            before?.Invoke();
         }
+        while (!done(output = p.Do(command)) && clock.ElapsedMilliseconds < 40000);
         return output;
     }
 
@@ -80,8 +82,7 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
     {
         string shot = pilot.Do($"click {Photo}/TakePhoto\ncall {Photo}/TakePhoto ToggleButton.get_isOn\ncall Managers/SoundManager/efxSource AudioSource.get_clip");
         Assert.True(server.WaitFor("\"m\":\"shoot_photo\",\"p\":null"));
-        server.Type("pub 1 shoot_photo");
-        string echo = VideoRoom.Until(copilot, $"call {Photo}/TakePhoto ToggleButton.get_isOn", "ok True");
+        string echo = VideoRoom.Until(copilot, $"call {Photo}/TakePhoto ToggleButton.get_isOn", o => o.Contains("ok True"), () => server.Type("pub 1 shoot_photo"));
         string interval = pilot.Do($"click {Photo}/TakePhotoMulti\ncall {Photo}/TakePhotoMulti ToggleButton.get_isOn");
         Assert.True(server.WaitFor("\"m\":\"camera_interval_shoot\",\"p\":null"));
         server.Type("pub 1 camera_interval {\"s\":1}");
@@ -133,7 +134,7 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         string moved = pilot.Do($"call {Media} MediaPreviewControl.RightButtonClicked\ncall {Media} MediaPreviewControl.PreviewButtonClicked\nshow {Media}");
         Assert.True(server.WaitFor("\"m\":\"media_request\",\"p\":{\"index\":3,\"isPreview\":0}"));
         server.Type($"pub 1 media_preview {Image},\"i\":3}}");
-        string shown = VideoRoom.Until(pilot, $"look {Media}/Preview/Image", "image 4x3") + pilot.Do($"show {Media}");
+        string shown = VideoRoom.Until(pilot, $"show {Media}", "Total \"4/10\"") + pilot.Do($"look {Media}/Preview/Image");
         server.Type($"pub 1 media_preview {{\"url\":\"http://{server.Address}/files/none.png\",\"i\":4}}");
         string failed = VideoRoom.Until(pilot, $"show {Media}/Preview", "NoImage");
         int mark = server.Output.Length;
@@ -276,7 +277,7 @@ public class MediaPreviewManagerTest
     // E2/J38, J39: a caller of the background fetcher asks for an item, which goes to the drone; the image that the drone's answer names
     // is awaited on its web request and handed to the caller.
     [Fact]
-    public void GetImageRequestsAndTheAnswerDownloads()
+    public async Task GetImageRequestsAndTheAnswerDownloads()
     {
         using var server = new ServerRun();
         var sfm = new GameObject("SmartfoxManager").AddComponent<SmartfoxManager>();
@@ -292,9 +293,9 @@ public class MediaPreviewManagerTest
         answer.PutUtfString("url", $"http://{server.Address}/files/media1.png");
         answer.PutInt("i", 2);
         sfm.sfsPublicMessages.MediaPreview(new BaseEvent("publicMessage", new Dictionary<string, object> { ["data"] = answer }));
-        Assert.True(got.Task.Wait(15000));
-        Assert.Equal(2, got.Task.Result.Item1);
-        Assert.Equal((4, 3), (got.Task.Result.Item2.width, got.Task.Result.Item2.height));
+        (int index, Texture texture) = await got.Task.WaitAsync(TimeSpan.FromSeconds(15));
+        Assert.Equal(2, index);
+        Assert.Equal((4, 3), (texture.width, texture.height));
     }
 }
 
