@@ -112,6 +112,7 @@ static class RoomScenes
             XrScene.Cockpit3D(cockpit);
         }
         XrScene.Managers(root);
+        VideoScene.Managers(root, loader);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -129,6 +130,7 @@ static class RoomScenes
         }
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
         HudScene.Screen(loader, name == "CrewScreen");
+        VideoScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -165,6 +167,7 @@ static class RoomScenes
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
         XrScene.Cockpit(canvas);
         HudScene.Cockpit();
+        VideoScene.Cockpit(canvas);
     }
 
     static void ControlRoom()

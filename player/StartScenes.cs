@@ -14,6 +14,7 @@ static class StartScenes
         RoomScenes.Register();
         WaitingScene.Register();
         XrScene.Register();
+        VideoScene.Register();
     }
 
     // Kept for the whole run; GameStateManager.Awake reads LoadingFade.Instance, so LoadingFade comes first.
