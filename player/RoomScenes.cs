@@ -14,6 +14,7 @@ static class RoomScenes
         Scene("BriefingRoomAR", Briefing);
         Scene("cockpit", Cockpit);
         Scene("ControlRoom", ControlRoom);
+        FlightScene.Register();
     }
 
     // Prefabs of the persistent managers are assets: they stay for the whole run, under an inactive root.
@@ -125,6 +126,7 @@ static class RoomScenes
             Set(loader, button, Child(panels, char.ToUpper(button[0]) + button.Substring(1), false));
         }
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
+        FlightScene.PilotScreen(panels);
 
         return loader;
     }
@@ -159,6 +161,7 @@ static class RoomScenes
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
+        FlightScene.Cockpit(canvas);
     }
 
     static void ControlRoom()

@@ -30,6 +30,7 @@ static class StartScenes
         rig.AddComponent<CameraController>();
         Child(rig, "MainCamera").AddComponent<Camera>().tag = "MainCamera";
         RoomScenes.Managers(root);
+        FlightScene.Managers(root);
     }
 
     static void Loading()

@@ -175,7 +175,7 @@ public class InputCommands : MonoBehaviour
                 cxValue = 0;
                 cyValue = 0;
             }
-            SmartfoxManager.instance.SendCommandMulti(xValue, yValue, cxValue, cyValue, !SmartfoxManager.isFullControl);
+            SmartfoxManager.instance.SendCommandMulti(xValue, yValue, cxValue, cyValue, !SeatModeControl.isLocalFullControl || !SmartfoxManager.isFullControl);
         }   
 
     }
@@ -286,7 +286,7 @@ public class InputCommands : MonoBehaviour
 
         if (Mathf.Abs(rY) > Mathf.Abs(cyValue))
         {
-            cyValue = rY;
+            cyValue = -rY;
         }
         if (DroneSettings.canControl && SmartfoxManager.instance.myRoom != null)
         {

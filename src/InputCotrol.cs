@@ -469,6 +469,7 @@ public class InputCotrol : MonoBehaviour
     {
         if (value && takeOff)
         {
+            takeOff = false;
             if (isSendCommands)
                 SmartfoxManager.instance.SendLandCommand();
 
@@ -502,6 +503,7 @@ public class InputCotrol : MonoBehaviour
         }
         else
         {
+            takeOff = false;
             if (isSendCommands)
                 SmartfoxManager.instance.SendLandCommand();
 

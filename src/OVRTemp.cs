@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.XR;
 
@@ -21,6 +22,17 @@ public class OVRTemp : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-
+        // The headset reports whether it is worn; a change raises the matching event.
+        List<InputDevice> heads = new List<InputDevice>();
+        InputDevices.GetDevicesWithCharacteristics(InputDeviceCharacteristics.HeadMounted, heads);
+        bool present = heads.Count > 0 && heads[0].TryGetFeatureValue(CommonUsages.userPresence, out bool worn) && worn;
+        if (present != isHmdPresent)
+        {
+            isHmdPresent = present;
+            if (present)
+                HMDMounted();
+            else
+                HMDUnmounted();
+        }
     }
 }

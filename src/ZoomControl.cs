@@ -172,7 +172,7 @@ public class ZoomControl : MonoBehaviour
         dataObject.PutInt("val", (int)zoomValue);
         dataObject.PutInt("s", zoomActive);
         NetworkManager.Instance.SendPublicMessage("zoom", dataObject);
-        zoomUpdate(((int)zoomValue));
+        zoomUpdate?.Invoke((int)zoomValue);
     }
 
     private void Update()

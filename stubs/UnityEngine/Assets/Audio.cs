@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine audio (AudioClip, AudioSource): the playback settings and state a script sets; no sound is output.
+// Stand-in for UnityEngine audio (AudioClip, AudioSource): the playback settings and state a script sets; no sound is output, each play is printed.
 namespace UnityEngine
 {
     public sealed partial class AudioClip
@@ -23,6 +23,7 @@ namespace UnityEngine
         {
             started = true;
             startTime = Time.time;
+            Debug.Log($"Audio {name} plays {clip?.name}");
         }
 
         public void Stop() => started = false;

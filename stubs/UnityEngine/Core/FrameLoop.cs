@@ -29,6 +29,7 @@ namespace UnityEngine
             }
             SceneManager.ProcessPendingLoad();
             Time.BeginFrame();
+            XR.InputDevices.TrackHead();
             Context.Drain();
             foreach (MonoBehaviour b in Behaviours().Where(b => b.awoken && !b.started && b.isActiveAndEnabled))
             {

@@ -41,6 +41,7 @@ namespace UnityEngine
         public static readonly List<Touch> Touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
+        static Vector3 lastMousePosition;
         public static Vector2 mouseScrollDelta { get; set; }
         public static int touchCount => Touches.Count;
 
@@ -57,7 +58,14 @@ namespace UnityEngine
         public static bool GetButton(string name) => Held.Contains("button " + name);
         public static bool GetButtonDown(string name) => Down.Contains("button " + name);
 
-        public static float GetAxis(string name) => Axes.TryGetValue(name, out float v) ? v : 0f;
+        // The mouse axes follow the pointer's movement in this frame and the wheel, scaled as Unity's default input axes (0.1).
+        public static float GetAxis(string name) => name switch
+        {
+            "Mouse X" => (mousePosition.x - lastMousePosition.x) * 0.1f,
+            "Mouse Y" => (mousePosition.y - lastMousePosition.y) * 0.1f,
+            "Mouse ScrollWheel" => mouseScrollDelta.y * 0.1f,
+            _ => Axes.TryGetValue(name, out float v) ? v : 0f,
+        };
 
         // Feeding side, used by the player.
         public static void SetKey(KeyCode key, bool pressed) => Set(key.ToString(), pressed);
@@ -82,6 +90,7 @@ namespace UnityEngine
             Down.Clear();
             Up.Clear();
             mouseScrollDelta = Vector2.zero;
+            lastMousePosition = mousePosition;
         }
     }
 }

@@ -77,7 +77,7 @@ namespace UnityEngine.UI
         public void OnSubmit(BaseEventData eventData) => OnPointerClick(null);
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -103,6 +103,18 @@ namespace UnityEngine.UI
                     current = v;
                     onValueChanged.Invoke(v);
                 }
+            }
+        }
+
+        // A press or drag on a horizontal slider moves its value to the pointer's place across its rect.
+        public void OnPointerDown(PointerEventData eventData) => OnDrag(eventData);
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (Usable && transform is RectTransform r && r.rect.width > 0)
+            {
+                float u = (r.InverseTransformPoint(eventData.position).x - r.rect.x) / r.rect.width;
+                value = Mathf.Lerp(minValue, maxValue, u);
             }
         }
     }

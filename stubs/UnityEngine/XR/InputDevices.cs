@@ -1,4 +1,4 @@
-// Stand-in for the Unity XR input module (UnityEngine.XR): tracked devices that the player connects and whose features it sets; haptics are recorded and printed.
+// Stand-in for the Unity XR input module (UnityEngine.XR): tracked devices that the player connects and whose features it sets; haptics are recorded and printed; the main camera follows the headset.
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +8,7 @@ namespace UnityEngine.XR
     public enum InputDeviceCharacteristics : uint
     {
         None = 0,
+        HeadMounted = 1,
         Left = 256,
         Right = 512
     }
@@ -29,6 +30,7 @@ namespace UnityEngine.XR
         public static readonly InputFeatureUsage<bool> menuButton = new InputFeatureUsage<bool>("MenuButton");
         public static readonly InputFeatureUsage<bool> triggerButton = new InputFeatureUsage<bool>("TriggerButton");
         public static readonly InputFeatureUsage<bool> gripButton = new InputFeatureUsage<bool>("GripButton");
+        public static readonly InputFeatureUsage<bool> userPresence = new InputFeatureUsage<bool>("UserPresence");
         public static readonly InputFeatureUsage<bool> primary2DAxisClick = new InputFeatureUsage<bool>("Primary2DAxisClick");
         public static readonly InputFeatureUsage<float> trigger = new InputFeatureUsage<float>("Trigger");
         public static readonly InputFeatureUsage<float> grip = new InputFeatureUsage<float>("Grip");
@@ -128,6 +130,16 @@ namespace UnityEngine.XR
             devices.Add(device);
             deviceConnected?.Invoke(device);
             return device;
+        }
+
+        // As Unity's XR camera tracking: each frame the main camera takes the headset's rotation.
+        internal static void TrackHead()
+        {
+            InputDevice head = devices.Find(d => (d.characteristics & InputDeviceCharacteristics.HeadMounted) != 0);
+            if (head.TryGetFeatureValue(CommonUsages.deviceRotation, out Quaternion rotation) && Camera.main is Camera camera)
+            {
+                camera.transform.localRotation = rotation;
+            }
         }
 
         public static void Disconnect(InputDevice device)
