@@ -231,9 +231,9 @@ static class FlightScene
 // copy's button click, slider change or event-trigger entry calls the method once it wakes.
 sealed class UiEvent : MonoBehaviour
 {
-    public Component target;
-    public string method;
-    public int trigger;
+    public Component target = null;
+    public string method = null;
+    public int trigger = -1;
 
     void Awake()
     {
