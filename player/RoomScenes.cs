@@ -14,6 +14,7 @@ static class RoomScenes
         Scene("BriefingRoomAR", Briefing);
         Scene("cockpit", Cockpit);
         Scene("ControlRoom", ControlRoom);
+        FlightScene.Register();
     }
 
     // Prefabs of the persistent managers are assets: they stay for the whole run, under an inactive root.
@@ -131,6 +132,7 @@ static class RoomScenes
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
         HudScene.Screen(loader, name == "CrewScreen");
         VideoScene.PilotScreen(screen, loader);
+        FlightScene.PilotScreen(panels);
 
         return loader;
     }
@@ -168,6 +170,7 @@ static class RoomScenes
         XrScene.Cockpit(canvas);
         HudScene.Cockpit();
         VideoScene.Cockpit(canvas);
+        FlightScene.Cockpit(canvas);
     }
 
     static void ControlRoom()

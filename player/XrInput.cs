@@ -109,14 +109,6 @@ static partial class Program
         return "ok";
     }
 
-    // scene NAME: loads a scene by name, as for a test scene that no code loads (XrTest).
-    [Command("scene")]
-    static string LoadScene(string name)
-    {
-        SceneManager.LoadScene(name);
-        return "ok";
-    }
-
     // get PATH Component.member[.member...], or get Type.member[.member...] for a static one: a field or property, public or not;
     // the items of an array or list.
     [Command("get")]
