@@ -100,6 +100,7 @@ static class RoomScenes
             Set(panels, "photoButtonPrefab", photo);
             Set(panels, "userListPrefab", users);
             Set(loader, screen, panels.transform.parent.gameObject);
+            VoiceScene.Screen(panels);
         }
         foreach (string model in new[] { "cockpitForAvatars", "cockpit0", "cockpit1" })
         {
@@ -109,6 +110,7 @@ static class RoomScenes
                 ("seatRight", Child(seats, "SeatRight").AddComponent<DroneSeat>()));
             Resources.Register("Cockpits/" + model, cockpit);
         }
+        VoiceScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -159,6 +161,7 @@ static class RoomScenes
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
+        VoiceScene.Cockpit(canvas);
     }
 
     static void ControlRoom()

@@ -1,4 +1,4 @@
-// Sends the messages of the open group channel.
+// Sends the messages of the open group channel and tells the list of each one sent.
 using System;
 using Sendbird.Chat;
 
@@ -7,6 +7,8 @@ public class GroupMessageManger
     SbGroupChannel channel;
 
     public bool InitDone { get; private set; }
+
+    public event Action<SbUserMessage> MessageAdded = delegate { };
 
     public void OnOpenState(SbGroupChannel groupChannel)
     {
@@ -26,6 +28,7 @@ public class GroupMessageManger
         {
             if (error == null)
             {
+                MessageAdded(message);
                 onSent();
             }
         });

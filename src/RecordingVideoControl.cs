@@ -1,6 +1,19 @@
-// Whether a local video recording is running (the voice chat then records the own voice too).
-public class RecordingVideoControl
+// Local video recording: while it records, the voice chat replays the own voice into it too (SmartfoxDissonanceNetwork).
+using UnityEngine;
+
+public class RecordingVideoControl : MonoBehaviour
 {
-    public static readonly RecordingVideoControl Instance = new RecordingVideoControl();
+    public static RecordingVideoControl Instance;
     public bool isRecording;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public void OnRecordClicked()
+    {
+        isRecording = !isRecording;
+        Debug.Log("recording video " + isRecording);
+    }
 }

@@ -26,6 +26,10 @@ namespace UnityEngine
             return c;
         }
 
+        // By name: a method of this behaviour (private ones included) that returns an IEnumerator.
+        public Coroutine StartCoroutine(string methodName) =>
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
+
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
         public void StopAllCoroutines()

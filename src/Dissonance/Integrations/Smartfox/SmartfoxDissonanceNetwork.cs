@@ -81,6 +81,7 @@ namespace Dissonance.Integrations.Smartfox
         {
             public uint ChannelSession;
             public uint Sequence;
+            public bool startedSpeak;
         }
         protected virtual void Initialize()
         {
@@ -96,8 +97,6 @@ namespace Dissonance.Integrations.Smartfox
                 return _status;
             }
         }
-        bool startedSpeak = false;
-
         /// <summary>
         /// All arguments are checked before any state is stored, so a null leaves the component
         /// uninitialised.
@@ -313,15 +312,15 @@ namespace Dissonance.Integrations.Smartfox
             if (channelSession < receiver.ChannelSession) return;
             // A newer session while speaking ends the old speech first, so listeners see a stop
             // before the next start.
-            if (startedSpeak && channelSession != receiver.ChannelSession)
+            if (receiver.startedSpeak && channelSession != receiver.ChannelSession)
             {
                 PlayerStoppedSpeaking.Invoke(playerName);
-                startedSpeak = false;
+                receiver.startedSpeak = false;
             }
 
-            if (!startedSpeak)
+            if (!receiver.startedSpeak)
             {
-                startedSpeak = true;
+                receiver.startedSpeak = true;
                 receiver.ChannelSession = channelSession;
                 PlayerStartedSpeaking.Invoke(playerName);
             }
@@ -335,6 +334,12 @@ namespace Dissonance.Integrations.Smartfox
             // Initialize.
             var vp = new Dissonance.Networking.VoicePacket(playerName, ChannelPriority.Default, 1, false, segment, seq, channelsList);
             VoicePacketReceived.Invoke(vp);
+            // A frame sent after the channel closed ends the speech.
+            if (data[0] == 0)
+            {
+                receiver.startedSpeak = false;
+                PlayerStoppedSpeaking.Invoke(playerName);
+            }
         }
 
         void Start()
