@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 // One run for all the jobs: the fixture plays the session and keeps what each step showed; each test asserts on its part.
@@ -71,7 +70,7 @@ public sealed class CrewRoom : IDisposable
         Copilot.WaitFor("[voice] " + Ids[1] + " speaks");
         Crew.WaitFor("[voice] " + Ids[1] + " speaks");
         Seen["local meter"] = Pilot.Do("call CockpitCanvas/VoicePanel/LeftVoice Image.get_color");
-        Seen["remote meter"] = Copilot.Do("call CockpitCanvas/VoicePanel/LeftVoice Image.get_color");
+        Seen["remote meter"] = Copilot.Do("wait 0.5") + Copilot.Do("call CockpitCanvas/VoicePanel/LeftVoice Image.get_color");
         Seen["mic meter"] = Pilot.Do("call CockpitCanvas/AudioTestPanel/MicLevel Slider.get_value");
         Server.WaitFor("\"c\":\"$Udp.av\"");
         Server.Edit("sfs.json", "\"quiet\": [ ", "\"quiet\": [ \"$Udp.av\", ");
@@ -117,12 +116,13 @@ public sealed class CrewRoom : IDisposable
 
         // The crew observer is given the left seat and sent back; the copilot's debug keys do the same in the shared cockpit.
         Seen["camera"] = Crew.Do("call Managers/CameraController Transform.get_position");
+        int seated = Pilot.Output.Length;
         Server.Type("rv 1 left_seat_pilot_type pilot");
         Server.Type("pub 1 cockpitSeatUpdate {\"availableSeat\":\"LEFT\",\"sId\":" + Ids[3] + "}");
         Server.WaitFor("\"m\":\"crewseatupdate\",\"p\":{\"seat\":\"LEFT\"");
         Seen["seated"] = Crew.Do("show CrewScreen(Clone)") + Crew.Do("call CockpitCanvas/VoicePanel/MicIcon Image.get_sprite") +
             Crew.Do("call Managers/CameraController Transform.get_position") + Crew.Do("show Managers/AvatarManager");
-        Pilot.WaitFor("remote id " + Ids[3]);
+        Pilot.WaitFor("remote id " + Ids[3] + " ", seated);
         Seen["crew avatar"] = Pilot.Do("wait 1") + Pilot.Do("show Managers/AvatarManager");
         Server.Type("pub 1 cockpitSeatUpdate {\"availableSeat\":\"0\",\"sId\":" + Ids[3] + "}");
         Server.WaitFor("\"m\":\"crewseatupdate\",\"p\":{\"seat\":\"0\"");
@@ -282,7 +282,7 @@ public class VoiceAudienceTests : IClassFixture<CrewRoom>
         Assert.Matches("Crew \"5\"\\s+Observers \"7\"\\s+Unmuted \"1\"\\s+Hands \"2\"", room.Seen["crew"]);
     }
 
-    // D2/J20: one hand-raise row a seat with its type icon, hand and mic; a row's mic allows that user's voice.
+    // D2/J20: one hand-raise row a seat with its type icon, hand and mic; a row's mic allows that user's voice in that user's client.
     [Fact]
     public void HandRaiseRowsShowTypeHandAndMic()
     {
@@ -290,6 +290,7 @@ public class VoiceAudienceTests : IClassFixture<CrewRoom>
         Assert.Contains("handOn", room.Seen["hand"]);
         Assert.Contains("typeCrew", room.Seen["type"]);
         Assert.Contains($"<< {Id(1)} PublicMessage {{\"m\":\"CrewVoice\",\"p\":{{\"code\":\"3333\",\"enabled\":true}}", room.Server.Output);
+        Assert.Contains("voice {\"code\":\"3333\",\"enabled\":true}", room.Crew.Output);
     }
 
     // D2/J21: in tour mode the pilot's button allows and forbids crew voice for all; the observer's mic icon follows.
