@@ -101,6 +101,7 @@ static class RoomScenes
             Set(panels, "photoButtonPrefab", photo);
             Set(panels, "userListPrefab", users);
             Set(loader, screen, panels.transform.parent.gameObject);
+            VoiceScene.Screen(panels);
         }
         foreach (string model in new[] { "cockpitForAvatars", "cockpit0", "cockpit1" })
         {
@@ -114,6 +115,7 @@ static class RoomScenes
         }
         XrScene.Managers(root);
         VideoScene.Managers(root, loader);
+        VoiceScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -171,6 +173,7 @@ static class RoomScenes
         HudScene.Cockpit();
         VideoScene.Cockpit(canvas);
         FlightScene.Cockpit(canvas);
+        VoiceScene.Cockpit(canvas);
     }
 
     static void ControlRoom()
