@@ -108,7 +108,9 @@ static class RoomScenes
             Add<CockpitData>(cockpit, ("seatObject", seats), ("seatLeft", Child(seats, "SeatLeft").AddComponent<DroneSeat>()),
                 ("seatRight", Child(seats, "SeatRight").AddComponent<DroneSeat>()));
             Resources.Register("Cockpits/" + model, cockpit);
+            MapScene.CockpitModel(cockpit);
         }
+        MapScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -125,6 +127,7 @@ static class RoomScenes
             Set(loader, button, Child(panels, char.ToUpper(button[0]) + button.Substring(1), false));
         }
         Add<CockpitARLoader>(panels, ("cameraTilt", Child(panels, "CameraTilt", false)));
+        MapScene.PilotScreen(screen);
 
         return loader;
     }
@@ -149,6 +152,7 @@ static class RoomScenes
         }
         menu.readyButton = Button(canvas, "ReadyButton", "Ready", menu.OnReadyClick).gameObject;
         Button(canvas, "ExitButton", "Exit", menu.OnExitClicked);
+        MapScene.Briefing(canvas);
     }
 
     static void Cockpit()
@@ -159,6 +163,7 @@ static class RoomScenes
         Add<SmartfoxConnectionMessage>(status, ("statusImage", status.AddComponent<Image>()), ("statusText", Text(status, "Text", "")));
         GameObject message = Child(canvas, "ConnectionMessage", false);
         Add<ConnectionMessages>(canvas, ("messageObject", message), ("messageText", Tmp(message, "Text", "")));
+        MapScene.Cockpit();
     }
 
     static void ControlRoom()

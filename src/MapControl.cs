@@ -473,7 +473,7 @@ public class MapControl : MonoBehaviour {
                 else if (type == 5 || type == 8)
                 {
                     icon = Instantiate(defenseIconPrefab, objectsRoot, false);
-                    if (missionState.arObjectDestroyed.Contains((int)nodes[i]["objectID"].i))
+                    if (missionState.arObjectDestroyed.Contains((int)nodes[i]["id"].i))
                     {
                         icon.GetComponent<Image>().sprite = defenseDestroyedSprite;
                     }
@@ -523,7 +523,6 @@ public class MapControl : MonoBehaviour {
         DroneSettings.audienceCountDown = DroneSettings.modeData["audienceCountDown"].i;
         Debug.Log("audienceCountDown "+DroneSettings.audienceCountDown.ToString());
         var nodes = DroneSettings.modeData["objects"];
-		LoadTakeoffIcon();
 
 		if (nodes == null)
 		{
