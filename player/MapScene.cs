@@ -142,7 +142,7 @@ static class MapScene
     }
 }
 
-sealed class SceneClick : MonoBehaviour
+public sealed class SceneClick : MonoBehaviour
 {
     public Component target;
     public string method;
