@@ -1,11 +1,12 @@
-// What the user sees of a picture beside its text: where it is, how it is turned, scaled and sized, its sprite, colour and texture;
-// one line for each active object of that name beside it.
+// What the user sees of pictures beside their texts: for each active object of that name beside it, where it sits and what it shows.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 static partial class Program
 {
+    // look PATH: the object's local position, rotation and scale, its rect's size, its sprite and colour, and the size of the image it
+    // shows; one line for each active object of that name beside it.
     [Command("look")]
     static string Look(string path)
     {
@@ -21,19 +22,16 @@ static partial class Program
 
     static string Picture(Transform t)
     {
-        string s = $"at {t.localPosition} turned {t.localEulerAngles} scale {t.localScale}";
+        string s = $"position {t.localPosition} rotation {t.localEulerAngles} scale {t.localScale}";
         if (t is RectTransform rect)
         {
             s += $" size {rect.sizeDelta}";
         }
-        if (t.GetComponent<Image>() is Image image)
+        if (t.GetComponent<Image>() is Image sprite)
         {
-            s += $" sprite {image.sprite?.name} {image.color}";
+            s += $" sprite {sprite.sprite?.name} {sprite.color}";
         }
-        if (t.GetComponent<RawImage>()?.texture is Texture texture)
-        {
-            s += $" texture {texture.width}x{texture.height}";
-        }
-        return s;
+        Texture image = t.GetComponent<RawImage>()?.texture;
+        return s + (image != null ? $" image {image.width}x{image.height}" : "");
     }
 }

@@ -123,10 +123,10 @@ public class CockpitMapTests : IClassFixture<CockpitMapRun>
     [Fact]
     public void ArrowFollowsThisRoomsDroneWithATrailTurnsAndTheMapRebuilds()
     {
-        Assert.Contains("at (426.61, 180.20, 0.00) turned (0.00, 0.00, 56.50)", seen["arrow"]);
-        Assert.Contains("at (426.61, 180.20, 0.00)", seen["trail"]);
-        Assert.Contains("at (430.88, 180.20, 0.00)", seen["moved"]);
-        Assert.Single(Regex.Matches(seen["trailMoved"], "at "));
+        Assert.Contains("position (426.61, 180.20, 0.00) rotation (0.00, 0.00, 56.50)", seen["arrow"]);
+        Assert.Contains("position (426.61, 180.20, 0.00)", seen["trail"]);
+        Assert.Contains("position (430.88, 180.20, 0.00)", seen["moved"]);
+        Assert.Single(Regex.Matches(seen["trailMoved"], "position "));
         Assert.Matches("Root\\s+TakeoffIcon\\(Clone\\)\\s*$", seen["rebuilt"]);
     }
 
@@ -134,11 +134,11 @@ public class CockpitMapTests : IClassFixture<CockpitMapRun>
     [Fact]
     public void ViewButtonSwapsToTheNormalMapForBoth()
     {
-        Assert.Contains("texture 1x1", seen["satellite"]);
+        Assert.Contains("image 1x1", seen["satellite"]);
         Assert.Contains("\"m\":\"changeMap\",\"p\":{\"mapid\":0}", log);
         foreach (string name in new[] { "A", "B" })
         {
-            Assert.Contains("texture 2x1", seen["normal" + name]);
+            Assert.Contains("image 2x1", seen["normal" + name]);
             Assert.DoesNotContain("Root", seen["icons" + name]);
         }
     }
@@ -148,8 +148,8 @@ public class CockpitMapTests : IClassFixture<CockpitMapRun>
     public void PilotScreenDrawsTheEarlierFlightPath()
     {
         Assert.Contains("getFlightPositionRecords&sfsRoomId=1&code=1111&missionId=1&levelId=1", log);
-        Assert.Matches("at \\(-426.72, -179.80, 0.00\\).*\\n.*at \\(-213.39, -143.80, 0.00\\)", seen["path"]);
-        Assert.Contains("at (-213.39, -143.80, 0.00)", seen["pathArrow"]);
+        Assert.Matches("position \\(-426.72, -179.80, 0.00\\).*\\n.*position \\(-213.39, -143.80, 0.00\\)", seen["path"]);
+        Assert.Contains("position (-213.39, -143.80, 0.00)", seen["pathArrow"]);
     }
 
     // E1/J46: "p_xy" with two drones gives each an icon of its colour, moving and turning with its updates and leaving dots; silent for
@@ -157,8 +157,8 @@ public class CockpitMapTests : IClassFixture<CockpitMapRun>
     [Fact]
     public void OtherDronesHaveColouredIconsWithTrailsThatHideWhenSilent()
     {
-        Assert.Matches("at \\(-128.06, 72.20, 0.00\\) turned \\(0.00, 0.00, 45.00\\).* RGBA\\(0.733, 0.890, 1.000, 1.000\\)\\n" +
-            "at \\(426.61, 288.20, 0.00\\) turned \\(0.00, 0.00, 270.00\\).* RGBA\\(0.933, 0.706, 1.000, 1.000\\)", seen["drones"]);
+        Assert.Matches("position \\(-128.06, 72.20, 0.00\\) rotation \\(0.00, 0.00, 45.00\\).* RGBA\\(0.733, 0.890, 1.000, 1.000\\)\\n" +
+            "position \\(426.61, 288.20, 0.00\\) rotation \\(0.00, 0.00, 270.00\\).* RGBA\\(0.933, 0.706, 1.000, 1.000\\)", seen["drones"]);
         Assert.True(Regex.Matches(seen["trails"], "DroneDot").Count > 10);
         Assert.DoesNotContain("DroneIcon", seen["silent"]);
     }
@@ -227,8 +227,8 @@ public class BriefingTiltTests : IClassFixture<BriefingTiltRun>
     public void MissionIconsAndTheCollectedRingAndDestroyedDefence()
     {
         Assert.Matches("PortalIcon\\(Clone\\)\\s+DefenseIcon\\(Clone\\)\\s+DefenseIcon\\(Clone\\)\\s+DiskIcon\\(Clone\\)\\s+RingIcon\\(Clone\\)\\s+RingIcon", seen["order"]);
-        Assert.Matches("at \\(42.61, 144.20, 0.00\\).* sprite defense .*\\n.*at \\(298.61, -143.80, 0.00\\).* sprite defense ", seen["icons"]);
-        Assert.Matches("at \\(-426.72, 216.20, 0.00\\).* sprite ring .*\\n.* sprite ring ", seen["rings"]);
+        Assert.Matches("position \\(42.61, 144.20, 0.00\\).* sprite defense .*\\n.*position \\(298.61, -143.80, 0.00\\).* sprite defense ", seen["icons"]);
+        Assert.Matches("position \\(-426.72, 216.20, 0.00\\).* sprite ring .*\\n.* sprite ring ", seen["rings"]);
         Assert.Matches(" sprite defenseDestroyedSprite .*\\n.* sprite defense ", seen["defences"]);
         Assert.Matches(" sprite ringCollectedSprite .*\\n.* sprite ring ", seen["collected"]);
     }
@@ -240,14 +240,14 @@ public class BriefingTiltTests : IClassFixture<BriefingTiltRun>
     {
         foreach (string name in new[] { "A", "B" })
         {
-            Assert.Contains("turned (340.00, 0.00, 0.00)", seen["tilt" + name]);
-            Assert.Contains("at (-0.08, 1.74, -0.78) turned (297.50, 180.00, 0.00)", seen["map" + name]);
+            Assert.Contains("rotation (340.00, 0.00, 0.00)", seen["tilt" + name]);
+            Assert.Contains("position (-0.08, 1.74, -0.78) rotation (297.50, 180.00, 0.00)", seen["map" + name]);
             Assert.DoesNotContain("Header", seen["screen" + name]);
         }
-        Assert.Contains("turned (340.00, 0.00, 0.00)", seen["lockedTilt"]);
-        Assert.Contains("at (-0.08, 1.74, -0.78)", seen["lockedMap"]);
+        Assert.Contains("rotation (340.00, 0.00, 0.00)", seen["lockedTilt"]);
+        Assert.Contains("position (-0.08, 1.74, -0.78)", seen["lockedMap"]);
         Assert.DoesNotContain("Header", seen["lockedScreen"]);
-        Assert.Contains("turned (0.00, 0.00, 56.50)", seen["lockedArrow"]);
+        Assert.Contains("rotation (0.00, 0.00, 56.50)", seen["lockedArrow"]);
     }
 }
 
@@ -309,7 +309,7 @@ public class TourMapTests : IClassFixture<TourMapRun>
         foreach (string name in new[] { "A", "B" })
         {
             Assert.Matches("Number \"4\"\\s+Header \"Old Bridge\"\\s+Description \"A stone bridge over the river\"", seen["detail" + name]);
-            Assert.Contains("texture 1x1", seen["image" + name]);
+            Assert.Contains("image 1x1", seen["image" + name]);
             Assert.Matches("sprite _buttonSelected .*\\n.*sprite place ", seen["selected" + name]);
             Assert.Contains("not found", seen["closed" + name]);
         }
