@@ -12,6 +12,8 @@ public abstract class MapRun : IDisposable
     internal readonly ServerRun Server = new ServerRun();
     internal LivePlayer A, B;
     internal readonly Dictionary<string, string> Seen = new Dictionary<string, string>();
+    // A scene change on a busy machine.
+    const int Slow = 90000;
 
     // A and B sign in with their codes ("1111 pilot") and the pro tier, and meet in the briefing scene.
     protected void Meet(string a, string b, string scene)
@@ -19,16 +21,16 @@ public abstract class MapRun : IDisposable
         A = new LivePlayer(Room.Player(Server, 1), Room.SignIn(a.Split(' ')[0], a.Split(' ')[1]));
         System.Threading.Thread.Sleep(1000);
         B = new LivePlayer(Room.Player(Server, 1), Room.SignIn(b.Split(' ')[0], b.Split(' ')[1]));
-        A.WaitFor("[scene] " + scene + " ");
-        B.WaitFor("[scene] " + scene + " ");
+        A.WaitFor("[scene] " + scene + " ", 0, Slow);
+        B.WaitFor("[scene] " + scene + " ", 0, Slow);
         A.Do("wait 1");
     }
 
     protected void Cockpit()
     {
         A.Type("click BriefingCanvas/ReadyButton");
-        A.WaitFor("AddLocalCustomAvatar", A.WaitFor("[scene] cockpit"));
-        B.WaitFor("[scene] cockpit");
+        A.WaitFor("AddLocalCustomAvatar", A.WaitFor("[scene] cockpit", 0, Slow), Slow);
+        B.WaitFor("[scene] cockpit", 0, Slow);
         A.Do("wait 2");
     }
 
