@@ -77,14 +77,9 @@ static class HudScene
         wifi.AddComponent<WifiDisplay>().wifiSprites = Sprites("wifi", 3);
     }
 
-    // The cockpit scene: the drone ranking with its labels, and the flying drone on its curve.
+    // The cockpit scene: the flying drone on its curve (the drone ranking is the persistent GameStateManager.droneManager).
     public static void Cockpit()
     {
-        var drones = Root("DroneManager").AddComponent<DroneManager>();
-        drones.dronePrefab = Prefab("DroneLabel");
-        drones.dronePrefab.AddComponent<VirtualDroneControl>();
-        drones.droneLocalPrefab = Prefab("LocalDroneLabel");
-        drones.droneLocalPrefab.AddComponent<VirtualDroneControl>();
         var curve = Root("FlyingDroneCurve").AddComponent<BansheeGz.BGSpline.Components.BGCcMath>();
         curve.Math.Points.AddRange(new[] { new Vector3(0, 1, 10), new Vector3(0, 11, 30), new Vector3(1, 11, 31) });
         Add<FlyingDrone>(Root("FlyingDrone"), ("math", curve));

@@ -112,10 +112,12 @@ static class RoomScenes
             HudScene.Model(cockpit);
             Resources.Register("Cockpits/" + model, cockpit);
             XrScene.Cockpit3D(cockpit);
+            MapScene.CockpitModel(cockpit);
         }
         XrScene.Managers(root);
         VideoScene.Managers(root, loader);
         VoiceScene.Managers(root);
+        MapScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -135,6 +137,7 @@ static class RoomScenes
         HudScene.Screen(loader, name == "CrewScreen");
         VideoScene.PilotScreen(screen, loader);
         FlightScene.PilotScreen(panels);
+        MapScene.PilotScreen(screen);
 
         return loader;
     }
@@ -159,6 +162,7 @@ static class RoomScenes
         }
         menu.readyButton = Button(canvas, "ReadyButton", "Ready", menu.OnReadyClick).gameObject;
         Button(canvas, "ExitButton", "Exit", menu.OnExitClicked);
+        MapScene.Briefing(canvas);
     }
 
     static void Cockpit()
@@ -174,6 +178,7 @@ static class RoomScenes
         VideoScene.Cockpit(canvas);
         FlightScene.Cockpit(canvas);
         VoiceScene.Cockpit(canvas);
+        MapScene.Cockpit();
     }
 
     static void ControlRoom()

@@ -26,18 +26,4 @@ static partial class Program
         SFB.StandaloneFileBrowser.chosen = path;
         return "ok";
     }
-
-    // look PATH: the object's local position, rotation and scale, and the size of the image it shows.
-    [Command("look")]
-    static string Look(string path)
-    {
-        GameObject go = GameObject.Find(path);
-        if (!go)
-        {
-            return "not found";
-        }
-        Transform t = go.transform;
-        Texture image = go.GetComponent<RawImage>()?.texture;
-        return $"position {t.localPosition} rotation {t.localEulerAngles} scale {t.localScale}" + (image != null ? $" image {image.width}x{image.height}" : "");
-    }
 }
