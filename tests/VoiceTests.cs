@@ -306,12 +306,12 @@ public class VoiceAudienceTests : IClassFixture<CrewRoom>
     [Fact]
     public void CrewSeatSwitchTakesTheSeatAndReturns()
     {
-        Assert.Matches("CrewScreen\\(Clone\\)\\s+PilotCockpit\\s+LeftPanel\\s+compassPrefab", room.Seen["seated"]);
+        Assert.Matches("\\n  PilotCockpit\\s+LeftPanel\\s+compassPrefab", room.Seen["seated"]);
         Assert.DoesNotMatch("\\n  Panels", room.Seen["seated"]);
         Assert.Contains("micOnSprite", room.Seen["seated"]);
         Assert.DoesNotContain(room.Seen["camera"].Split("ok ")[1].Split('\n')[0], room.Seen["seated"]);
         Assert.Contains($"<< {Id(3)} PublicMessage {{\"m\":\"crewseatupdate\",\"p\":{{\"seat\":\"LEFT\",\"sId\":{Id(3)},\"name\":\"Observer\"}}", room.Server.Output);
-        Assert.Matches("CrewScreen\\(Clone\\)\\s+Panels\\s+LeftPanel", room.Seen["back"]);
+        Assert.Matches("\\n  Panels\\s+LeftPanel", room.Seen["back"]);
         Assert.Contains("micOffSprite", room.Seen["back"]);
         Assert.Contains($"<< {Id(2)} PublicMessage {{\"m\":\"crewseatupdate\",\"p\":{{\"seat\":\"RIGHT\",\"sId\":{Id(2)},", room.Server.Output);
         Assert.Contains($"<< {Id(2)} PublicMessage {{\"m\":\"crewseatupdate\",\"p\":{{\"seat\":\"0\",\"sId\":{Id(2)},", room.Server.Output);
