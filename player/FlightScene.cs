@@ -224,6 +224,7 @@ static class FlightScene
         ImageButton(Child(firstPerson, "ScreenModeButton"), "Fixed screen").gameObject.AddComponent<ScreenModeChange>();
         Add<DualCockpitController>(root, ("cockpit3D", cockpit3D), ("cockpitFirstPerson", firstPerson));
         ImageButton(Child(root, "CockpitChangeButton"), "3D / first person").gameObject.AddComponent<CockpitChangeButton>();
+        SettingsScene.VR(root);
     }
 }
 

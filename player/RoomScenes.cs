@@ -135,6 +135,7 @@ static class RoomScenes
         HudScene.Screen(loader, name == "CrewScreen");
         VideoScene.PilotScreen(screen, loader);
         FlightScene.PilotScreen(panels);
+        SettingsScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -159,6 +160,7 @@ static class RoomScenes
         }
         menu.readyButton = Button(canvas, "ReadyButton", "Ready", menu.OnReadyClick).gameObject;
         Button(canvas, "ExitButton", "Exit", menu.OnExitClicked);
+        SettingsScene.Briefing(canvas);
     }
 
     static void Cockpit()
@@ -174,6 +176,7 @@ static class RoomScenes
         VideoScene.Cockpit(canvas);
         FlightScene.Cockpit(canvas);
         VoiceScene.Cockpit(canvas);
+        SettingsScene.Cockpit();
     }
 
     static void ControlRoom()

@@ -15,6 +15,7 @@ static class StartScenes
         WaitingScene.Register();
         XrScene.Register();
         VideoScene.Register();
+        SettingsScene.Register();
     }
 
     // Kept for the whole run; GameStateManager.Awake reads LoadingFade.Instance, so LoadingFade comes first.
@@ -33,6 +34,7 @@ static class StartScenes
         Child(rig, "MainCamera").AddComponent<Camera>().tag = "MainCamera";
         RoomScenes.Managers(root);
         FlightScene.Managers(root);
+        SettingsScene.Managers(root);
     }
 
     static void Loading()
@@ -141,5 +143,6 @@ static class StartScenes
         Button(menu.crewWelocme2D, "JoinButton", "Join", menu.JoinCrewClicked);
         menu.basicWelocme = Child(main, "BasicWelcome", false);
         Button(menu.basicWelocme, "NextButton", "Next", menu.OnBasicNextClicked);
+        SettingsScene.Menu(menu);
     }
 }

@@ -28,20 +28,25 @@ public class ConfigChange : MonoBehaviour
     {
         isBasic = !isBasic;
         toggleButton.GetComponent<Image>().sprite = isBasic ? basicOn : basicOff;
+        BasicToggleChanged(isBasic);
+        ProToggleChanged(!isBasic);
     }
 
     void BasicToggleChanged(bool value)
     {
-
+        if (value)
+            ConfigLoader.ChangeConfig(ConfigLoader.CONFIG_BASIC);
     }
 
     void ProToggleChanged(bool value)
     {
-
+        if (value)
+            ConfigLoader.ChangeConfig(ConfigLoader.CONFIG_PRO);
     }
 
     void EnterpriseToggleChanged(bool value)
     {
-
+        if (value)
+            ConfigLoader.ChangeConfig(ConfigLoader.CONFIG_ENTERPRISE);
     }
 }

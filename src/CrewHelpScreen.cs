@@ -17,7 +17,7 @@ public class CrewHelpScreen : MonoBehaviour
         // The stored value is the lowest help id still to show, default 1. Closing stores helpId +
         // 1, e.g. closing id 1 saves 2 and hides id 1 from then on.
         int helpViewCount = PlayerPrefs.GetInt("crewhelp", 1);
-        if (helpId <= (helpViewCount))
+        if (helpId >= (helpViewCount))
         {
             helpScreen.SetActive(true);
         }

@@ -423,11 +423,11 @@ public class MainMenu : MonoBehaviour
     }
     public void ResourceTestClicked()
     {
-
+        FindObjectOfType<ResourceCheck>().OpenResoureCheck();
     }
     public void ResourceTestDoneClicked()
     { 
-        
+        FindObjectOfType<ResourceCheck>().CloseResourceCheck();
     }
 
     public void OnExitClicked()

@@ -148,6 +148,7 @@ public class MissionMenu : MonoBehaviour
         SmartfoxManager.onLeftUserUpdate -= LeftUserUpdate;
         SmartfoxManager.onRightUserUpdate -= RightUserUpdate;
         SmartfoxManager.OnReactivateMset -= ReactivateMset;
+        SmartfoxPublicMessages.OnCrewReady -= OnReadyClickRemote;
         RalveLixInputManager.WestButton -= OnReadyClick;
     }
 
@@ -173,7 +174,7 @@ public class MissionMenu : MonoBehaviour
 
     public void RightUserUpdate(int userID, string name, int avatarId, int platformType)
     {
-        if (leftPilotName != null)
+        if (rightPilotName != null)
         {
             rightPilotName.text = DroneSettings.rightpilotName;
         }

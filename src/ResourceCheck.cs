@@ -145,7 +145,11 @@ public class ResourceCheck : MonoBehaviour
         {
             memoryCheckImage.color = red;
         }
-        
+
+        // The bandwidth part runs after these, with Cancel shown until it ends.
+        DisableStart();
+        bandwidthLoading.SetActive(true);
+        StartCoroutine(LoadImage());
     }
     IEnumerator LoadImage()
     {
@@ -169,6 +173,10 @@ public class ResourceCheck : MonoBehaviour
         if (!urlLoaded)
         {
             string ur = "https://admin.dronerace.example/admin/apisessions.php?action=download_assets";
+            if (ServerSettingsPopup.privateServerSelected == 1)
+            {
+                ur = DroneSettings.baseUrl + "admin/apisessions.php?action=download_assets";
+            }
             using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(ur))
             {
                 yield return uwr.SendWebRequest();

@@ -177,7 +177,7 @@ public class WaitingScreenControl : MonoBehaviour
 
         // The pwd parameter is appended to the passcode argument, so GetUrl receives both as one
         // string.
-        url = DroneSettings.GetUrl("Passcode", DroneSettings.passcodeStr + "&pwd=" + DroneSettings.passwordStr);
+        url = DroneSettings.GetUrl("Passcode", Uri.EscapeDataString(DroneSettings.passcodeStr) + "&pwd=" + Uri.EscapeDataString(DroneSettings.passwordStr));
         
         Debug.Log("passcodeapi request sent");
         WWW myWWW = new WWW(url);
@@ -403,6 +403,7 @@ public class WaitingScreenControl : MonoBehaviour
             case "camera":
                 DroneSettings.userType = UserType.CAMERA_OBSERVER;
                 DroneSettings.micEnabled = false;
+                DroneSettings.isObserver = false;
                 // A camera user gets a left or right seat with the mic on only in basic mode with
                 // a matching seat_role; otherwise the seat stays BACK and the mic stays off.
                 if (DroneSettings.basicMode)

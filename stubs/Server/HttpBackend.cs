@@ -41,9 +41,15 @@ internal static class HttpBackend
         try
         {
             string file = Program.DataPath(path);
+            JToken asset = Program.Load("http.json")["download_assets"];
             if (path.StartsWith("files/") && File.Exists(file))
             {
                 body = path.EndsWith(".json") ? Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("{base}", baseUrl)) : File.ReadAllBytes(file);
+            }
+            else if (asset != null && path == "data/" + (string)asset["asset_filename"])
+            {
+                // The bandwidth test file: as many kilobytes as the asset descriptor says.
+                body = new byte[1000 * int.Parse((string)asset["asset_size"])];
             }
             else
             {

@@ -55,8 +55,10 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => Down.Contains("mouse " + button);
         public static bool GetMouseButtonUp(int button) => Up.Contains("mouse " + button);
 
-        public static bool GetButton(string name) => Held.Contains("button " + name);
-        public static bool GetButtonDown(string name) => Down.Contains("button " + name);
+        // As Unity's default input manager: Fire1 is also the left Ctrl key and mouse button 0.
+        public static bool GetButton(string name) => Held.Contains("button " + name) || name == "Fire1" && (GetKey(KeyCode.LeftControl) || GetMouseButton(0));
+        public static bool GetButtonDown(string name) =>
+            Down.Contains("button " + name) || name == "Fire1" && (GetKeyDown(KeyCode.LeftControl) || GetMouseButtonDown(0));
 
         // The mouse axes follow the pointer's movement in this frame and the wheel, scaled as Unity's default input axes (0.1).
         public static float GetAxis(string name) => name switch

@@ -115,13 +115,10 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
-        public Texture2D texture { get; private set; }
+        private Texture2D image;
 
-        internal override void Receive(byte[] body)
-        {
-            base.Receive(body);
-            texture = Texture2D.FromImage(body);
-        }
+        // Made on first use, on the frame loop's thread, where objects are registered (the body arrives on a worker thread).
+        public Texture2D texture => data == null ? null : image ??= Texture2D.FromImage(data);
 
         public static Texture2D GetContent(UnityWebRequest www) => ((DownloadHandlerTexture)www.downloadHandler).texture;
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Addressables resource manager (UnityEngine.ResourceManagement): operation handles, which finish at once.
+// Stand-in for the Addressables resource manager (UnityEngine.ResourceManagement): operation handles, finished at once or when their download ends.
 using System;
 using System.Collections;
 
@@ -13,21 +13,41 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
     public sealed class AsyncOperationHandle<T> : IEnumerator
     {
-        public AsyncOperationHandle(AsyncOperationStatus status, T result)
-        {
-            Status = status;
-            Result = result;
-        }
+        readonly System.Threading.Tasks.TaskCompletionSource<T> done = new System.Threading.Tasks.TaskCompletionSource<T>();
+        Action<AsyncOperationHandle<T>> completed;
 
-        public AsyncOperationStatus Status { get; }
-        public T Result { get; }
+        public AsyncOperationHandle(AsyncOperationStatus status, T result) => Complete(status, result);
+
+        // Pending until Complete.
+        internal AsyncOperationHandle() { }
+
+        public AsyncOperationStatus Status { get; private set; }
+        public T Result { get; private set; }
         public bool IsDone => Status != AsyncOperationStatus.None;
-        public System.Threading.Tasks.Task<T> Task => System.Threading.Tasks.Task.FromResult(Result);
+        public System.Threading.Tasks.Task<T> Task => done.Task;
 
         public event Action<AsyncOperationHandle<T>> Completed
         {
-            add { value(this); }
-            remove { }
+            add
+            {
+                if (IsDone)
+                {
+                    value(this);
+                }
+                else
+                {
+                    completed += value;
+                }
+            }
+            remove => completed -= value;
+        }
+
+        internal void Complete(AsyncOperationStatus status, T result)
+        {
+            Status = status;
+            Result = result;
+            done.TrySetResult(result);
+            completed?.Invoke(this);
         }
 
         object IEnumerator.Current => null;
