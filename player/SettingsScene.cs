@@ -117,10 +117,10 @@ static class SettingsScene
         Shows(settings, panel, true);
         Shows(Button(panel, "CloseButton"), panel, false);
         var calibration = panel.AddComponent<CompassVideoCalibration>();
-        Text Row(string name, string label, params (string button, string click, string pressed, string released)[] buttons)
+        Text Row(string name, params (string button, string click, string pressed, string released)[] buttons)
         {
             GameObject row = Child(panel, name);
-            Text text = Text(row, "Value", label);
+            Text text = Text(row, "Value", "");
             foreach (var (button, click, pressed, released) in buttons)
             {
                 GameObject b = Button(row, button, calibration, click);
@@ -132,14 +132,14 @@ static class SettingsScene
             }
             return text;
         }
-        Set(calibration, "altitudeText", Row("Altitude", "", ("Up", "AltitudeIncrease", "AltitudeIncresePressed", "AltitudeIncreseRelease"),
+        Set(calibration, "altitudeText", Row("Altitude", ("Up", "AltitudeIncrease", "AltitudeIncresePressed", "AltitudeIncreseRelease"),
             ("Down", "AltitudeDecrease", "AltitudeDecreasePressed", "AltitudeDecreaseRelease")));
-        Set(calibration, "videoLagText", Row("VideoLag", "", ("Up", "VideoLagIncrease", "VideoLagIncresePressed", "VideoLagIncreseRelease"),
+        Set(calibration, "videoLagText", Row("VideoLag", ("Up", "VideoLagIncrease", "VideoLagIncresePressed", "VideoLagIncreseRelease"),
             ("Down", "VideoLagDecrease", "VideoLagnDecreasePressed", "VideoLagnDecreaseRelease")));
-        Set(calibration, "unitsText", Row("Units", "", ("Change", "OnUnitsChange", null, null)));
-        Set(calibration, "pushToTalkText", Row("PushToTalk", "", ("Toggle", "OnPushToTalk", null, null)));
+        Set(calibration, "unitsText", Row("Units", ("Change", "OnUnitsChange", null, null)));
+        Set(calibration, "pushToTalkText", Row("PushToTalk", ("Toggle", "OnPushToTalk", null, null)));
         Set(calibration, "pushToTalkObject", panel.transform.Find("PushToTalk").gameObject);
-        Set(calibration, "shareLocationText", Row("ShareLocation", "", ("Toggle", "OnShareLocation", null, null)));
+        Set(calibration, "shareLocationText", Row("ShareLocation", ("Toggle", "OnShareLocation", null, null)));
         Set(calibration, "shareLocationObject", panel.transform.Find("ShareLocation").gameObject);
         GameObject gps = Button(panel, "ShareGPSButton");
         var share = Add<ShareGPSButton>(gps, ("iconImage", Child(gps, "Icon").AddComponent<Image>()), ("normalColor", Color.white), ("selectedColor", Color.green),

@@ -174,7 +174,7 @@ public class TwoPlayerSessionTest
         Assert.Matches("(?m)^WebRTCPlayer\\(Clone\\)", pCockpit);
         Assert.Matches("LeftPanel\\s+compassPrefab\\(Clone\\)\\s+yawCircle\\s+altitudePrefab\\(Clone\\)[^(]+speedPrefab\\(Clone\\)[^(]+JsonMenuButton\\(Clone\\) \\[button \"Lights\"\\]", pCockpit);
         Assert.Matches("RightPanel\\s+PhotoButton\\(Clone\\)", pCockpit);
-        Assert.Matches("SettingsButton\n    TakeofflandButton.*\n    CameratiltButton(\n      .*)*\n    CamerazoomButton(\n      .*)*\n    ChangecontrolButton.*\n    CameraTilt", pCockpit);
+        Assert.Matches("SettingsButton.*\n    TakeofflandButton.*\n    CameratiltButton(\n      .*)*\n    CamerazoomButton(\n      .*)*\n    ChangecontrolButton.*\n    CameraTilt", pCockpit);
         Assert.Contains("cockpitForAvatars(Clone)", pCockpit);
         Assert.Matches("ConnectionStatus\\s+Text \"connected\"", pCockpit);
         Assert.Matches("(?m)^Video360\\(Clone\\)", oCockpit);

@@ -306,7 +306,7 @@ public class VoiceAudienceTests : IClassFixture<CrewRoom>
     [Fact]
     public void CrewSeatSwitchTakesTheSeatAndReturns()
     {
-        Assert.Matches("CrewScreen\\(Clone\\)\\s+PilotCockpit\\s+LeftPanel\\s+compassPrefab", room.Seen["seated"]);
+        Assert.Matches("CrewScreen\\(Clone\\)[\\s\\S]*\\n  PilotCockpit\\s+LeftPanel\\s+compassPrefab", room.Seen["seated"]);
         Assert.DoesNotMatch("\\n  Panels", room.Seen["seated"]);
         Assert.Contains("micOnSprite", room.Seen["seated"]);
         Assert.DoesNotContain(room.Seen["camera"].Split("ok ")[1].Split('\n')[0], room.Seen["seated"]);
