@@ -55,8 +55,9 @@ static class SettingsScene
         var resource = Add<ResourceCheck>(check, ("cpuCheckImage", Rating("CPU")), ("gpuCheckImage", Rating("GPU")), ("memoryCheckImage", Rating("Memory")),
             ("bandwidthCheckImage", Rating("Bandwidth")), ("bandwidthText", Child(window, "BandwidthText").AddComponent<TextMeshProUGUI>()),
             ("bandwidthLoading", Child(window, "Loading", false)));
-        resource.startButton = Build.Button(window, "StartButton", "Start", resource.StartTest).gameObject;
+        resource.startButton = Build.Button(window, "StartButton", "Start", resource.StartBandwidthTest).gameObject;
         resource.cancelButton = Build.Button(window, "CancelButton", "Cancel", resource.CancelTest).gameObject;
+        resource.cancelButton.SetActive(false);
         resource.DoneButton = Build.Button(window, "DoneButton", "Done", menu.ResourceTestDoneClicked).gameObject;
         Build.Button(menu.mainmenuObject, "DeviceCheckButton", "Device check", menu.ResourceTestClicked);
     }

@@ -145,8 +145,14 @@ public class ResourceCheck : MonoBehaviour
         {
             memoryCheckImage.color = red;
         }
+        
+    }
 
-        // The bandwidth part runs after these, with Cancel shown until it ends.
+    /// <summary>
+    /// The Start button: the bandwidth part, with Cancel shown until it ends.
+    /// </summary>
+    public void StartBandwidthTest()
+    {
         DisableStart();
         bandwidthLoading.SetActive(true);
         StartCoroutine(LoadImage());

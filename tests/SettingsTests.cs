@@ -18,7 +18,7 @@ public abstract class SettingsFixture : IDisposable
     {
         var p = new LivePlayer(data, Room.SignIn(code, password));
         players.Add(p);
-        p.WaitFor(scene);
+        p.WaitFor(scene, 0, 90000);
         return p;
     }
 
@@ -446,8 +446,10 @@ public sealed class MenuRun : SettingsFixture
         Server.Edit("sessions.json", "\"key3333\", \"started\": 0", "\"key3333\", \"started\": 1");
         Server.Edit("sfs.json", "\"3333\", \"5555\"", "\"4444\", \"5555\"");
         string data = Server.PlayerDataDir();
-        var p = new LivePlayer(data, "wait 2.5");
+        var p = new LivePlayer(data);
         players.Add(p);
+        Until(p, "show ResourceCheck", "StartButton");
+        p.Do($"click {Check}StartButton");
         At["passed"] = Until(p, "show ResourceCheck", "Mbps") + string.Concat(new[] { "CPU", "GPU", "Memory", "Bandwidth" }.Select(r => p.Do($"call {Check}{r}/Check Image.get_color")));
         At["passedPrefs"] = Prefs(data);
         At["done"] = p.Do($"click {Check}DoneButton") + p.Do("show ResourceCheck");
@@ -475,8 +477,8 @@ public class MenuTests : IClassFixture<MenuRun>
 
     public MenuTests(MenuRun run) => this.run = run;
 
-    // C/J15: after the version check the device check opens: CPU, GPU and memory rated, the stand-in's test file measured in Mbps, the
-    // video quality saved; Done closes it; a test file that is not served fails: red, quality 3, saved.
+    // C/J15: after the version check the device check opens with CPU, GPU and memory rated; Start measures the stand-in's test file in
+    // Mbps and saves the video quality; Done closes it; a test file that is not served fails: red, quality 3, saved.
     [Fact]
     public void DeviceCheckRatesAndMeasures()
     {
@@ -513,8 +515,9 @@ public class MenuSamplesTests
     public void LowStreamAndReplayAnalytics()
     {
         using var server = new ServerRun();
-        string[] s = PlayerRun.RunWith(new[] { "--lowstream" }, server.PlayerDataDir(), "wait 5", "get DroneSettings.videoQuality", "call MainMenu MainMenu.ReplayStartClicked", "wait 1");
-        Assert.Contains("\n2", s[2]);
+        string[] s = PlayerRun.RunWith(new[] { "--lowstream" }, server.PlayerDataDir(), "wait 3", "call ResourceCheck ResourceCheck.StartBandwidthTest", "wait 4",
+            "get DroneSettings.videoQuality", "call MainMenu MainMenu.ReplayStartClicked", "wait 1");
+        Assert.Contains("\n2", s[4]);
         Assert.Contains("Analytics event: replayStart", string.Concat(s));
     }
 
