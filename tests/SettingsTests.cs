@@ -46,7 +46,7 @@ public abstract class SettingsFixture : IDisposable
 }
 
 // The pilot and the copilot (pro tier) meet in a branded briefing, go to the cockpit, open their settings, calibrate, share help, get
-// cockpit objects, take a photo; the pilot leaves for the briefing.
+// cockpit objects, take a photo; the pilot goes on to the cockpitVR test scene's views and leaves for the briefing.
 public sealed class SettingsRun : SettingsFixture
 {
     const string Panel = "PilotScreen(Clone)/Panels/SettingsPanel/";
@@ -106,7 +106,20 @@ public sealed class SettingsRun : SettingsFixture
         At["hidden"] = Until(pilot, "show CockpitObjects", "(?s)^(?!.*  cholera)");
 
         pilot.Do("click PilotScreen(Clone)/Panels/RightPanel/PhotoButton(Clone)/TakePhoto");
-        pilot.Do("click PilotScreen(Clone)/CockpitButtons/ExitButton");
+
+        const string Fp = "VRCockpit/FirstPerson/", Group = Fp + "ScreenHoming/ScreenRotation/ScreenGroup";
+        At["3d"] = pilot.Do("scene cockpitVR") + pilot.Do("wait 0.3") + pilot.Do("show VRCockpit");
+        mark = Server.Output.Length;
+        At["fpv"] = pilot.Do("click VRCockpit/CockpitChangeButton") + pilot.Do("show VRCockpit") + pilot.Do("show cockpitForAvatars(Clone)") + pilot.Do("look VRCockpit/FirstPerson");
+        string Action(string field, string value) => pilot.Do($"action {Fp.TrimEnd('/')} FirstPersonCockpitController.{field}ActionReference {value}");
+        At["depth"] = Action("trackpad", "0 0.1") + Action("pressTrackpad", "1") + pilot.Do("wait 0.3") + Action("trackpad", "0 0.4") + pilot.Do("look " + Group);
+        At["home"] = pilot.Do("wait 5") + pilot.Do("look " + Group) + Action("pressTrackpad", "0");
+        Server.Type("pub 1 pt_cur {\"p\":0.0,\"t\":-10.0,\"r\":0.0,\"y\":20.0}");
+        At["tiltPan"] = Until(pilot, $"look {Fp}ScreenHoming/ScreenRotation", "rotation \\(350.00, 20.00");
+        At["zoom"] = pilot.Do("call VRCockpit/SizeSlider Slider.set_value 0.5") + pilot.Do($"look {Group}/Screen");
+        At["back"] = pilot.Do("click VRCockpit/CockpitChangeButton") + pilot.Do("wait 0.3") + pilot.Do("show VRCockpit") + pilot.Do("show cockpitForAvatars(Clone)") +
+            Server.Output.Substring(mark);
+        pilot.Do("click VRCockpit/CockpitButtons/ExitButton");
         pilot.WaitFor("[scene] mission2d", pilot.Output.LastIndexOf("[scene] cockpit", StringComparison.Ordinal));
         At["pilot"] = pilot.Output;
     }
@@ -209,6 +222,33 @@ public class SettingsTests : IClassFixture<SettingsRun>
         Assert.DoesNotContain("OnReadyClickRemote", at["crewReady"]);
     }
 
+    // E1/J18: the button swaps the 3D cockpit (the model too) for the first-person screen with its mode button and size slider, and back,
+    // which sends pt_reset.
+    [Fact]
+    public void CockpitSwitchesBetween3DAndFirstPerson()
+    {
+        Assert.Matches("Cockpit3D[\\s\\S]*CockpitChangeButton", at["3d"]);
+        Assert.DoesNotContain("FirstPerson", at["3d"]);
+        Assert.DoesNotContain("SizeSlider", at["3d"]);
+        Assert.Matches("FirstPerson\\s+ScreenModeButton[\\s\\S]*SizeSlider", at["fpv"]);
+        Assert.DoesNotContain("Cockpit3D", at["fpv"]);
+        Assert.Contains("not found", at["fpv"]);
+        Assert.Contains("Cockpit3D", at["back"]);
+        Assert.Contains("\ncockpitForAvatars(Clone)\n", at["back"]);
+        Assert.Contains("{\"m\":\"pt_reset\",\"p\":null}", at["back"]);
+    }
+
+    // E1/J19: the pilot's seat, the trackpad moves the screen back 3 and homes it after 5 s; pt_cur with y turns it; the zoom scales it.
+    [Fact]
+    public void FirstPersonScreenIsPlaced()
+    {
+        Assert.Contains("position (0.00, 0.17, -0.20)", at["fpv"]);
+        Assert.Contains("position (0.00, 0.00, -10.80)", at["depth"]);
+        Assert.Contains("position (0.00, 0.00, -7.80)", at["home"]);
+        Assert.Contains("rotation (350.00, 20.00, 0.00)", at["tiltPan"]);
+        Assert.Contains("scale (4.50, 4.50, 4.50)", at["zoom"]);
+    }
+
     // E1/J23: a pilot's exit goes back to the briefing.
     [Fact]
     public void PilotLeavesForTheBriefing()
@@ -217,8 +257,8 @@ public class SettingsTests : IClassFixture<SettingsRun>
     }
 }
 
-// A public observer (3D, crew help 1 closed before) and the pilot: the 3D briefing's extras, the observer's seat changes, the role and
-// mode visibility, crew help; the pilot's cockpitVR views; both leave.
+// A public observer (3D, crew help 1 closed before) in the 3D briefing, then in the cockpit that the server starts: the briefing's
+// extras, seat changes, the role and mode visibility, crew help; the observer leaves.
 public sealed class ViewsRun : SettingsFixture
 {
     const string Crew = "CrewScreen(Clone)/Panels/";
@@ -230,35 +270,15 @@ public sealed class ViewsRun : SettingsFixture
         string data = Room.Player(Server, 1);
         File.WriteAllText(Path.Combine(data, "playerprefs.json"), Prefs(data).Replace("}", ", \"crewhelp\": 2}"));
         LivePlayer observer = Start(data, "3333", "observer", "[scene] mission at");
-        LivePlayer pilot = Start(Room.Player(Server, 1), "1111", "pilot", "[scene] mission2d");
         At["mission3d"] = observer.Do("show");
-        pilot.Type("click BriefingCanvas/ReadyButton");
-        foreach (LivePlayer p in players)
-        {
-            p.WaitFor("enable avatars", p.WaitFor("[scene] cockpit"));
-        }
+        Server.Type("rv 1 isCockpit true");
+        observer.WaitFor("enable avatars", observer.WaitFor("[scene] cockpit"));
         At["observer"] = observer.Do("show CrewScreen(Clone)");
-        At["pilot"] = pilot.Do("show PilotScreen(Clone)");
         At["crewHelp"] = observer.Do($"click {Crew}ObserverCrew(Clone)/CrewHelp2/Screen/CloseButton") + observer.Do($"show {Crew}ObserverCrew(Clone)") + Prefs(data);
         At["moved"] = observer.Do("look Managers/CameraController") + observer.Do("hold mouse0") + observer.Do("release mouse0") +
             Until(observer, "look Managers/CameraController", "-0.50, 0.90, -1.60");
         observer.Type("click CrewScreen(Clone)/CockpitButtons/ExitButton");
         At["quit"] = observer.Exited(20000).ToString();
-
-        const string Fp = "VRCockpit/FirstPerson/", Group = Fp + "ScreenHoming/ScreenRotation/ScreenGroup";
-        At["3d"] = pilot.Do("scene cockpitVR") + pilot.Do("wait 0.3") + pilot.Do("show VRCockpit");
-        int mark = Server.Output.Length;
-        At["fpv"] = pilot.Do("click VRCockpit/CockpitChangeButton") + pilot.Do("show VRCockpit") + pilot.Do("show cockpitForAvatars(Clone)") + pilot.Do("look VRCockpit/FirstPerson");
-        string Action(string field, string value) => pilot.Do($"action {Fp.TrimEnd('/')} FirstPersonCockpitController.{field}ActionReference {value}");
-        At["depth"] = Action("trackpad", "0 0.1") + Action("pressTrackpad", "1") + pilot.Do("wait 0.3") + Action("trackpad", "0 0.4") + pilot.Do("look " + Group);
-        At["home"] = pilot.Do("wait 5") + pilot.Do("look " + Group) + Action("pressTrackpad", "0");
-        Server.Type("pub 1 pt_cur {\"p\":0.0,\"t\":-10.0,\"r\":0.0,\"y\":20.0}");
-        At["tiltPan"] = Until(pilot, $"look {Fp}ScreenHoming/ScreenRotation", "rotation \\(350.00, 20.00");
-        At["zoom"] = pilot.Do("call VRCockpit/SizeSlider Slider.set_value 0.5") + pilot.Do($"look {Group}/Screen");
-        At["back"] = pilot.Do("click VRCockpit/CockpitChangeButton") + pilot.Do("wait 0.3") + pilot.Do("show VRCockpit") + pilot.Do("show cockpitForAvatars(Clone)") +
-            Server.Output.Substring(mark);
-        pilot.Do("click VRCockpit/CockpitButtons/ExitButton");
-        pilot.WaitFor("[scene] mission2d", pilot.Output.LastIndexOf("[scene] cockpit", StringComparison.Ordinal));
     }
 }
 
@@ -277,15 +297,15 @@ public class ViewsTests : IClassFixture<ViewsRun>
         Assert.DoesNotContain("Welcome to the crew", at["mission3d"]);
     }
 
-    // C/J55: presets are hidden for the observer only; the second help button in free flight; the seat's label is loaded for a
-    // 3D observer, its markers stay off for a public one, and its controller hint is off on this platform (macos).
+    // C/J55: presets are hidden for the observer; the second help button in free flight; the seat's label is loaded for a 3D
+    // observer, its markers stay off for a public one, and its controller hint is off on this platform (macos).
     [Fact]
     public void VisibilityFollowsRoleModeAndPlatform()
     {
-        Assert.Contains("Presets", at["pilot"]);
+        Assert.Contains("LiveButton", at["observer"]);
         Assert.DoesNotContain("Presets", at["observer"]);
-        Assert.Contains("HelpButton [", at["pilot"]);
-        Assert.DoesNotContain("HelpButton2", at["pilot"]);
+        Assert.Contains("HelpButton [", at["observer"]);
+        Assert.DoesNotContain("HelpButton2", at["observer"]);
         Assert.Contains("SeatLabel(Clone)", at["observer"]);
         Assert.DoesNotContain("SeatMarkers", at["observer"]);
         Assert.DoesNotContain("ControllerHint", at["observer"]);
@@ -316,32 +336,6 @@ public class ViewsTests : IClassFixture<ViewsRun>
         Assert.Equal("True", at["quit"]);
     }
 
-    // E1/J18: the button swaps the 3D cockpit (the model too) for the first-person screen with its mode button and size slider, and back,
-    // which sends pt_reset.
-    [Fact]
-    public void CockpitSwitchesBetween3DAndFirstPerson()
-    {
-        Assert.Matches("Cockpit3D[\\s\\S]*CockpitChangeButton", at["3d"]);
-        Assert.DoesNotContain("FirstPerson", at["3d"]);
-        Assert.DoesNotContain("SizeSlider", at["3d"]);
-        Assert.Matches("FirstPerson\\s+ScreenModeButton[\\s\\S]*SizeSlider", at["fpv"]);
-        Assert.DoesNotContain("Cockpit3D", at["fpv"]);
-        Assert.Contains("not found", at["fpv"]);
-        Assert.Contains("Cockpit3D", at["back"]);
-        Assert.Contains("\ncockpitForAvatars(Clone)\n", at["back"]);
-        Assert.Contains("{\"m\":\"pt_reset\",\"p\":null}", at["back"]);
-    }
-
-    // E1/J19: the pilot's seat, the trackpad moves the screen back 3 and homes it after 5 s; pt_cur with y turns it; the zoom scales it.
-    [Fact]
-    public void FirstPersonScreenIsPlaced()
-    {
-        Assert.Contains("position (0.00, 0.17, -0.20)", at["fpv"]);
-        Assert.Contains("position (0.00, 0.00, -10.80)", at["depth"]);
-        Assert.Contains("position (0.00, 0.00, -7.80)", at["home"]);
-        Assert.Contains("rotation (350.00, 20.00, 0.00)", at["tiltPan"]);
-        Assert.Contains("scale (4.50, 4.50, 4.50)", at["zoom"]);
-    }
 }
 
 // The pilot in basic mode with the gimbal help, straight to the cockpit; then the developer tools and the telemetry replay.
