@@ -138,6 +138,7 @@ static class RoomScenes
         VideoScene.PilotScreen(screen, loader);
         FlightScene.PilotScreen(panels);
         MapScene.PilotScreen(screen);
+        SettingsScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -163,6 +164,7 @@ static class RoomScenes
         menu.readyButton = Button(canvas, "ReadyButton", "Ready", menu.OnReadyClick).gameObject;
         Button(canvas, "ExitButton", "Exit", menu.OnExitClicked);
         MapScene.Briefing(canvas);
+        SettingsScene.Briefing(canvas);
     }
 
     static void Cockpit()
@@ -179,6 +181,7 @@ static class RoomScenes
         FlightScene.Cockpit(canvas);
         VoiceScene.Cockpit(canvas);
         MapScene.Cockpit();
+        SettingsScene.Cockpit();
     }
 
     static void ControlRoom()

@@ -147,6 +147,16 @@ public class ResourceCheck : MonoBehaviour
         }
         
     }
+
+    /// <summary>
+    /// The Start button: the bandwidth part, with Cancel shown until it ends.
+    /// </summary>
+    public void StartBandwidthTest()
+    {
+        DisableStart();
+        bandwidthLoading.SetActive(true);
+        StartCoroutine(LoadImage());
+    }
     IEnumerator LoadImage()
     {
 
@@ -169,6 +179,10 @@ public class ResourceCheck : MonoBehaviour
         if (!urlLoaded)
         {
             string ur = "https://admin.dronerace.example/admin/apisessions.php?action=download_assets";
+            if (ServerSettingsPopup.privateServerSelected == 1)
+            {
+                ur = DroneSettings.baseUrl + "admin/apisessions.php?action=download_assets";
+            }
             using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(ur))
             {
                 yield return uwr.SendWebRequest();
