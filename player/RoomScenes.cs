@@ -113,11 +113,13 @@ static class RoomScenes
             Resources.Register("Cockpits/" + model, cockpit);
             XrScene.Cockpit3D(cockpit);
             MapScene.CockpitModel(cockpit);
+            MarkerScene.Map(cockpit);
         }
         XrScene.Managers(root);
         VideoScene.Managers(root, loader);
         VoiceScene.Managers(root);
         MapScene.Managers(root);
+        MarkerScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -138,6 +140,7 @@ static class RoomScenes
         VideoScene.PilotScreen(screen, loader);
         FlightScene.PilotScreen(panels);
         MapScene.PilotScreen(screen);
+        MarkerScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -179,6 +182,7 @@ static class RoomScenes
         FlightScene.Cockpit(canvas);
         VoiceScene.Cockpit(canvas);
         MapScene.Cockpit();
+        MarkerScene.Cockpit();
     }
 
     static void ControlRoom()

@@ -36,6 +36,7 @@ public class ARMakerListMenu : MonoBehaviour
     private GameObject autoflyObject;
     private Dictionary<int, ARMarkerMenuItem> list = new Dictionary<int, ARMarkerMenuItem>();
     int prevSelectedId = 1;
+    bool prevSelectedFixed;
     private ToggleButton flyButtonToggle;
     private bool autoFlightEnable;
     private bool flyStarted;
@@ -127,7 +128,7 @@ public class ARMakerListMenu : MonoBehaviour
         {
             // If the selection is fixed or is not in list, nothing is sent and the button stays
             // off.
-            if (list.ContainsKey(prevSelectedId))
+            if (!prevSelectedFixed && list.ContainsKey(prevSelectedId))
             {
                 flyStarted = true;
 
@@ -325,6 +326,7 @@ public class ARMakerListMenu : MonoBehaviour
         }
 
         prevSelectedId = id;
+        prevSelectedFixed = isFixed;
 
         flyButtonToggle.SetEnable(true);
         int index=0;

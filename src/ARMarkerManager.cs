@@ -301,7 +301,7 @@ public class ARMarkerManager : MonoBehaviour
     /// Each entry is re-added through AddMaker, so on the main pilot it gets a fresh local id and
     /// is broadcast again.
     /// </summary>
-    IEnumerator DownloadData()
+    public IEnumerator DownloadData()
     {
         string url = DroneSettings.GetUrl("MarkersLoad", DroneSettings.pilotId + "&sfsRoomId=" + DroneSettings.roomID);
         using (UnityWebRequest uwr = UnityWebRequest.Get(url))
@@ -680,7 +680,7 @@ public class ARMarkerManager : MonoBehaviour
         {
             // In remove mode only map-placed markers can be removed; ground units and fixed
             // markers are ignored.
-            if (makerDictionary.ContainsKey(id) && makerDictionary[id].type == TYPE_NORMAL)
+            if (!isFixed && makerDictionary.ContainsKey(id) && makerDictionary[id].type == TYPE_NORMAL)
                 RemoveMarker(id);
         }
         else

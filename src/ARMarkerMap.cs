@@ -222,7 +222,7 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
         }
         if (displayHeaderText != null)
         {
-            displayHeaderText.text = fixedList[id].placeName;
+            displayHeaderText.text = fixedList[id].marker.placeName;
         }
 
 

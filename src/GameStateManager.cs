@@ -660,6 +660,7 @@ public class GameStateManager : MonoBehaviour
                     {
                         virtualObject.SetActive(true);
                         arObjectManager.Load();
+                        ARMarkerManager.Instance.StartCoroutine(ARMarkerManager.Instance.DownloadData());
                         if (!DroneSettings.isReplayRoom)
                         {
                             cockpitLoader.Load();
