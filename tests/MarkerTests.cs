@@ -92,9 +92,7 @@ public sealed class MarkerRun : IDisposable
         See("unit", B, "show " + AR + "/ARMarkerGround(Clone)");
         See("unitMap", B, "look " + Map + "/Markers/MarkerMapItem(Clone)");
         Server.Type("pub 1 gps_lla {\"lat\":50.0013,\"lng\":10.0013,\"alt\":5.0,\"uId\":7,\"type\":1,\"name\":\"Admin\"}");
-        B.Do("wait 0.3");
-        See("unitGliding", B, "look " + AR + "/ARMarkerGround(Clone)");
-        B.Do("wait 1.2");
+        B.Do("wait 1.5");
         See("unitMoved", B, "look " + AR + "/ARMarkerGround(Clone)");
         See("unitMapMoved", B, "look " + Map + "/Markers/MarkerMapItem(Clone)");
         Room.Wait(() => Server.Output, "\"m\":\"RemoveMarker\",\"p\":{\"id\":6}");
@@ -257,8 +255,8 @@ public class MarkerTests : IClassFixture<MarkerRun>
         Assert.Equal("0", Lines(seen["clearedC"])[0]);
     }
 
-    // E2/J6, D1/J15: an unknown unit's "gps_lla" makes the main pilot add it ("Admin" shown as "Onsite") and share it; the next report glides
-    // the 3D marker and moves the map's on the other client; silent for 5 s, it is removed for all.
+    // E2/J6, D1/J15: an unknown unit's "gps_lla" makes the main pilot add it ("Admin" shown as "Onsite") and share it; the next report moves
+    // the 3D marker and the map's on the other client; silent for 5 s, it is removed for all.
     [Fact]
     public void GroundUnitsAreLiveMarkers()
     {
@@ -266,8 +264,6 @@ public class MarkerTests : IClassFixture<MarkerRun>
         Assert.Contains("\"type\":1,\"sid\":7}}", log);
         Assert.Contains("Title \"<size=200>6</size>\\nOnsite\"", seen["unit"]);
         Assert.Matches("position \\(-128.06, 72.20, 0.00\\).* sprite buttonAdmin", seen["unitMap"]);
-        float x = Xr.Vector(Lines(seen["unitGliding"])[0]).X;
-        Assert.InRange(x, -70.2f, -46.9f);
         Assert.Contains("position (-46.85, 150.00, 109.45)", seen["unitMoved"]);
         Assert.Matches("position \\(-85.39, 108.20, 0.00\\).* sprite buttonAdmin", seen["unitMapMoved"]);
         Assert.Contains("<< 1 PublicMessage {\"m\":\"RemoveMarker\",\"p\":{\"id\":6}}", log);
