@@ -7,14 +7,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-public sealed class MarkerRun : IDisposable
+public sealed class MarkerRun : MapRun
 {
     internal const string Tools = "CockpitCanvas/ToolBar/ButtonBase/", Panel = "PilotScreen(Clone)/Panels/rootGlobal/BottomCenterPanel(Clone)",
         Page = Panel + "/MarkersPage", Map = "PilotScreen(Clone)/Map", Model = "cockpitForAvatars(Clone)/Map", AR = "Managers/ClientARObjectManager/arParent";
-    internal readonly ServerRun Server = new ServerRun();
-    internal readonly LivePlayer A, B;
-    internal LivePlayer C;
-    internal readonly Dictionary<string, string> Seen = new Dictionary<string, string>();
 
     public MarkerRun()
     {
@@ -36,8 +32,8 @@ public sealed class MarkerRun : IDisposable
         See("saved", A, "show " + Page + "/PlaceList");
         See("tabs", A, "show " + Panel + "/Tabs");
 
-        Act(A, "point " + Map + " 0.75 0.6", "\"m\":\"AddMarker\",\"p\":{\"id\":3,");
-        Act(B, "point " + Map + " 0.25 0.4", "\"m\":\"AddMarker\",\"p\":{\"id\":4,");
+        Send("point " + Map + " 0.75 0.6", "\"m\":\"AddMarker\",\"p\":{\"id\":3,");
+        Copilot("point " + Map + " 0.25 0.4", "\"m\":\"AddMarker\",\"p\":{\"id\":4,");
         foreach (var (name, p) in new[] { ("A", A), ("B", B) })
         {
             See("list" + name, p, "show " + Page + "/PlaceList");
@@ -45,23 +41,23 @@ public sealed class MarkerRun : IDisposable
             See("3d" + name, p, "show " + AR);
         }
 
-        Act(A, "click " + Page + "/PlaceList/MarkerItem(Clone)", "\"m\":\"MarkerSelect\"");
+        Send("click " + Page + "/PlaceList/MarkerItem(Clone)", "\"m\":\"MarkerSelect\"");
         See("selectedList", B, "look " + Page + "/PlaceList/MarkerItem(Clone)");
         See("selectedMap", B, "look " + Model + "/Markers/MarkerMapItem(Clone)");
         See("selected3d", B, "show " + AR + "/ARMarker(Clone)");
         See("flyEnabled", B, "show " + Page + "/AutoFly");
 
-        Act(A, "click " + Page + "/AutoFly/FlyButton", "\"m\":\"dest_points\"");
+        Send("click " + Page + "/AutoFly/FlyButton", "\"m\":\"dest_points\"");
         See("flying", A, "look " + Page + "/AutoFly/FlyButton");
-        Console("pub 1 dest_start");
+        Drone("pub 1 dest_start");
         See("started", B, "look " + Page + "/AutoFly/FlyButton");
-        Act(A, "click " + Page + "/AutoFly/FlyButton", "\"m\":\"dest_cancel\"");
+        Send("click " + Page + "/AutoFly/FlyButton", "\"m\":\"dest_cancel\"");
         See("cancelled", B, "look " + Page + "/AutoFly/FlyButton");
 
-        Console("rv 1 activeMarkerMissionId 5");
+        Drone("rv 1 activeMarkerMissionId 5");
         Room.Wait(() => Server.Output, "/files/media1.png");
         A.Do("wait 1");
-        Act(A, "click " + Page + "/PlaceList/FixedItem(Clone)", "\"isFixed\":true");
+        Send("click " + Page + "/PlaceList/FixedItem(Clone)", "\"isFixed\":true");
         See("fixedList", B, "show " + Page + "/PlaceList");
         See("detail", A, "show " + Map + "/PlaceDetail");
         See("detailImage", A, "look " + Map + "/PlaceDetail/Image");
@@ -72,21 +68,21 @@ public sealed class MarkerRun : IDisposable
         Seen["fixedFlights"] = (Regex.Matches(Server.Output, "dest_points").Count - flights).ToString();
 
         Xr.Do(A, "click " + Tools + "RemoveMarkerButton", "click " + Page + "/PlaceList/FixedItem(Clone)");
-        Act(A, "click " + Page + "/PlaceList/MarkerItem(Clone)", "\"m\":\"RemoveMarker\",\"p\":{\"id\":1}");
+        Send("click " + Page + "/PlaceList/MarkerItem(Clone)", "\"m\":\"RemoveMarker\",\"p\":{\"id\":1}");
         Xr.Do(B, "click " + Tools + "RemoveMarkerButton");
-        Act(B, "click " + Page + "/PlaceList/MarkerItem(Clone)", "\"m\":\"RemoveMarker\",\"p\":{\"id\":2}");
+        Copilot("click " + Page + "/PlaceList/MarkerItem(Clone)", "\"m\":\"RemoveMarker\",\"p\":{\"id\":2}");
         See("removedA", A, "show " + Page + "/PlaceList");
         See("removedB", B, "show " + Page + "/PlaceList");
 
-        Console("pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 xy {\"lng\":10.0015,\"lat\":50.001,\"alt\":10.0,\"rId\":1}");
+        Drone("pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 xy {\"lng\":10.0015,\"lat\":50.001,\"alt\":10.0,\"rId\":1}");
         Xr.Do(A, "click " + Tools + "AddMarkerButton");
-        Act(A, "point CockpitCanvas/VideoPanel 0.5 0.25", "\"m\":\"AddMarker\",\"p\":{\"id\":5,");
+        Send("point CockpitCanvas/VideoPanel 0.5 0.25", "\"m\":\"AddMarker\",\"p\":{\"id\":5,");
         Xr.Do(A, "click " + Tools + "LocationButton");
-        Act(A, "point CockpitCanvas/VideoPanel 0.6 0.3", "\"m\":\"locAdres\"");
+        Send("point CockpitCanvas/VideoPanel 0.6 0.3", "\"m\":\"locAdres\"");
         See("addressA", A, "show LocationAddress");
         See("addressB", B, "show LocationAddress");
 
-        Console("pub 1 gps_lla {\"lat\":50.0012,\"lng\":10.0012,\"alt\":5.0,\"uId\":7,\"type\":1,\"name\":\"Admin\"}");
+        Drone("pub 1 gps_lla {\"lat\":50.0012,\"lng\":10.0012,\"alt\":5.0,\"uId\":7,\"type\":1,\"name\":\"Admin\"}");
         Room.Wait(() => Server.Output, "\"m\":\"AddMarker\",\"p\":{\"id\":6,");
         B.Do("wait 1");
         See("unit", B, "show " + AR + "/ARMarkerGround(Clone)");
@@ -99,14 +95,14 @@ public sealed class MarkerRun : IDisposable
         B.Do("wait 1");
         See("unitGone", B, "show " + AR);
 
-        Console("pub 1 AllMarkers {\"markers\":[{\"id\":11,\"name\":\"Unit A\",\"lon\":10.001,\"lat\":50.001,\"type\":2,\"sid\":0}," +
+        Drone("pub 1 AllMarkers {\"markers\":[{\"id\":11,\"name\":\"Unit A\",\"lon\":10.001,\"lat\":50.001,\"type\":2,\"sid\":0}," +
             "{\"id\":12,\"name\":\"Unit B\",\"lon\":10.002,\"lat\":50.0012,\"type\":2,\"sid\":0}]}");
         See("pages", A, "show " + Page);
         A.Do("click " + Page + "/NextButton");
         See("page2", A, "show " + Page);
         See("shifted", A, "look " + Page + "/PlaceList");
         A.Do("click " + Page + "/PrevButton");
-        Console("pub 1 MarkerSelect {\"id\":12,\"isFixed\":false}");
+        Drone("pub 1 MarkerSelect {\"id\":12,\"isFixed\":false}");
         See("turned", B, "show " + Page);
 
         See("spin", A, "look " + AR + "/ARMarker(Clone)");
@@ -117,9 +113,9 @@ public sealed class MarkerRun : IDisposable
         See("light", A, "get ARView/ARLight Light.intensity");
         See("lightAngle", A, "look ARView/ARLight");
 
-        Act(A, "click " + Model + "/MaximizeButton", "changeMapSize");
+        Send("click " + Model + "/MaximizeButton", "changeMapSize");
         See("halved", B, "look " + Map + "/Markers/MarkerMapItem(Clone)");
-        Console("pub 1 refPoint {\"lng\":10.002,\"lat\":50.0015}");
+        Drone("pub 1 refPoint {\"lng\":10.002,\"lat\":50.0015}");
         See("refPoint", B, "look " + Map + "/ReferencePoint");
         Server.Edit("http.json", "\"top_left\": { \"longitude\": \"10.000\"", "\"top_left\": { \"longitude\": \"9.999\"");
         int from = B.Output.Length;
@@ -127,48 +123,39 @@ public sealed class MarkerRun : IDisposable
         B.WaitFor("Reloading map data", from);
         B.Do("wait 1");
         See("relaid", B, "look " + Map + "/Markers/MarkerMapItem(Clone)");
-        Console("pub 1 refPointRemoved");
+        Drone("pub 1 refPointRemoved");
         See("refPointGone", B, "show " + Map);
 
         Server.Edit("files/config/pro.json", "\"autoflight\": true", "\"autoflight\": false");
         from = Server.Output.Length;
-        C = Xr.SignIn(Server, 1, "3333", "observer");
+        LivePlayer C = Xr.SignIn(Server, 1, "3333", "observer");
         from = Room.Wait(() => Server.Output, "<< 1 PublicMessage {\"m\":\"AllMarkers\"", from, 90000);
         Seen["allMarkers"] = Server.Output.Substring(from);
         C.WaitFor("[scene] cockpit", 0, 90000);
         C.Do("wait 2");
         See("joined", C, "get ARMarkerManager.Instance.MakerDictionary.Keys");
         See("panelC", C, "show " + Panel);
-        Console("pub 1 AllMarkers {\"markers\":[]}");
+        Drone("pub 1 AllMarkers {\"markers\":[]}");
         See("cleared", B, "show " + Page + "/PlaceList");
         See("clearedMap", B, "show " + Map + "/Markers");
         See("clearedC", C, "get ARMarkerManager.Instance.MakerDictionary.Count");
+        C.Dispose();
     }
 
     // The drone's or the operator's lines on the console, then a while for the players.
-    void Console(params string[] lines)
+    void Drone(params string[] lines)
     {
-        Array.ForEach(lines, Server.Type);
+        Console(lines);
         A.Do("wait 1");
     }
 
-    // A player's action, then what the server received, then a while for the other.
-    void Act(LivePlayer p, string command, string received)
+    // The copilot's action, then what the server received, then a while for the pilot.
+    void Copilot(string command, string received)
     {
         int from = Server.Output.Length;
-        p.Type(command);
+        B.Type(command);
         Room.Wait(() => Server.Output, received, from);
-        (p == A ? B : A).Do("wait 1");
-    }
-
-    void See(string step, LivePlayer p, string command) => Seen[step] = p.Do(command);
-
-    public void Dispose()
-    {
-        A.Dispose();
-        B.Dispose();
-        C?.Dispose();
-        Server.Dispose();
+        A.Do("wait 1");
     }
 }
 
