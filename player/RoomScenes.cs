@@ -113,11 +113,13 @@ static class RoomScenes
             Resources.Register("Cockpits/" + model, cockpit);
             XrScene.Cockpit3D(cockpit);
             MapScene.CockpitModel(cockpit);
+            MarkerScene.Map(cockpit);
         }
         XrScene.Managers(root);
         VideoScene.Managers(root, loader);
         VoiceScene.Managers(root);
         MapScene.Managers(root);
+        MarkerScene.Managers(root);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -139,6 +141,7 @@ static class RoomScenes
         FlightScene.PilotScreen(panels);
         MapScene.PilotScreen(screen);
         SettingsScene.PilotScreen(screen, loader);
+        MarkerScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -182,6 +185,7 @@ static class RoomScenes
         VoiceScene.Cockpit(canvas);
         MapScene.Cockpit();
         SettingsScene.Cockpit();
+        MarkerScene.Cockpit();
     }
 
     static void ControlRoom()
