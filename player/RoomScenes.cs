@@ -138,6 +138,7 @@ static class RoomScenes
         VideoScene.PilotScreen(screen, loader);
         FlightScene.PilotScreen(panels);
         MapScene.PilotScreen(screen);
+        ScanScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -179,6 +180,7 @@ static class RoomScenes
         FlightScene.Cockpit(canvas);
         VoiceScene.Cockpit(canvas);
         MapScene.Cockpit();
+        ScanScene.Cockpit(canvas);
     }
 
     static void ControlRoom()
@@ -192,5 +194,6 @@ static class RoomScenes
         row.id = Tmp(item, "Id", "");
         row.itemName = Tmp(item, "Name", "");
         Add<ControlRoomManager>(canvas, ("listItemPrefab", row), ("listParent", Child(canvas, "DroneList").transform));
+        ControlRoomScene.Build(canvas);
     }
 }

@@ -1,6 +1,4 @@
-// A drone's mission path on the control-room 2D map.
-using UnityEngine;
-
-public class MapLine : MonoBehaviour
+// A drone's mission path on the control-room 2D map: the points of its mission markers.
+public class MapLine : UILineRenderer
 {
 }

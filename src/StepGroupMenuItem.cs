@@ -30,6 +30,7 @@ public class StepGroupMenuItem : MonoBehaviour {
         id = index;
         serialNoText.text = (index+1).ToString() ?? "";
         itemText.text = itemName;
+        startButton.onClick.RemoveAllListeners();
         startButton.onClick.AddListener( () => {
             callback(id);
         });

@@ -116,8 +116,9 @@ public class WaitingScreenControl : MonoBehaviour
     {
         // All four checks must hold on the same frame: the room exists only after the login
         // started by StartSession succeeds, and the config comes from ConfigLoader.Load called in
-        // LoadInfo, so navigation waits on both.
-        if (!sceneLoading && SmartfoxManager.instance != null && SmartfoxManager.instance.myRoom != null && ConfigLoader.isConfigLoaded)
+        // LoadInfo, so navigation waits on both; a sector session loads no config and goes to its
+        // control room.
+        if (!sceneLoading && SmartfoxManager.instance != null && SmartfoxManager.instance.myRoom != null && (ConfigLoader.isConfigLoaded || DroneSettings.isSector))
         {
             sceneLoading = true;
             GotoCockpit();
@@ -156,7 +157,7 @@ public class WaitingScreenControl : MonoBehaviour
         {
             // In a non-cockpit room the config's startmode picks the scene: fpv or cockpit opens
             // the cockpit and raises directCockpitflag, and any other value opens the mission.
-            if (ConfigLoader.configData["startmode"].str == "fpv" || ConfigLoader.configData["startmode"].str == "cockpit")
+            if (!DroneSettings.isSector && (ConfigLoader.configData["startmode"].str == "fpv" || ConfigLoader.configData["startmode"].str == "cockpit"))
             {
                 
                 directCockpitflag = true;
