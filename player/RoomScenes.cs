@@ -142,6 +142,7 @@ static class RoomScenes
         MapScene.PilotScreen(screen);
         SettingsScene.PilotScreen(screen, loader);
         MarkerScene.PilotScreen(screen, loader);
+        ScanScene.PilotScreen(screen, loader);
 
         return loader;
     }
@@ -186,6 +187,7 @@ static class RoomScenes
         MapScene.Cockpit();
         SettingsScene.Cockpit();
         MarkerScene.Cockpit();
+        ScanScene.Cockpit(canvas);
     }
 
     static void ControlRoom()
@@ -199,5 +201,6 @@ static class RoomScenes
         row.id = Tmp(item, "Id", "");
         row.itemName = Tmp(item, "Name", "");
         Add<ControlRoomManager>(canvas, ("listItemPrefab", row), ("listParent", Child(canvas, "DroneList").transform));
+        ControlRoomScene.Build(canvas);
     }
 }
