@@ -59,7 +59,7 @@ static class FlightScene
         return b;
     }
 
-    // A UI event of the object (its button's click or slider's change, or an event trigger's entry) calls method of target.
+    // A UI event of the object (its button's click, slider's or toggle's change, or an event trigger's entry) calls method of target.
     static void On(GameObject go, Component target, string method, EventTriggerType? trigger = null) =>
         Add<UiEvent>(go, ("target", target), ("method", method), ("trigger", trigger == null ? -1 : (int)trigger));
 
@@ -189,6 +189,7 @@ static class FlightScene
         GameObject camera = Child(model, "CockpitCamera");
         camera.AddComponent<Camera>();
         camera.AddComponent<MouseFollow>();
+        RaceScene.Cockpit3D(ui, cockpit);
     }
 
     // The mobile cockpit: twin on-screen sticks, the gamepad sticks and the jump (take-off/land) button.
@@ -228,7 +229,7 @@ static class FlightScene
 }
 
 // What a scene file's persistent UI event does, on a prefab too: Instantiate remaps its target to the copy's component, and the
-// copy's button click, slider change or event-trigger entry calls the method once it wakes.
+// copy's button click, slider or toggle change or event-trigger entry calls the method once it wakes.
 sealed class UiEvent : MonoBehaviour
 {
     public Component target = null;
@@ -249,6 +250,10 @@ sealed class UiEvent : MonoBehaviour
         else if (GetComponent<Slider>() is Slider slider)
         {
             slider.onValueChanged.AddListener(v => Call(v));
+        }
+        else if (GetComponent<Toggle>() is Toggle toggle)
+        {
+            toggle.onValueChanged.AddListener(v => Call(v));
         }
         else
         {

@@ -116,6 +116,7 @@ static class RoomScenes
         XrScene.Managers(root);
         VideoScene.Managers(root, loader);
         VoiceScene.Managers(root);
+        RaceScene.Managers(state.arObjectManager);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -135,6 +136,7 @@ static class RoomScenes
         HudScene.Screen(loader, name == "CrewScreen");
         VideoScene.PilotScreen(screen, loader);
         FlightScene.PilotScreen(panels);
+        RaceScene.Screen(loader);
 
         return loader;
     }
@@ -159,6 +161,7 @@ static class RoomScenes
         }
         menu.readyButton = Button(canvas, "ReadyButton", "Ready", menu.OnReadyClick).gameObject;
         Button(canvas, "ExitButton", "Exit", menu.OnExitClicked);
+        RaceScene.Briefing(canvas);
     }
 
     static void Cockpit()
@@ -174,6 +177,7 @@ static class RoomScenes
         VideoScene.Cockpit(canvas);
         FlightScene.Cockpit(canvas);
         VoiceScene.Cockpit(canvas);
+        RaceScene.Cockpit();
     }
 
     static void ControlRoom()

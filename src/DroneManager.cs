@@ -447,6 +447,7 @@ public class DroneManager : MonoBehaviour
         float rot = (float)sfso.GetDouble("rot");
         RemoteDroneData data = new RemoteDroneData(name, lng, lat, alt, rot);
         data.id = id;
+        data.sequence = sfso.GetInt("seq");
         data.virtualDrone = drone;
         // Dictionary.Add throws on a duplicate id, so callers check ContainsKey first.
         drones.Add(id, data);
@@ -475,6 +476,7 @@ public class DroneManager : MonoBehaviour
     
         RemoteDroneData data = new RemoteDroneData(name, 0, 0, 0, 0);
         data.id = id;
+        data.sequence = seq;
         data.virtualDrone = drone;
         drones.Add(id, data);
         drone.droneData = data;

@@ -42,17 +42,20 @@ public class DroneMissionState
 
 
     public List<int> arObjectDestroyed = new List<int>();
+    static DroneMissionState current;
     /// <summary>
     /// Listens to static ARObject events to record destroyed ids and the latest health of each
-    /// object.
+    /// object. Each new state replaces the last one, which stops listening.
     /// </summary>
     public DroneMissionState()
     {
+        current?.Release();
+        current = this;
         ARObject.OnDestroyed += OnARObjectDestroyed;
         ARObject.OnHealthUpdate += OnARObjectHealthUpdate;
     }
 
-    ~DroneMissionState()
+    void Release()
     {
         ARObject.OnDestroyed -= OnARObjectDestroyed;
         ARObject.OnHealthUpdate -= OnARObjectHealthUpdate;

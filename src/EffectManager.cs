@@ -225,7 +225,8 @@ public class EffectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing when there is no RacingController instance.
+    /// Shields go to the RacingController instance and the gauges to the scene's GameManager,
+    /// where they are.
     /// </summary>
     public void PowerReachedDest(PowerUpType powerUpType)
     {
@@ -233,6 +234,7 @@ public class EffectManager : MonoBehaviour
         {
             RacingController.instance.UpdatePowerUp(powerUpType);
         }
+        FindObjectOfType<GameManager>()?.UpdatePowerUp(powerUpType);
     }
 
 }

@@ -42,7 +42,7 @@ public class LastRaceDisplay : MonoBehaviour
 
 
         // The passcode and missionId are joined into one query argument for the LastRace endpoint.
-        WWW myWWW = new WWW(DroneSettings.GetUrl("LastRace", DroneSettings.passcode + "&missionId="+ DroneSettings.missionData.missionId));
+        WWW myWWW = new WWW(DroneSettings.GetUrl("LastRace", DroneSettings.passcodeStr + "&missionId="+ DroneSettings.missionData.missionId));
        
         yield return myWWW;
         if (string.IsNullOrEmpty(myWWW.error))

@@ -11,9 +11,11 @@ public class RaceEndResults : MonoBehaviour
     public TMP_Text attackScore;
     public TMP_Text positionText;
 
+    // The report stays hidden until a mission ends.
     void Awake()
     {
         Instance = this;
+        gameObject.SetActive(false);
     }
 
     void OnDestroy()

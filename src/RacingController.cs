@@ -79,6 +79,7 @@ public class RacingController : MonoBehaviour
     {
         SmartfoxManager.instance.updateDroneState -= UpdateRemoteShield;
         SmartfoxManager.OnRingPassed -= RingCollectedRemote;
+        EventManager.Instance.RemoveListener<SessionTimeOutEvent>(OnTimeOut);
     }
 
     /// <summary>
@@ -90,19 +91,21 @@ public class RacingController : MonoBehaviour
     /// guard. Later calls return at once, so results and server messages go out at most once.
     /// </summary>
     public bool isEndMission;
+    bool isRaceCompleted;
     // Update is called once per frame
     void Update()
     {
         if (SmartfoxManager.instance.isTakeOff)
         {
             // Runs every frame while airborne in modes "0" and "2". Once the ring count reaches
-            // the total, SendMissionComplete(1) is called on each of those frames, and its
-            // isEndMission guard keeps the messages from being sent again.
+            // the total, the warnings and SendMissionComplete(1) run once; a non-main pilot then
+            // waits for the main pilot's emission.
             if (GameStateManager.gameMode == "0" || GameStateManager.gameMode == "2")
             {
 
-                if (droneMissionState.RingsCollected >= ClientARObjectManager.instance.totalRingCount && !DroneSettings.freeFlight && !GameStateManager.instace.isMissionCompleted)
+                if (droneMissionState.RingsCollected >= ClientARObjectManager.instance.totalRingCount && !DroneSettings.freeFlight && !GameStateManager.instace.isMissionCompleted && !isRaceCompleted)
                 {
+                    isRaceCompleted = true;
                     WarningMessages.Instance.AddMessage(DroneMessage.RaceCompleted);
                     WarningMessages.Instance.AddMessage(DroneMessage.ReturningToBase);
 
@@ -448,7 +451,7 @@ public class RacingController : MonoBehaviour
         // Elapsed time is the limit minus the server timer: a limit of 300 and a timer of 75 give
         // 225 seconds, shown as 3:45. A negative timer would push it past the limit, so it is
         // capped there.
-        int missionTime = DroneSettings.missionData.missionTimeLimit - TimeDisplay.serverTimer;
+        int missionTime = (DroneSettings.missionData?.missionTimeLimit ?? 0) - TimeDisplay.serverTimer;
         if (DroneSettings.missionData != null)
         {
             if (missionTime > DroneSettings.missionData.missionTimeLimit)
@@ -532,8 +535,8 @@ public class RacingController : MonoBehaviour
         }
 
         {
-            // Mission record for the $Unity.endofmission extension request. mID and the time above
-            // read DroneSettings.missionData, so it must be set before a mission ends.
+            // Mission record for the $Unity.endofmission extension request. mID reads
+            // DroneSettings.missionData, so it must be set before a mission ends.
             ISFSObject data = new SFSObject();
 
             data.PutInt("mID", DroneSettings.missionData.missionId);

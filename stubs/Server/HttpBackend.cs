@@ -94,6 +94,8 @@ internal static class HttpBackend
                 info["session_api_key"] = session["session_api_key"];
                 info["data_server"]["tcp_port"] = sfsPort;
                 return new JObject { ["result"] = 1, ["status"] = session["in_use"] ?? 0, ["isSector"] = session["isSector"] ?? 0, ["info"] = info };
+            case "getmaps" when !Program.Load("sfs.json")["rooms"].Any(r => (string)r["id"] == q.GetValueOrDefault("sfsRoomId")):
+                return new JObject { ["success"] = 0 };
             default:
                 return Program.Load("http.json")[action];
         }
