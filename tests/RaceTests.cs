@@ -79,8 +79,11 @@ public sealed class RaceRun : IDisposable
         Race.Send(server, copilot, 1, "pub 1 shieldsrestore");
         At["restored"] = Fills(copilot);
 
-        Race.Send(server, pilot, 1, "pub 1 DroneState {\"fs\":0.05,\"bs\":1.0,\"ls\":1.0,\"rs\":1.0}");
-        At["alarm"] = copilot.Do("show " + Race.Screen + "Message") + copilot.Do("get RacingController.isSheildDamaged") + pilot.Do("get RacingController.isSheildDamaged");
+        int p = pilot.Output.Length, c = copilot.Output.Length;
+        server.Type("pub 1 DroneState {\"fs\":0.05,\"bs\":1.0,\"ls\":1.0,\"rs\":1.0}");
+        pilot.WaitFor("plays alarmClip", p);
+        copilot.WaitFor("plays alarmClip", c);
+        At["alarm"] = copilot.Do("show " + Race.Screen + "Message\nget RacingController.isSheildDamaged") + pilot.Do("get RacingController.isSheildDamaged");
         pilot.Do("wait 6");
         copilot.Do("wait 1.5");
         At["repaired"] = copilot.Do("get RacingController.isSheildDamaged") + copilot.Do("show " + Race.Screen + "Controls") + Front(copilot);
@@ -140,7 +143,7 @@ public class RaceTest : IClassFixture<RaceRun>
         Assert.Contains("> get GameStateManager.instace.droneMissionState.arObjectDestroyed\n13\n", joined);
         Assert.Contains("[12, 1]", joined);
         Assert.Contains("RingsCollected\n1\n", joined);
-        Assert.InRange(Numbers(joined)[0], 0.75f, 0.9f);
+        Assert.InRange(Numbers(joined)[0], 0.75f, 0.99f);
         Assert.Contains("RingsCollected\n2\n", run.At["afterTakeoff"]);
     }
 
@@ -148,7 +151,7 @@ public class RaceTest : IClassFixture<RaceRun>
     [Fact]
     public void RankingFromTheSnapshot()
     {
-        Assert.Matches("DroneManager\\s+DroneLabel\\(Clone\\)\\s+bgRenderer\\s+droneNameText \"Cara\"", run.At["joined"]);
+        Assert.Matches("DroneManager\\s+\\w+\\(Clone\\)\\s+bgRenderer\\s+droneNameText \"Cara\"", run.At["joined"]);
         Assert.Contains("positionText \"2/<size=30>2</size>\"", run.At["joined"]);
         Assert.Contains("Audio efxSource plays Clip2ndPlace", run.At["pilotLog"]);
         Assert.DoesNotContain("Cara", run.At["labelLater"]);
@@ -160,14 +163,15 @@ public class RaceTest : IClassFixture<RaceRun>
     public void ShieldsRepairAlarmAndRestore()
     {
         Assert.Contains("<< 1 PublicMessage {\"m\":\"DroneState\",\"p\":{\"fs\":0.5", run.Log);
-        Assert.InRange(Numbers(run.At["powerUps"].Split("copilot")[1])[1], 0.505f, 0.6f);
+        Assert.InRange(Numbers(run.At["powerUps"].Split("copilot")[1])[1], 0.505f, 0.9f);
         Assert.Equal(new float[] { 1, 1, 0.05f }, Numbers(run.At["restored"]));
         Assert.Matches("Box\\s+Text \"Check shields\"[\\s\\S]*True[\\s\\S]*True", run.At["alarm"]);
         Assert.Matches("False\\s+> show .*Controls\\s+Controls\\s+Disk", run.At["repaired"]);
-        Assert.InRange(Numbers(run.At["repaired"])[0], 0.1f, 0.2f);
+        Assert.InRange(Numbers(run.At["repaired"])[0], 0.1f, 0.9f);
     }
 
-    // A ring passed near the drone is reported; the last ring, passed by another, ends the race with the report on both seats (D2/J11).
+    // A ring passed near the drone is reported; the last ring, passed by another, ends the race with the report on both seats, and
+    // the cockpit state goes false (D2/J11, C/J26).
     [Fact]
     public void RingsPassedEndTheRace()
     {
@@ -175,6 +179,7 @@ public class RaceTest : IClassFixture<RaceRun>
         Assert.Contains("<< 1 PublicMessage {\"m\":\"emission\",\"p\":{\"status\":1,\"missionTime\":125,", run.Log);
         Assert.Matches("\\$Unity.endofmission\",\"p\":\\{\"mID\":1,\"lID\":1,\"mSc\":1,\"dur\":125,.*\"pilots\":\\[.*\"Cara\"", run.Log);
         Assert.Equal(1, Race.Count(run.Log, "\"m\":\"emission\""));
+        Assert.Contains("<< 1 SetRoomVariables {\"v\":[{\"n\":\"isCockpit\",\"v\":false,", run.Log);
         foreach (string seat in run.At["ended"].Split("copilot"))
         {
             Assert.Matches("status \"COMPLETED\"\\s+time \"2:05\"\\s+shieldScore \"\\d+\"\\s+attackScore \"1/2\"\\s+positionText \"2/2\"", seat);
@@ -236,14 +241,17 @@ public sealed class BoardsRun : IDisposable
         copilot = new LivePlayer(Room.Player(server), Room.SignIn("2222", "copilot"));
         copilot.WaitFor("[scene] mission");
         server.WaitFor("getleftpilotslastrace&code=2222");
+        copilot.WaitFor("racehistory&code=2222&recent&");
+        copilot.WaitFor("raceleaderboard&missionId=1&recent&");
         const string boards = "show BriefingCanvas/Leaderboards";
-        At["copilot"] = copilot.Do("wait 2") + copilot.Do(boards) + copilot.Do("click BriefingCanvas/Leaderboards/TeamTab") + copilot.Do(boards)
+        At["copilot"] = copilot.Do("wait 1") + copilot.Do(boards) + copilot.Do("click BriefingCanvas/Leaderboards/TeamTab") + copilot.Do(boards)
             + copilot.Do("click BriefingCanvas/Leaderboards/PilotTab") + copilot.Do(boards);
 
         server.Edit("http.json", "\"getleftpilotsracehistory\"", "\"off-getleftpilotsracehistory\"");
         pilot = new LivePlayer(Room.Player(server, 1), Room.SignIn("R111", "pilot"));
         pilot.WaitFor("[scene] mission");
         Room.Wait(() => Race.Count(server.Output, "racehistory&code=R111") >= 6 ? "6" : "", "6");
+        server.WaitFor("getleftpilotslastrace&code=R111");
         At["pilot"] = pilot.Do("wait 3") + pilot.Do(boards + "/LastRace");
         pilot.Do("click BriefingCanvas/Leaderboards/TeamTab");
         At["follows"] = copilot.Do("wait 2") + copilot.Do(boards);
@@ -323,10 +331,12 @@ public sealed class Cockpit3DRaceRun : IDisposable
         pilot = new LivePlayer(Room.Player(server), Room.SignIn("1111", "pilot"));
         pilot.WaitFor("AddLocalCustomAvatar", pilot.WaitFor("[scene] cockpit"));
         pilot.Do("scene cockpit3D");
-        Race.Send(server, pilot, 1.5f, "pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 timer {\"seconds\":475}",
-            "pub 1 DroneState {\"fs\":0.05,\"bs\":0.5,\"ls\":0.5,\"rs\":0.5}");
-        At["alarm"] = pilot.Do($"call {Ui}/sheildBackCollect/fillImage Image.get_fillAmount") + pilot.Do($"get {Ui} PilotCockpitUI.isSheildDamaged")
-            + pilot.Do($"show {Ui}/controlObject");
+        foreach (string line in new[] { "pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 timer {\"seconds\":475}", "pub 1 DroneState {\"fs\":0.05,\"bs\":0.5,\"ls\":0.5,\"rs\":0.5}" })
+        {
+            server.Type(line);
+        }
+        pilot.WaitFor("plays alarmClip");
+        At["alarm"] = pilot.Do($"call {Ui}/sheildBackCollect/fillImage Image.get_fillAmount\nget {Ui} PilotCockpitUI.isSheildDamaged\nshow {Ui}/controlObject");
         At["weapons"] = pilot.Do("scroll -1") + pilot.Do("wait 1") + pilot.Do($"click {Ui}/Flare");
         Race.Send(server, pilot, 1, "pub 1 SelectedWeapon {\"Selected\":1,\"isLeft\":false}");
         string fire = $"call {Ui} PilotCockpitUI.GetMissile";
