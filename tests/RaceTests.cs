@@ -7,14 +7,17 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-static class Race
+// A race session for both seats on the race mission, in the cockpit at once unless it starts in the briefing; what each step showed.
+public abstract class RaceRun : IDisposable
 {
     public const string Screen = "PilotScreen(Clone)/Panels/";
+    private protected readonly ServerRun server = new ServerRun();
+    private protected LivePlayer pilot, copilot;
+    public readonly Dictionary<string, string> At = new Dictionary<string, string>();
+    public string Log => server.Output;
 
-    // A race session for both seats on the race mission; in the cockpit at once unless briefing.
-    public static ServerRun Server(bool briefing = false)
+    protected RaceRun(bool briefing = false)
     {
-        var server = new ServerRun();
         if (!briefing)
         {
             server.Edit("sfs.json", "\"Session Room 1\", \"vars\": { \"isCockpit\": false", "\"Session Room 1\", \"vars\": { \"isCockpit\": true");
@@ -22,11 +25,10 @@ static class Race
         server.Edit("sessions.json", "\"nickName\": \"Left Pilot\", \"avatar\": \"1\" }", "\"nickName\": \"Left Pilot\", \"avatar\": \"1\" }, \"Mode\": \"Race\"");
         server.Edit("sessions.json", "\"nickName\": \"Right Pilot\", \"avatar\": \"2\" }", "\"nickName\": \"Right Pilot\", \"avatar\": \"2\" }, \"Mode\": \"Race\"");
         server.Edit("http.json", "files/mission1.json", "files/race1.json");
-        return server;
     }
 
     // Console lines, then the player has run for a while.
-    public static void Send(ServerRun server, LivePlayer player, float seconds, params string[] lines)
+    private protected void Send(LivePlayer player, float seconds, params string[] lines)
     {
         foreach (string line in lines)
         {
@@ -35,19 +37,19 @@ static class Race
         player.Do("wait " + seconds);
     }
 
-    public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+    public void Dispose()
+    {
+        pilot?.Dispose();
+        copilot?.Dispose();
+        server.Dispose();
+    }
 }
 
 // Both seats on the flat pilot screens: the game state on joining, take-off through the ring above the take-off point, shields,
 // viewers' power-ups, weapons and the radar, then the last ring ends the race.
-public sealed class RaceRun : IDisposable
+public sealed class FlatRaceRun : RaceRun
 {
-    readonly ServerRun server = Race.Server();
-    readonly LivePlayer pilot, copilot;
-    public readonly Dictionary<string, string> At = new Dictionary<string, string>();
-    public string Log => server.Output;
-
-    public RaceRun()
+    public FlatRaceRun()
     {
         server.Edit("files/race1.json", "\"latitude\": \"50.0018\", \"longitude\": \"10.0025\", \"altitude\": \"25\", \"rotation\": \"90\", \"sequence\": \"2\" }",
             "\"latitude\": \"50.001\", \"longitude\": \"10.0015\", \"altitude\": \"10\", \"rotation\": \"90\", \"sequence\": \"2\" }, " +
@@ -57,80 +59,73 @@ public sealed class RaceRun : IDisposable
         server.Edit("sfs.json", "\"drones\": []", "\"drones\": [ { \"id\": 9, \"seq\": 2, \"nn\": \"Cara\" } ]");
         pilot = new LivePlayer(Room.Player(server), Room.SignIn("1111", "pilot"));
         pilot.WaitFor("add drone count2", pilot.WaitFor("[scene] cockpit"));
-        At["joined"] = pilot.Do("show DroneManager") + pilot.Do("show " + Race.Screen + "RacePositionPrefab(Clone)") + Front(pilot)
+        At["joined"] = pilot.Do("show DroneManager") + pilot.Do("show " + Screen + "RacePositionPrefab(Clone)") + Front(pilot)
             + pilot.Do("show Managers/ClientARObjectManager/arParent") + pilot.Do("get GameStateManager.instace.droneMissionState.arObjectDestroyed")
             + pilot.Do("get GameStateManager.instace.droneMissionState.arObjects") + pilot.Do("get GameStateManager.instace.droneMissionState.RingsCollected");
         copilot = new LivePlayer(Room.Player(server), Room.SignIn("2222", "copilot"));
         copilot.WaitFor("AddLocalCustomAvatar", copilot.WaitFor("[scene] cockpit"));
         At["labelLater"] = pilot.Do("wait 5.5") + pilot.Do("show DroneManager");
 
-        Race.Send(server, pilot, 2, "pub 1 takeoffstatus {\"s\":1,\"t\":1}");
+        Send(pilot, 2, "pub 1 takeoffstatus {\"s\":1,\"t\":1}");
         server.WaitFor("PublicMessage {\"m\":\"ring_pass\"");
         At["afterTakeoff"] = copilot.Do("get GameStateManager.instace.droneMissionState.RingsCollected");
 
         string avatar = $"http://{server.Address}/files/media1.png";
-        Race.Send(server, pilot, 4.5f, "pub 1 DroneState {\"fs\":0.5,\"bs\":0.5,\"ls\":0.5,\"rs\":0.5}",
+        Send(pilot, 4.5f, "pub 1 DroneState {\"fs\":0.5,\"bs\":0.5,\"ls\":0.5,\"rs\":0.5}",
             $"ext 1 TRET {{\"sf\":1,\"nn\":\"Viewer One\",\"av\":\"{avatar}\"}}",
             $"ext 1 TRET {{\"BATCH\":[{{\"po\":1,\"nn\":\"Viewer Two\",\"av\":\"{avatar}\"}},{{\"ha\":1,\"nn\":\"Viewer Three\",\"av\":\"PublicObserver\"}}]}}");
         copilot.Do("wait 1.5");
-        At["powerUps"] = pilot.Do("show " + Race.Screen + "Racing(Clone)/PowerUps") + pilot.Do("look " + Race.Screen + "Racing(Clone)/PowerUps/Names/TwitchItem(Clone)/Avatar")
+        At["powerUps"] = pilot.Do("show " + Screen + "Racing(Clone)/PowerUps") + pilot.Do("look " + Screen + "Racing(Clone)/PowerUps/Names/TwitchItem(Clone)/Avatar")
             + Fills(pilot) + "\ncopilot " + Fills(copilot);
         At["powerLog"] = server.Output;
-        Race.Send(server, copilot, 1, "pub 1 shieldsrestore");
-        At["restored"] = Fills(copilot);
+        Send(pilot, 1, "pub 1 shieldsrestore");
+        At["restored"] = Fills(pilot);
 
         int p = pilot.Output.Length, c = copilot.Output.Length;
         server.Type("pub 1 DroneState {\"fs\":0.05,\"bs\":1.0,\"ls\":1.0,\"rs\":1.0}");
         pilot.WaitFor("plays alarmClip", p);
         copilot.WaitFor("plays alarmClip", c);
-        At["alarm"] = copilot.Do("show " + Race.Screen + "Message\nget RacingController.isSheildDamaged") + pilot.Do("get RacingController.isSheildDamaged");
+        At["alarm"] = copilot.Do("show " + Screen + "Message\nget RacingController.isSheildDamaged") + pilot.Do("get RacingController.isSheildDamaged");
         pilot.Do("wait 6");
         copilot.Do("wait 1.5");
-        At["repaired"] = copilot.Do("get RacingController.isSheildDamaged") + copilot.Do("show " + Race.Screen + "Controls") + Front(copilot);
+        At["repaired"] = copilot.Do("get RacingController.isSheildDamaged") + copilot.Do("show " + Screen + "Controls") + Front(copilot);
 
-        pilot.Do("click " + Race.Screen + "WeaponSelection(Clone)/Missile");
+        pilot.Do("click " + Screen + "WeaponSelection(Clone)/Missile");
         copilot.Do("wait 1");
-        At["copilotDots"] = copilot.Do("call " + Race.Screen + "WeaponSelection(Clone)/leftDot RectTransform.get_anchoredPosition");
-        copilot.Do("click " + Race.Screen + "WeaponSelection(Clone)/Flare");
+        At["copilotDots"] = copilot.Do("call " + Screen + "WeaponSelection(Clone)/leftDot RectTransform.get_anchoredPosition");
+        copilot.Do("click " + Screen + "WeaponSelection(Clone)/Flare");
         pilot.Do("wait 1");
-        At["pilotDots"] = pilot.Do("call " + Race.Screen + "WeaponSelection(Clone)/rightDot RectTransform.get_anchoredPosition")
-            + pilot.Do("show " + Race.Screen + "WeaponSelection(Clone)");
-        string fire = "call " + Race.Screen + "WeaponSelection(Clone) WeaponSelection.GetMissile";
-        At["salvo"] = pilot.Do(fire) + pilot.Do("wait 5.5") + pilot.Do(fire) + pilot.Do("show " + Race.Screen + "WeaponSelection(Clone)/missileSalvoText");
+        At["pilotDots"] = pilot.Do("call " + Screen + "WeaponSelection(Clone)/rightDot RectTransform.get_anchoredPosition")
+            + pilot.Do("show " + Screen + "WeaponSelection(Clone)");
+        string fire = "call " + Screen + "WeaponSelection(Clone) WeaponSelection.GetMissile";
+        At["salvo"] = pilot.Do(fire) + pilot.Do("wait 5.5") + pilot.Do(fire) + pilot.Do("show " + Screen + "WeaponSelection(Clone)/missileSalvoText");
 
-        Race.Send(server, pilot, 1, "pub 1 pt_cur {\"p\":90.0,\"t\":0.0,\"r\":0.0}");
-        At["radar"] = pilot.Do("call " + Race.Screen + "Racing(Clone)/Radar/RadarMap/Arrow Transform.get_localEulerAngles")
-            + pilot.Do("show " + Race.Screen + "Racing(Clone)/Radar") + pilot.Do("click " + Race.Screen + "Racing(Clone)/Radar/MapToggle")
-            + pilot.Do("show " + Race.Screen + "Racing(Clone)/Radar");
+        Send(pilot, 1, "pub 1 pt_cur {\"p\":90.0,\"t\":0.0,\"r\":0.0}");
+        At["radar"] = pilot.Do("call " + Screen + "Racing(Clone)/Radar/RadarMap/Arrow Transform.get_localEulerAngles")
+            + pilot.Do("show " + Screen + "Racing(Clone)/Radar") + pilot.Do("click " + Screen + "Racing(Clone)/Radar/MapToggle")
+            + pilot.Do("show " + Screen + "Racing(Clone)/Radar");
 
-        Race.Send(server, pilot, 1, "ext 1 timer {\"seconds\":475}");
+        Send(pilot, 1, "ext 1 timer {\"seconds\":475}");
         server.Type("pub 1 ring_pass {\"rNum\":3}");
         server.WaitFor("$Unity.endofmission");
         copilot.WaitFor("emission");
         copilot.Do("wait 1");
-        At["ended"] = pilot.Do("show " + Race.Screen + "RaceEndResult(Clone)") + "\ncopilot " + copilot.Do("show " + Race.Screen + "RaceEndResult(Clone)");
+        At["ended"] = pilot.Do("show " + Screen + "RaceEndResult(Clone)") + "\ncopilot " + copilot.Do("show " + Screen + "RaceEndResult(Clone)");
         At["pilotLog"] = pilot.Output;
     }
 
-    static string Front(LivePlayer p) => p.Do($"call {Race.Screen}Racing(Clone)/Shields/Front/fillImage Image.get_fillAmount");
+    static string Front(LivePlayer p) => p.Do($"call {Screen}Racing(Clone)/Shields/Front/fillImage Image.get_fillAmount");
 
     // Read in one go, so that no repair comes between them.
     static string Fills(LivePlayer p) => p.Do(string.Join("\n", new[] { "Shields/Front", "Shields/Back", "Gauges/Power" }
-        .Select(bar => $"call {Race.Screen}Racing(Clone)/{bar}/fillImage Image.get_fillAmount")));
-
-    public void Dispose()
-    {
-        pilot.Dispose();
-        copilot.Dispose();
-        server.Dispose();
-    }
+        .Select(bar => $"call {Screen}Racing(Clone)/{bar}/fillImage Image.get_fillAmount")));
 }
 
-public class RaceTest : IClassFixture<RaceRun>
+public class RaceTest : IClassFixture<FlatRaceRun>
 {
-    readonly RaceRun run;
+    readonly FlatRaceRun run;
 
-    public RaceTest(RaceRun run) => this.run = run;
+    public RaceTest(FlatRaceRun run) => this.run = run;
 
     static float[] Numbers(string output) => Regex.Matches(output, @"ok ([\d.]+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 
@@ -178,7 +173,7 @@ public class RaceTest : IClassFixture<RaceRun>
         Assert.Contains("<< 1 Extension {\"c\":\"$Unity.ring_pass_time\",\"p\":{\"rId\":1,\"rNum\":2,", run.Log);
         Assert.Contains("<< 1 PublicMessage {\"m\":\"emission\",\"p\":{\"status\":1,\"missionTime\":125,", run.Log);
         Assert.Matches("\\$Unity.endofmission\",\"p\":\\{\"mID\":1,\"lID\":1,\"mSc\":1,\"dur\":125,.*\"pilots\":\\[.*\"Cara\"", run.Log);
-        Assert.Equal(1, Race.Count(run.Log, "\"m\":\"emission\""));
+        Assert.Equal(1, Flight.Count(run.Log, "\"m\":\"emission\""));
         Assert.Contains("<< 1 SetRoomVariables {\"v\":[{\"n\":\"isCockpit\",\"v\":false,", run.Log);
         foreach (string seat in run.At["ended"].Split("copilot"))
         {
@@ -194,7 +189,7 @@ public class RaceTest : IClassFixture<RaceRun>
         string shown = run.At["powerUps"];
         Assert.Matches("Names\\s+TwitchItem\\(Clone\\)\\s+Name \"Viewer (One|Two)\"[\\s\\S]*Name \"Viewer (One|Two)\"\\s+Avatar\\s+Icon\\s+SocialNames\\s+TwitchItem\\(Clone\\)\\s+Name \"Viewer Three\"", shown);
         Assert.Contains("image 4x3", shown);
-        Assert.Equal(4, Race.Count(run.Log, "HTTP 200 /files/media1.png"));
+        Assert.Equal(4, Flight.Count(run.Log, "HTTP 200 /files/media1.png"));
         Match sent = Regex.Matches(run.At["powerLog"], "<< 1 PublicMessage \\{\"m\":\"DroneState\",\"p\":\\{\"fs\":([\\d.]+),\"bs\":([\\d.]+)").Last();
         Assert.InRange(double.Parse(sent.Groups[1].Value, CultureInfo.InvariantCulture) - double.Parse(sent.Groups[2].Value, CultureInfo.InvariantCulture), 0.045, 0.055);
         foreach (string seat in shown.Split("copilot"))
@@ -227,14 +222,9 @@ public class RaceTest : IClassFixture<RaceRun>
 
 // The briefing's boards: the other seat first, then the main pilot (a passcode with letters) whose race history fails; Ready takes
 // both to the cockpit, where the time runs out.
-public sealed class BoardsRun : IDisposable
+public sealed class BoardsRun : RaceRun
 {
-    readonly ServerRun server = Race.Server(briefing: true);
-    readonly LivePlayer pilot, copilot;
-    public readonly Dictionary<string, string> At = new Dictionary<string, string>();
-    public string Log => server.Output;
-
-    public BoardsRun()
+    public BoardsRun() : base(briefing: true)
     {
         server.Edit("sessions.json", "\"passcode\": \"1111\"", "\"passcode\": \"R111\"");
         server.Edit("sfs.json", "\"1111\",", "\"R111\",");
@@ -250,7 +240,7 @@ public sealed class BoardsRun : IDisposable
         server.Edit("http.json", "\"getleftpilotsracehistory\"", "\"off-getleftpilotsracehistory\"");
         pilot = new LivePlayer(Room.Player(server, 1), Room.SignIn("R111", "pilot"));
         pilot.WaitFor("[scene] mission");
-        Room.Wait(() => Race.Count(server.Output, "racehistory&code=R111") >= 6 ? "6" : "", "6");
+        Room.Wait(() => Flight.Count(server.Output, "racehistory&code=R111") >= 6 ? "6" : "", "6");
         server.WaitFor("getleftpilotslastrace&code=R111");
         At["pilot"] = pilot.Do("wait 3") + pilot.Do(boards + "/LastRace");
         pilot.Do("click BriefingCanvas/Leaderboards/TeamTab");
@@ -259,17 +249,10 @@ public sealed class BoardsRun : IDisposable
         pilot.Do("click BriefingCanvas/ReadyButton");
         pilot.WaitFor("AddLocalCustomAvatar", pilot.WaitFor("[scene] cockpit"));
         copilot.WaitFor("AddLocalCustomAvatar", copilot.WaitFor("[scene] cockpit"));
-        Race.Send(server, pilot, 1, "pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 timer {\"seconds\":0}");
+        Send(pilot, 1, "pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 timer {\"seconds\":0}");
         server.WaitFor("$Unity.endofmission");
         copilot.WaitFor("emission");
-        At["timedOut"] = copilot.Do("wait 1") + pilot.Do("show " + Race.Screen + "RaceEndResult(Clone)") + "\ncopilot " + copilot.Do("show " + Race.Screen + "RaceEndResult(Clone)");
-    }
-
-    public void Dispose()
-    {
-        pilot.Dispose();
-        copilot.Dispose();
-        server.Dispose();
+        At["timedOut"] = copilot.Do("wait 1") + pilot.Do("show " + Screen + "RaceEndResult(Clone)") + "\ncopilot " + copilot.Do("show " + Screen + "RaceEndResult(Clone)");
     }
 }
 
@@ -292,7 +275,7 @@ public class BoardsTest : IClassFixture<BoardsRun>
         Assert.Contains("<< 2 PublicMessage {\"m\":\"LeaderState\",\"p\":{\"state\":0}}", run.Log);
         Assert.Matches("Leaderboards\\s+TeamBoard[\\s\\S]*TeamTab \\[toggle on[\\s\\S]*PilotTab \\[toggle off", run.At["follows"]);
         Assert.DoesNotContain("PilotBoard", run.At["follows"]);
-        Assert.Equal(6, Race.Count(run.Log, "racehistory&code=R111"));
+        Assert.Equal(6, Flight.Count(run.Log, "racehistory&code=R111"));
     }
 
     // The last race's rows, asked for by the passcode as typed (C/J45).
@@ -318,13 +301,9 @@ public class BoardsTest : IClassFixture<BoardsRun>
 }
 
 // The 3D cockpit's screen of the main pilot: shields and alarm, weapons by the wheel and a click, a salvo, and the return home.
-public sealed class Cockpit3DRaceRun : IDisposable
+public sealed class Cockpit3DRaceRun : RaceRun
 {
     const string Ui = "PilotCockpit/CockpitUI";
-    readonly ServerRun server = Race.Server();
-    readonly LivePlayer pilot;
-    public readonly Dictionary<string, string> At = new Dictionary<string, string>();
-    public string Log => server.Output;
 
     public Cockpit3DRaceRun()
     {
@@ -338,7 +317,7 @@ public sealed class Cockpit3DRaceRun : IDisposable
         pilot.WaitFor("plays alarmClip");
         At["alarm"] = pilot.Do($"call {Ui}/sheildBackCollect/fillImage Image.get_fillAmount\nget {Ui} PilotCockpitUI.isSheildDamaged\nshow {Ui}/controlObject");
         At["weapons"] = pilot.Do("scroll -1") + pilot.Do("wait 1") + pilot.Do($"click {Ui}/Flare");
-        Race.Send(server, pilot, 1, "pub 1 SelectedWeapon {\"Selected\":1,\"isLeft\":false}");
+        Send(pilot, 1, "pub 1 SelectedWeapon {\"Selected\":1,\"isLeft\":false}");
         string fire = $"call {Ui} PilotCockpitUI.GetMissile";
         At["dots"] = pilot.Do($"call {Ui}/leftDot RectTransform.get_anchoredPosition") + pilot.Do($"call {Ui}/rightDot RectTransform.get_anchoredPosition")
             + pilot.Do($"show {Ui}");
@@ -347,12 +326,6 @@ public sealed class Cockpit3DRaceRun : IDisposable
         server.WaitFor("$Unity.endofmission");
         At["report"] = pilot.Do($"show {Ui}/RaceEndResult");
         At["log"] = pilot.Output;
-    }
-
-    public void Dispose()
-    {
-        pilot.Dispose();
-        server.Dispose();
     }
 }
 
