@@ -120,6 +120,7 @@ static class RoomScenes
         VoiceScene.Managers(root);
         MapScene.Managers(root);
         MarkerScene.Managers(root);
+        RaceScene.Managers(state.arObjectManager);
     }
 
     // The pilot's screen: the config-driven panels (CockpitObjectLoader) with their buttons off until the config lists them.
@@ -143,6 +144,7 @@ static class RoomScenes
         SettingsScene.PilotScreen(screen, loader);
         MarkerScene.PilotScreen(screen, loader);
         ScanScene.PilotScreen(screen, loader);
+        RaceScene.Screen(loader);
 
         return loader;
     }
@@ -169,6 +171,7 @@ static class RoomScenes
         Button(canvas, "ExitButton", "Exit", menu.OnExitClicked);
         MapScene.Briefing(canvas);
         SettingsScene.Briefing(canvas);
+        RaceScene.Briefing(canvas);
     }
 
     static void Cockpit()
