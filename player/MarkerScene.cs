@@ -27,7 +27,8 @@ static class MarkerScene
         var state = root.transform.Find("GameStateManager").GetComponent<GameStateManager>();
         state.virtualCamera = root.transform.Find("CockpitLoader").GetComponent<CockpitLoader>().virtualCamera;
         state.arObjectManager.arParent = Child(state.arObjectManager.gameObject, "arParent").transform;
-        GameObject ground = Child(state.arObjectManager.arParent.gameObject, "Ground");
+        // The ground that clicks on the video hit is there while the cockpit's virtual objects are.
+        GameObject ground = Child(state.virtualObject, "Ground");
         ground.layer = 9;
         ground.transform.localPosition = new Vector3(0, -0.5f, 0);
         ground.transform.localScale = new Vector3(1e6f, 1, 1e6f);
