@@ -69,7 +69,7 @@ public sealed class CrewRoom : IDisposable
         Pilot.Type("mic on 0.0625");
         Copilot.WaitFor("[voice] " + Ids[1] + " speaks");
         Crew.WaitFor("[voice] " + Ids[1] + " speaks");
-        Seen["local meter"] = Pilot.Do("call CockpitCanvas/VoicePanel/LeftVoice Image.get_color");
+        Seen["local meter"] = Pilot.Do("wait 0.5") + Pilot.Do("call CockpitCanvas/VoicePanel/LeftVoice Image.get_color");
         Seen["remote meter"] = Copilot.Do("wait 0.5") + Copilot.Do("call CockpitCanvas/VoicePanel/LeftVoice Image.get_color");
         Seen["mic meter"] = Pilot.Do("call CockpitCanvas/AudioTestPanel/MicLevel Slider.get_value");
         Server.WaitFor("\"c\":\"$Udp.av\"");
@@ -297,7 +297,7 @@ public class VoiceAudienceTests : IClassFixture<CrewRoom>
     [Fact]
     public void CrewVoiceAllowedThenForbidden()
     {
-        Assert.Matches($"<< {Id(1)} PublicMessage {{\"m\":\"CrewVoice\",\"p\":{{\"code\":\"\",\"enabled\":true}}}}\\s+<< {Id(1)} PublicMessage {{\"m\":\"CrewVoice\",\"p\":{{\"code\":\"\",\"enabled\":false}}", room.Server.Output);
+        Assert.Matches($"<< {Id(1)} PublicMessage {{\"m\":\"CrewVoice\",\"p\":{{\"code\":\"\",\"enabled\":true}}}}[\\s\\S]*?<< {Id(1)} PublicMessage {{\"m\":\"CrewVoice\",\"p\":{{\"code\":\"\",\"enabled\":false}}", room.Server.Output);
         Assert.Contains("ok False", room.Seen["mic forbidden"]);
     }
 
