@@ -167,8 +167,11 @@ namespace UnityEngine
             Live.Add(this);
         }
 
+        // As Unity's copy of serialized data: a field that Unity doesn't serialize starts as a new instance has it, a serialized list or
+        // array is the copy's own, and references into the copied hierarchy point to their copies.
         static void RemapReferences(Component c, Dictionary<Object, Object> map)
         {
+            Object fresh = null;
             for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
             {
                 if (t.Assembly == typeof(Object).Assembly)
@@ -177,22 +180,36 @@ namespace UnityEngine
                 }
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) ||
+                        typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(IDictionary).IsAssignableFrom(f.FieldType))
+                    {
+                        if (fresh is null)
+                        {
+                            fresh = (Object)Activator.CreateInstance(c.GetType(), true);
+                            Live.Remove(fresh);
+                        }
+                        f.SetValue(c, f.GetValue(fresh));
+                        continue;
+                    }
                     object value = f.GetValue(c);
+                    if (value is IList own && !(value is string))
+                    {
+                        value = own is Array a ? a.Clone() : Activator.CreateInstance(own.GetType(), own);
+                        f.SetValue(c, value);
+                    }
                     if (value is Object v && map.TryGetValue(v, out Object nv))
                     {
                         f.SetValue(c, nv);
                     }
                     else if (value is IList list && list.Cast<object>().Any(e => e is Object o && map.ContainsKey(o)))
                     {
-                        IList copy = list is Array a ? (IList)a.Clone() : (IList)Activator.CreateInstance(list.GetType(), list);
-                        for (int i = 0; i < copy.Count; i++)
+                        for (int i = 0; i < list.Count; i++)
                         {
-                            if (copy[i] is Object o && map.TryGetValue(o, out Object no))
+                            if (list[i] is Object o && map.TryGetValue(o, out Object no))
                             {
-                                copy[i] = no;
+                                list[i] = no;
                             }
                         }
-                        f.SetValue(c, copy);
                     }
                 }
             }
