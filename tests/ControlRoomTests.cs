@@ -164,14 +164,15 @@ public class ReplayTest
         server.Type("ext 2 startreplayvideo");
         server.Type("rv 2 activestreamnormal 1");
         p.WaitFor("[scene] cockpit");
-        string ring = p.Do("invoke Managers/SmartfoxManager SmartfoxManager.sendRingPassTime 12.5 3") + p.Do("wait 0.5");
+        int sent = p.Output.Length;
+        p.Do("invoke Managers/SmartfoxManager SmartfoxManager.sendRingPassTime 12.5 3");
+        p.WaitFor("[event] SmartfoxManager.OnRingPassed(3)", sent);
         server.Type("pub 2 $Admin.clientStatus");
         Assert.True(server.WaitFor("clientStatusResponse"));
 
         Assert.DoesNotContain("CockpitCanvas", waiting);
         Assert.True(server.WaitFor("action=replayVideoStart&flightId=7&sessionkey=key5555"));
         Assert.Contains("{\"m\":\"t1\",\"p\":null}", server.Output.Substring(mark));
-        Assert.Contains("[event] SmartfoxManager.OnRingPassed(3)", ring);
         Assert.Contains("{\"m\":\"clientStatusResponse\",\"p\":{\"clienttype\":1,\"isleftseat\":0,\"status\":1,\"audioStatus\":0,\"videoStatus\":1,\"passcode\":5555}}", server.Output);
     }
 }

@@ -3,6 +3,7 @@
 // other takes the pilot alone through take-off and the test scenes of the other arrangements; each job asserts in its own fact.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -12,6 +13,8 @@ public abstract class Flight : IDisposable
 {
     internal readonly ServerRun Server = new ServerRun();
     public readonly Dictionary<string, string> Seen = new Dictionary<string, string>();
+    // The seconds a key was held at most: the player keeps the machine's clock, so a busy machine holds longer than asked.
+    public readonly Dictionary<string, double> Held = new Dictionary<string, double>();
     private protected LivePlayer pilot;
 
     protected Flight() => Server.Edit("sfs.json", "\"Session Room 1\", \"vars\": { \"isCockpit\": false", "\"Session Room 1\", \"vars\": { \"isCockpit\": true");
@@ -76,7 +79,9 @@ public sealed class DesktopFlight : Flight
         int heard = Copilot.Output.Length;
         Drone("rv 1 left_seat_pilot_type pilot", "rv 1 right_seat_pilot_type copilot", "pub 1 cmdstatus {\"s\":1}", "pub 1 takeoffstatus {\"s\":1,\"t\":1}");
         Seen["shown"] = pilot.Do("show PilotScreen(Clone)/Panels");
+        var clock = Stopwatch.StartNew();
         Seen["keys"] = Step(pilot, "hold w", "wait 0.5", "release w", "wait 0.5");
+        Held["keys"] = clock.Elapsed.TotalSeconds - 0.8;
         int mark = Server.Output.Length;
         string pitch = $"call {Screen}EngineSound/FrontLeft AudioSource.get_pitch";
         Seen["pitch"] = pilot.Do("stick right 0 0.8") + pilot.Do("wait 0.25") + pilot.Do(pitch) + pilot.Do("stick left 0.9 0") + pilot.Do("wait 0.25") + pilot.Do(pitch);
@@ -92,7 +97,9 @@ public sealed class DesktopFlight : Flight
         Seen["presets"] = Step(pilot, "key 2", $"click {Screen}Presets/P3");
         Seen["copilot preset"] = Copilot.Do($"call {Screen}Presets/P3 Image.get_sprite");
         Seen["presets"] += Step(pilot, "pad north");
+        clock.Restart();
         Seen["tilt"] = Step(pilot, "hold up", "wait 0.35", "release up", "wait 0.3", $"click {Screen}CameratiltButton/TiltReset");
+        Held["tilt"] = clock.Elapsed.TotalSeconds - 0.6;
         Drone("pub 1 pt_cur {\"p\":3.5,\"t\":-12.7,\"r\":0.5}");
         Seen["tilt text"] = pilot.Do($"show {Screen}CameratiltButton/TiltText") + Copilot.Do($"show {Screen}CameratiltButton/TiltText");
         Seen["zoom"] = Step(pilot, $"drag {Screen}CamerazoomButton/ZoomSlider -20 0", "drop", $"click {Screen}CamerazoomButton/ZoomButtons/ZoomIn",
@@ -139,7 +146,7 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
     public void KeysStickAndDiskFlyTheDrone()
     {
         string keys = f.Seen["keys"], stick = f.Seen["stick"];
-        Assert.InRange(Flight.Count(keys, "<< 1 PublicMessage {\"m\":\"multi\",\"p\":{\"yaw\":0,\"pitch\":0,\"roll\":-100,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}}"), 2, 8);
+        Assert.InRange(Flight.Count(keys, "<< 1 PublicMessage {\"m\":\"multi\",\"p\":{\"yaw\":0,\"pitch\":0,\"roll\":-100,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}}"), 2, (int)(f.Held["keys"] * 10) + 2);
         Assert.Equal(2, Flight.Count(keys.Substring(keys.LastIndexOf("\"roll\":-100")), "\"roll\":0,\"gaz\":0"));
         Assert.Contains("{\"yaw\":0,\"pitch\":0,\"roll\":0,\"gaz\":-80,\"ut\":1,\"isForGimbal\":0}", stick);
         Assert.Contains("{\"yaw\":90,\"pitch\":0,\"roll\":0,\"gaz\":-80,\"ut\":1,\"isForGimbal\":0}", stick);
@@ -191,7 +198,7 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
     public void ArrowKeysTiltTheGimbal()
     {
         string tilt = f.Seen["tilt"];
-        Assert.InRange(Flight.Count(tilt, "{\"m\":\"pt_vset\",\"p\":{\"tilt\":10,\"pan\":0}}"), 1, 6);
+        Assert.InRange(Flight.Count(tilt, "{\"m\":\"pt_vset\",\"p\":{\"tilt\":10,\"pan\":0}}"), 1, (int)(f.Held["tilt"] * 10) + 2);
         Assert.Contains("{\"m\":\"pt_vset\",\"p\":{\"tilt\":0,\"pan\":0}}", tilt.Substring(tilt.LastIndexOf("\"tilt\":10")));
         Assert.Contains("{\"m\":\"pt_reset\",\"p\":null}", tilt);
         Assert.Equal(2, Flight.Count(f.Seen["tilt text"], "TiltText \"-12\""));

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -57,8 +58,11 @@ public sealed class ScanRun : IDisposable
 
         // D2/J16: a caller opens steps; the arrow held for a second, next; the exposure step with another's value and the user's pick, prev and
         // confirm; the direction step and close. A step-group row loaded twice calls back once.
+        // The player keeps the machine's clock, so a busy machine holds the arrow longer than asked: at most the step's time less its other waits.
+        var clock = Stopwatch.StartNew();
         Seen["step 1"] = Step(pilot, new string[0], $"invoke {Steps} ScanSteps.OpenScanSteps -1 Survey 0 {StepList} - -", "wait 0.2", $"show {Steps}",
             $"press {Steps}/UpButton", "wait 1", "lift", $"show {Steps}/Value", $"click {Steps}/NextButton", $"show {Steps}");
+        Seen["held"] = (clock.Elapsed.TotalSeconds - 1.5).ToString(CultureInfo.InvariantCulture);
         Seen["step 2"] = Step(pilot, new string[0], $"invoke {Steps} ScanSteps.OpenScanSteps 2 Survey 1 {StepList} - -",
             $"show {Steps}");
         Seen["step 2"] += Step(pilot, new[] { "pub 1 mission_step_value {\"val\":5}" }, $"show {Steps}/Dropdown", $"press {Steps}/Dropdown", "lift",
@@ -165,7 +169,7 @@ public class ScanTests : IClassFixture<ScanRun>
         string one = seen["step 1"], two = seen["step 2"], three = seen["step 3"];
         Assert.Matches("Header \"Survey\"\\s+ScanCount \"STEP 1/3\"\\s+StepName \"ALT\"\\s+Description \"Climb\"\\s+Value \"100 ft\"", one);
         int value = int.Parse(Regex.Match(one, "Value \"(\\d+) ft\"\n> click").Groups[1].Value);
-        Assert.InRange(value, 104, 108);
+        Assert.InRange(value, 104, 101 + (int)(double.Parse(seen["held"], CultureInfo.InvariantCulture) * 5));
         Assert.Contains($"{{\"m\":\"mission_step_value\",\"p\":{{\"val\":{value}}}}}", one);
         Assert.Contains("{\"m\":\"mission_next_step\",\"p\":null}", one);
         Assert.DoesNotContain("NextButton", one.Substring(one.LastIndexOf("> show")));

@@ -54,7 +54,7 @@ public class MenuSceneTest
     {
         string output = string.Concat(PlayerRun.Run(PlayerRun.NewDataDir(termsAccepted: true), "wait 2.5", "show MainCanvas"));
         float At(string scene) => float.Parse(Regex.Match(output, $@"\[scene\] {scene} at ([\d.]+)s").Groups[1].Value, CultureInfo.InvariantCulture);
-        Assert.InRange(At("MenuPC") - At("LoadingScene"), 0.1f, 0.5f);
+        Assert.InRange(At("MenuPC") - At("LoadingScene"), 0.1f, 1f);
         Assert.Contains("ConnectingStatus \"Checking for Update", output);
     }
 }

@@ -330,13 +330,16 @@ public class XrTestSceneTests : IClassFixture<XrTestSceneRun>
         string values = Xr.Do(run.Pilot, $"click {Test}/IncreaseDuration", $"click {Test}/IncreaseScale", $"click {Test}/DecreaseTotalDurationRight",
             $"click {Test}/IncreaseAmplitude", $"show {Test}");
         int from = run.Server.Output.Length;
+        var played = Stopwatch.StartNew();
         Xr.Do(run.Pilot, $"click {Test}/PlayHapticWave", $"click {Test}/PlayHapticWaveRight", "wait 0.6", $"click {Test}/StopHapticsWave", $"click {Test}/StopHapticsWaveRight");
+        double seconds = played.Elapsed.TotalSeconds;
         Thread.Sleep(500);
         string[] batches = Regex.Matches(run.Server.Output.Substring(from), "\"m\":\"haptics\",\"p\":(.*)").Select(m => m.Groups[1].Value).ToArray();
 
         Assert.Matches("DurationText \"110\"\\s+TotalDurationText \"1000\"\\s+ScaleText \"1.1\"\\s+DurationTextRight \"100\"\\s+TotalDurationTextRight \"900\"", values);
         Assert.Contains("AmplitudeText \"0.55\"", values);
-        Assert.InRange(batches.Length, 3, 10);
+        // The player keeps the machine's clock, so a busy machine plays the waves longer than asked.
+        Assert.InRange(batches.Length, 3, (int)(seconds * 10) + 4);
         Assert.All(batches, b => Assert.Matches("^\\{\"left\":\\[(\\{\"a\":\\d+,\"dt\":110\\},?)*\\],\"right\":\\[(\\{\"a\":(\\d+),\"dt\":100,\"s\":\\3\\},?)*\\]\\}", b));
         Assert.Contains(batches, b => b.Contains("\"a\":255,\"dt\":110"));
     }
