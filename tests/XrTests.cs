@@ -242,8 +242,18 @@ public class XrCockpitTests : IClassFixture<XrCockpitRun>
     {
         string local = Xr.Do(run.Pilot, $"mouse {Xr.Panel} 0.75 0.25", $"get {Xr.Panel}/LeftPointerLocal RectTransform.anchoredPosition");
         string moved = Xr.Until(run.Copilot, $"get {Xr.Panel}/LeftPointer RectTransform.anchoredPosition", o => o.Contains("(320.00, -320.00)"));
-        run.Server.Type("pub 1 spointer {\"x\":-0.5,\"y\":0.5,\"isLeft\":0}");
-        string right = Xr.Until(run.Copilot, $"get {Xr.Panel}/RightPointer RectTransform.anchoredPosition", o => o.Contains("(-320.00, 320.00)"));
+        // The other seat sends while its pointer moves; the copy eases toward the last one for a second after each.
+        const string other = "pub 1 spointer {\"x\":-0.5,\"y\":0.5,\"isLeft\":0}";
+        run.Server.Type(other);
+        string right = Xr.Until(run.Copilot, $"get {Xr.Panel}/RightPointer RectTransform.anchoredPosition", o =>
+        {
+            bool there = o.Contains("(-320.00, 320.00)");
+            if (!there)
+            {
+                run.Server.Type(other);
+            }
+            return there;
+        });
         string parked = Xr.Do(run.Pilot, "mouse 100 100", $"get {Xr.Panel}/LeftPointerLocal RectTransform.anchoredPosition");
         string hidden = Xr.Until(run.Copilot, $"show {Xr.Panel}", o => !o.Contains("LeftPointer\n"));
 
