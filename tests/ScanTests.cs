@@ -168,7 +168,7 @@ public class ScanTests : IClassFixture<ScanRun>
     {
         string one = seen["step 1"], two = seen["step 2"], three = seen["step 3"];
         Assert.Matches("Header \"Survey\"\\s+ScanCount \"STEP 1/3\"\\s+StepName \"ALT\"\\s+Description \"Climb\"\\s+Value \"100 ft\"", one);
-        int value = int.Parse(Regex.Match(one, "Value \"(\\d+) ft\"\n> click").Groups[1].Value);
+        int value = int.Parse(Regex.Match(one, "/Value\nValue \"(\\d+) ft\"").Groups[1].Value);
         Assert.InRange(value, 104, 101 + (int)(double.Parse(seen["held"], CultureInfo.InvariantCulture) * 5));
         Assert.Contains($"{{\"m\":\"mission_step_value\",\"p\":{{\"val\":{value}}}}}", one);
         Assert.Contains("{\"m\":\"mission_next_step\",\"p\":null}", one);
