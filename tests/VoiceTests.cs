@@ -82,7 +82,8 @@ public sealed class CrewRoom : IDisposable
         Crew.WaitFor("[voice] " + Ids[2] + " speaks");
         Copilot.Type("mic off");
         Crew.WaitFor("[voice] " + Ids[2] + " stops");
-        Seen["test"] = Pilot.Do("click CockpitCanvas/AudioTestPanel/TestButton") + Pilot.Do("show CockpitCanvas/AudioTestPanel");
+        // Typed together: the button is away for only half a second.
+        Seen["test"] = Xr.Do(Pilot, "click CockpitCanvas/AudioTestPanel/TestButton", "show CockpitCanvas/AudioTestPanel");
         Seen["test pan"] = Pilot.Do("call CockpitCanvas/AudioTestPanel/TestClip AudioSource.get_panStereo");
         Seen["music pan"] = Pilot.Do("call Managers/SoundManager/bgmusicSource AudioSource.get_panStereo") + Pilot.Do("wait 0.5") +
             Pilot.Do("call Managers/SoundManager/bgmusicSource AudioSource.get_panStereo");
