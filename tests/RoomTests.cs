@@ -98,7 +98,7 @@ static class Room
         int at;
         while ((at = output().IndexOf(text, from, StringComparison.Ordinal)) < 0)
         {
-            Assert.True(clock.ElapsedMilliseconds < milliseconds, "never printed: " + text);
+            Assert.True(clock.ElapsedMilliseconds < milliseconds, "never printed: " + text + "\nlast printed:\n" + output()[Math.Max(0, output().Length - 3000)..]);
             Thread.Sleep(50);
         }
         return at;
