@@ -84,11 +84,18 @@ public sealed class DesktopFlight : Flight
         Held["keys"] = clock.Elapsed.TotalSeconds - 0.8;
         int mark = Server.Output.Length;
         string pitch = $"call {Screen}EngineSound/FrontLeft AudioSource.get_pitch";
-        Seen["pitch"] = pilot.Do("stick right 0 0.8") + pilot.Do("wait 0.25") + pilot.Do(pitch) + pilot.Do("stick left 0.9 0") + pilot.Do("wait 0.25") + pilot.Do(pitch);
+        // A cue drives the emitters only until the sound manager's next one-second clear, so the pitch is read every frame for a second.
+        string Rise(string stick)
+        {
+            string seen = pilot.Do(stick);
+            for (var rise = Stopwatch.StartNew(); rise.Elapsed.TotalSeconds < 1; seen += pilot.Do(pitch)) { }
+            return seen;
+        }
+        Seen["pitch"] = Rise("stick right 0 0.8") + Rise("stick left 0.9 0");
         Seen["stick"] = Server.Output.Substring(mark) + Step(pilot, "stick left 0 0", "stick right 0 0", "wait 0.5");
         Seen["pilot sound"] = pilot.Output;
         Seen["disk"] = Step(pilot, $"drag {Screen}Controls/Disk 100 60", "wait 0.5");
-        Seen["copilot disk"] = Copilot.Do($"call {Screen}Controls/Disk RectTransform.get_localPosition");
+        Seen["copilot disk"] = VideoRoom.Until(Copilot, $"call {Screen}Controls/Disk RectTransform.get_localPosition", o => Vector(o)[0] >= 80);
         Seen["disk"] += Step(pilot, "drop");
         foreach (var (who, name) in new[] { (pilot, "pilot"), (Copilot, "copilot") })
         {
@@ -182,8 +189,7 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("ok presetSelected", f.Seen["copilot preset"]);
     }
 
-    // D2/J9: the pilot's own and the copilot's received "multi" play the cue; the engine pitch rises with the sticks (each new cue
-    // drives the emitters until the sound manager's next one-second clear).
+    // D2/J9: the pilot's own and the copilot's received "multi" play the cue; the engine pitch rises with the sticks.
     [Fact]
     public void CommandsDriveEngineSoundAndCues()
     {
