@@ -76,7 +76,7 @@ public sealed class FlatRaceRun : RaceRun
             $"ext 1 TRET {{\"BATCH\":[{{\"po\":1,\"nn\":\"Viewer Two\",\"av\":\"{avatar}\"}},{{\"ha\":1,\"nn\":\"Viewer Three\",\"av\":\"PublicObserver\"}}]}}");
         copilot.Do("wait 1.5");
         At["powerUps"] = pilot.Do("show " + Screen + "Racing(Clone)/PowerUps") + pilot.Do("look " + Screen + "Racing(Clone)/PowerUps/Names/TwitchItem(Clone)/Avatar")
-            + Fills(pilot) + "\ncopilot " + Fills(copilot);
+            + Shields(pilot) + "\ncopilot " + Shields(copilot);
         At["powerLog"] = server.Output;
         Send(pilot, 1, "pub 1 shieldsrestore");
         At["restored"] = Fills(pilot);
@@ -116,9 +116,21 @@ public sealed class FlatRaceRun : RaceRun
 
     static string Front(LivePlayer p) => p.Do($"call {Screen}Racing(Clone)/Shields/Front/fillImage Image.get_fillAmount");
 
-    // Read in one go, so that no repair comes between them.
+    // Read in one go, a frame apart.
     static string Fills(LivePlayer p) => p.Do(string.Join("\n", new[] { "Shields/Front", "Shields/Back", "Gauges/Power" }
         .Select(bar => $"call {Screen}Racing(Clone)/{bar}/fillImage Image.get_fillAmount")));
+
+    // The fills after the front's power-up: a repair that comes between the front's read and the back's tears the pair, which is read
+    // again (twice at most).
+    static string Shields(LivePlayer p)
+    {
+        string seen = Fills(p);
+        for (int i = 0; i < 2 && RaceTest.Numbers(seen) is float[] n && n.Length > 1 && Math.Abs(n[0] - n[1] - 0.05f) > 0.005f; i++)
+        {
+            seen = Fills(p);
+        }
+        return seen;
+    }
 }
 
 public class RaceTest : IClassFixture<FlatRaceRun>
@@ -127,7 +139,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
 
     public RaceTest(FlatRaceRun run) => this.run = run;
 
-    static float[] Numbers(string output) => Regex.Matches(output, @"ok ([\d.]+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+    internal static float[] Numbers(string output) => Regex.Matches(output, @"ok ([\d.]+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 
     // The joining game state sets the rings passed, the shields and the destroyed defences, whose object stays hidden (D1/J10).
     [Fact]

@@ -49,6 +49,12 @@ sealed class LivePlayer : IDisposable
     {
         foreach (string line in lines)
         {
+            // Someone signing in types the code once the menu is up: until the version check has passed, the submit is ignored.
+            for (var clock = Stopwatch.StartNew(); line == Room.EnterCode && clock.ElapsedMilliseconds < 90000
+                && !Do("get MainMenu MainMenu._versionMatch").Contains("True");)
+            {
+                Thread.Sleep(200);
+            }
             process.StandardInput.WriteLine(line);
         }
         process.StandardInput.Flush();
@@ -81,7 +87,9 @@ sealed class LivePlayer : IDisposable
 
 static class Room
 {
-    public static string[] SignIn(string code, string password) => new[] { "wait 2.5", "call MainMenu MainMenu.EnterCodeClicked",
+    public const string EnterCode = "call MainMenu MainMenu.EnterCodeClicked";
+
+    public static string[] SignIn(string code, string password) => new[] { "wait 2.5", EnterCode,
         $"type MainCanvas/CodeEntry/PasscodeInput {code}", $"type MainCanvas/CodeEntry/PasswordInput {password}", "call MainMenu MainMenu.OnSubmitClicked" };
 
     // A player folder for this server with the given tier of the UI config (0 basic, 1 pro, 2 enterprise).
