@@ -2,6 +2,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 
 static class PlayerRun
 {
@@ -34,13 +37,55 @@ static class PlayerRun
         }
         info.Environment["DRONE_DATA_DIR"] = dataDir;
         using Process p = Process.Start(info);
-        p.StandardInput.Write(string.Join("\n", script) + "\n");
+        var output = new StringBuilder();
+        p.OutputDataReceived += (_, e) =>
+        {
+            lock (output)
+            {
+                output.Append(e.Data == null ? "" : e.Data + "\n");
+            }
+        };
+        p.BeginOutputReadLine();
+        string Output()
+        {
+            lock (output)
+            {
+                return output.ToString();
+            }
+        }
+        foreach (string line in script)
+        {
+            // The menu line asks the menu until its version check has passed; what it printed meanwhile joins the command before.
+            for (var clock = Stopwatch.StartNew(); line == Menu && clock.ElapsedMilliseconds < 20000;)
+            {
+                int from = Output().Length;
+                p.StandardInput.Write(VersionChecked + "\n");
+                p.StandardInput.Flush();
+                Match answer;
+                while (!(answer = Regex.Match(Output()[from..], "> " + Regex.Escape(VersionChecked) + "\n(.*)\n")).Success && clock.ElapsedMilliseconds < 20000)
+                {
+                    Thread.Sleep(50);
+                }
+                if (answer.Groups[1].Value == "True")
+                {
+                    break;
+                }
+                Thread.Sleep(200);
+            }
+            p.StandardInput.Write(line + "\n");
+        }
         p.StandardInput.Close();
-        var output = p.StandardOutput.ReadToEndAsync();
         if (!p.WaitForExit(30000))
         {
             p.Kill(true);
         }
-        return ("\n" + output.Result).Split("\n> ");
+        p.WaitForExit();
+        return Regex.Split("\n" + Output(), "\n> (?!" + Regex.Escape(VersionChecked) + ")");
     }
+
+    // A line for a script that starts at the menu: the test goes on once the menu's version check has passed, since until then it
+    // ignores a passcode (the player skips the line itself, a comment).
+    public const string Menu = "# until the menu's version check has passed";
+
+    public const string VersionChecked = "get MainMenu MainMenu._versionMatch";
 }

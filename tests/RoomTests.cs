@@ -49,9 +49,7 @@ sealed class LivePlayer : IDisposable
     {
         foreach (string line in lines)
         {
-            // Someone signing in types the code once the menu is up: until the version check has passed, the submit is ignored.
-            for (var clock = Stopwatch.StartNew(); line == Room.EnterCode && clock.ElapsedMilliseconds < 90000
-                && !Do("get MainMenu MainMenu._versionMatch").Contains("True");)
+            for (var clock = Stopwatch.StartNew(); line == PlayerRun.Menu && clock.ElapsedMilliseconds < 90000 && !Do(PlayerRun.VersionChecked).Contains("\nTrue\n");)
             {
                 Thread.Sleep(200);
             }
@@ -87,9 +85,7 @@ sealed class LivePlayer : IDisposable
 
 static class Room
 {
-    public const string EnterCode = "call MainMenu MainMenu.EnterCodeClicked";
-
-    public static string[] SignIn(string code, string password) => new[] { "wait 2.5", EnterCode,
+    public static string[] SignIn(string code, string password) => new[] { "wait 2.5", PlayerRun.Menu, "call MainMenu MainMenu.EnterCodeClicked",
         $"type MainCanvas/CodeEntry/PasscodeInput {code}", $"type MainCanvas/CodeEntry/PasswordInput {password}", "call MainMenu MainMenu.OnSubmitClicked" };
 
     // A player folder for this server with the given tier of the UI config (0 basic, 1 pro, 2 enterprise).

@@ -41,7 +41,7 @@ public class SignInWalkTest
         const string popup = "Canvas/ServerSettingsPopup", entry = "MainCanvas/CodeEntry";
         Task<string[]> run = Task.Run(() => PlayerRun.Run(PlayerRun.NewDataDir(termsAccepted: true), "key i",
             $"type {popup}/AddressInput {server.Address}", $"click {popup}/PrivateServerToggle", $"click {popup}/SaveButton", "wait 2.5",
-            "call MainMenu MainMenu.EnterCodeClicked", $"type {entry}/PasscodeInput 1111", $"type {entry}/PasswordInput wrong",
+            PlayerRun.Menu, "call MainMenu MainMenu.EnterCodeClicked", $"type {entry}/PasscodeInput 1111", $"type {entry}/PasswordInput wrong",
             $"click {entry}/NextButton", "wait 0.5", "show MainCanvas",
             $"type {entry}/PasswordInput pilot", $"click {entry}/NextButton", "wait 2.5", "show WaitingCanvas",
             "wait 5.5", "show WaitingCanvas", "wait 6"));
@@ -91,7 +91,7 @@ public class MenuPathsTest
     {
         using var server = new ServerRun();
         server.Edit("sfs.json", ", \"5555\"", "");
-        string[] s = PlayerRun.Run(server.PlayerDataDir(), "wait 2.5", "click MainCanvas/Menu/JoinCrewButton", "show MainCanvas",
+        string[] s = PlayerRun.Run(server.PlayerDataDir(), "wait 2.5", PlayerRun.Menu, "click MainCanvas/Menu/JoinCrewButton", "show MainCanvas",
             "click MainCanvas/CrewWelcome2D/JoinButton", "wait 2.5", "click WaitingCanvas/ExitButton", "wait 2.5",
             "call MainMenu MainMenu.ReplayStartClicked", "wait 8", "show WaitingCanvas");
         Assert.Contains("CrewWelcome2D", s[3]);
@@ -119,7 +119,7 @@ public class MenuRefusalsTest
         const string menu = "MainCanvas/Menu";
         string data = server.PlayerDataDir();
         File.WriteAllText(Path.Combine(data, "playerprefs.json"), File.ReadAllText(Path.Combine(data, "playerprefs.json")).Replace("{", "{\"creWelcome\": 1, "));
-        string[] s = PlayerRun.Run(data, "wait 2.5", "call MainMenu MainMenu.ReplayStartClicked", "wait 0.5", "show MainCanvas", "wait 2",
+        string[] s = PlayerRun.Run(data, "wait 2.5", PlayerRun.Menu, "call MainMenu MainMenu.ReplayStartClicked", "wait 0.5", "show MainCanvas", "wait 2",
             "show MainCanvas/Menu", $"click {menu}/JoinCrewButton", "wait 0.5", "show MainCanvas", "click MainCanvas/LoadingMenu/BackButton",
             $"click {menu}/CheatButton", $"click {menu}/CheatButton", $"click {menu}/CheatButton", $"click {menu}/CheatButton",
             $"click {menu}/CheatButton", $"click {menu}/CheatButton", $"show {menu}", $"click {menu}/CheatButton", $"show {menu}",
@@ -159,7 +159,7 @@ public class ServerListAndTiersTest
         server.Edit("files/config/pro.json", "\"medium\": {", "\"none2\": {");
         string data = server.PlayerDataDir();
         File.WriteAllText(Path.Combine(data, "playerprefs.json"), File.ReadAllText(Path.Combine(data, "playerprefs.json")).Replace("{", "{\"config\": 1, \"VideoQuality\": 2, "));
-        string[] s = PlayerRun.RunWith(new[] { "--passcode", "1111", "pilot" }, data, "wait 2.5", "show MainCanvas/Menu/ServerSelection", "wait 7");
+        string[] s = PlayerRun.RunWith(new[] { "--passcode", "1111", "pilot" }, data, "wait 2.5", PlayerRun.Menu, "show MainCanvas/Menu/ServerSelection", "wait 7");
         Assert.Contains("ServerSelection [dropdown \"Local|Remote\", 1]", s[2]);
         Assert.Contains("\"region_ip\":\"10.0.0.2\"", server.Output);
         Assert.Matches("(?s)enterprise.json.*basic.json.*pro.json", server.Output);
