@@ -129,8 +129,8 @@ public class ControlRoomTests : IClassFixture<ControlRoomRun>
         Assert.Contains("[event] SmartfoxPublicMessages.OnMultiAutopilot(1, 11)", status);
         Assert.Contains("[event] SmartfoxPublicMessages.OnMultiMissionstatus(1, 11)", status);
         Assert.Contains("[event] SmartfoxPublicMessages.OnDroneConnect({\"roomId\":13", status);
-        Assert.Matches("status1\n[^\n]*RGBA\\(0.000, 1.000, 0.000, 1.000\\)\n> look [^\n]*status2\n[^\n]*RGBA\\(1.000, 0.000, 0.000, 1.000\\)\n> look [^\n]*status3\n"
-            + "[^\n]*RGBA\\(0.000, 1.000, 0.000, 1.000\\)\n> look [^\n]*status4\n[^\n]*RGBA\\(0.000, 1.000, 0.000, 1.000\\)", status);
+        Assert.Matches("status1\n[^\n]*RGBA\\(0.000, 1.000, 0.000, 1.000\\)\n[\\s\\S]*?> look [^\n]*status2\n[^\n]*RGBA\\(1.000, 0.000, 0.000, 1.000\\)\n[\\s\\S]*?> look [^\n]*status3\n"
+            + "[^\n]*RGBA\\(0.000, 1.000, 0.000, 1.000\\)\n[\\s\\S]*?> look [^\n]*status4\n[^\n]*RGBA\\(0.000, 1.000, 0.000, 1.000\\)", status);
         Assert.Contains("getSectorActiveMissionList&sfsRoomId=3", status);
     }
 

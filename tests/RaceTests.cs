@@ -146,7 +146,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
     public void GameStateFillsTheMissionState()
     {
         string joined = run.At["joined"];
-        Assert.Matches("Portal\\(Clone\\)\\s+Defence\\(Clone\\)\\s+Disk\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\s+> get", joined);
+        Assert.Matches("Portal\\(Clone\\)\\s+Defence\\(Clone\\)\\s+Disk\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\n(?! )[\\s\\S]*?> get", joined);
         Assert.Contains("> get GameStateManager.instace.droneMissionState.arObjectDestroyed\n13\n", joined);
         Assert.Contains("[12, 1]", joined);
         Assert.Contains("RingsCollected\n1\n", joined);
@@ -173,7 +173,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
         Assert.InRange(Numbers(run.At["powerUps"].Split("copilot")[1])[1], 0.505f, 0.9f);
         Assert.Equal(new float[] { 1, 1, 0.05f }, Numbers(run.At["restored"]));
         Assert.Matches("Box\\s+Text \"Check shields\"[\\s\\S]*True[\\s\\S]*True", run.At["alarm"]);
-        Assert.Matches("False\\s+> show .*Controls\\s+Controls\\s+Disk", run.At["repaired"]);
+        Assert.Matches("False\\n[\\s\\S]*?> show .*Controls\\s+Controls\\s+Disk", run.At["repaired"]);
         Assert.InRange(Numbers(run.At["repaired"])[0], 0.1f, 0.9f);
     }
 
@@ -227,7 +227,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
     [Fact]
     public void RadarArrowAndMapToggle()
     {
-        Assert.Matches("ok \\(0.00, 0.00, 266.50\\)\\s+> show .*Radar\\s+Radar\\s+RadarMap\\s+Arrow[\\s\\S]*MapToggle \\[toggle on \"Image map\"\\]", run.At["radar"]);
+        Assert.Matches("ok \\(0.00, 0.00, 266.50\\)\\n[\\s\\S]*?> show .*Radar\\s+Radar\\s+RadarMap\\s+Arrow[\\s\\S]*MapToggle \\[toggle on \"Image map\"\\]", run.At["radar"]);
         Assert.DoesNotContain("RadarMap", run.At["radar"].Split("MapToggle [toggle on")[0].Split("> click")[1]);
     }
 }
@@ -351,7 +351,7 @@ public class Cockpit3DRaceTest : IClassFixture<Cockpit3DRaceRun>
     [Fact]
     public void ShieldsAndAlarm()
     {
-        Assert.Matches("ok 0.5\\d*\\s+> get .*\\s+True\\s+> show .*\\s+not found", run.At["alarm"]);
+        Assert.Matches("ok 0.5\\d*\\n[\\s\\S]*?> get .*\\s+True\\n[\\s\\S]*?> show .*\\s+not found", run.At["alarm"]);
         Assert.Contains("Audio musicSource plays alarmClip", run.At["log"]);
         Assert.Contains("<< 1 PublicMessage {\"m\":\"DroneState\",\"p\":{\"fs\":0.06", run.Log);
     }

@@ -202,9 +202,9 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         string stereo = copilot.Do("show CockpitCanvas/VideoScreens\ncall CockpitCanvas/StereoSettings/Separation Slider.set_value 0.1\n" +
             "look WebRTCPlayerStereo(Clone)/LeftScreen\nlook WebRTCPlayerStereo(Clone)/RightScreen\ncall CockpitCanvas/StereoSettings/Zoom Slider.get_value");
 
-        Assert.Matches("VideoScreens\\s+ScreenMono\\s+>", mono);
+        Assert.Matches("VideoScreens\\s+ScreenMono\\n(?! )", mono);
         Assert.Matches("(?s)scale \\(1.00, 0.56, 1.00\\).*scale \\(1.33, 1.00, 1.00\\).*scale \\(1.00, 0.42, 1.00\\)", mono);
-        Assert.Matches("VideoScreens\\s+ScreenStereo\\s+>", stereo);
+        Assert.Matches("VideoScreens\\s+ScreenStereo\\n(?! )", stereo);
         Assert.Matches("(?s)position \\(0.10, 0.00, 0.00\\).*position \\(-0.10, 0.00, 0.00\\).*ok 0.5", stereo);
     }
 
@@ -230,7 +230,7 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         int next = copilot.WaitFor("VideoLoadingcamB", loading);
 
         Assert.DoesNotContain("VideoLoadingcamB", copilot.Output.Substring(0, copilot.Output.IndexOf("VideoLoaded camA")));
-        Assert.Matches("VideoBoxes\\s+VideoBox\\(Clone\\)\\s+VideoRender\\s+VideoBox\\(Clone\\)\\s+>", placed);
+        Assert.Matches("VideoBoxes\\s+VideoBox\\(Clone\\)\\s+VideoRender\\s+VideoBox\\(Clone\\)\\n(?! )", placed);
         Assert.Contains("position (0.00, 0.00, 1.50) rotation (0.00, 180.00, 0.00) scale (2.00, 2.00, 2.00)", placed);
         Assert.DoesNotContain("VideoLoadingcamC", copilot.Output);
     }
@@ -246,7 +246,7 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         pilot.Do("key t");
         Room.Wait(() => server.Output, "SetRoomVariables {\"v\":[{\"n\":\"textboxes\",\"v\":{\"texts\":[{\"id\":\"t1\"", mark);
 
-        Assert.Matches("TextBoxes\\s+TextBox\\(Clone\\)\\s+Text \"Hello pilot\"\\s+>", shown);
+        Assert.Matches("TextBoxes\\s+TextBox\\(Clone\\)\\s+Text \"Hello pilot\"\n(?! )", shown);
         Assert.Contains("position (0.00, 0.00, 2.00) rotation (0.00, 0.00, 0.00) scale (2.00, 2.00, 2.00)", shown);
     }
 }
@@ -265,7 +265,7 @@ public class Video360Test
         p.WaitFor("AddLocalCustomAvatar", p.WaitFor("[scene] cockpit"));
         string screens = p.Do("show CockpitCanvas/VideoScreens\nkey i\nshow CockpitCanvas/VideoScreens\nvideosize 640 480\nlook CockpitCanvas/VideoPanel\nshow PilotScreen(Clone)");
 
-        Assert.Matches("VideoScreens\\s+Screen360\\s+Controls360\\s+>(?s).*VideoScreens\\s+Screen360Flat\\s+Controls360\\s+>", screens);
+        Assert.Matches("VideoScreens\\s+Screen360\\s+Controls360\\n(?! )(?s).*VideoScreens\\s+Screen360Flat\\s+Controls360\\n(?! )", screens);
         Assert.Contains("scale (1.00, 1.00, 1.00)", screens);
         Assert.Matches("PilotScreen\\(Clone\\)\\s+Panels", screens);
         Assert.DoesNotContain("MediaPanel", screens);

@@ -108,7 +108,7 @@ public class XrCockpitTests : IClassFixture<XrCockpitRun>
         Assert.Equal(new[] { "ok True", "ok False" }, Xr.Answers(left, ray("LeftHand"), ray("RightHand")));
         Assert.Equal(new[] { "ok True", "ok False" }, Xr.Answers(right, ray("RightHand"), ray("LeftHand")));
         Assert.Equal(new[] { "ok True", "ok (0.50, -0.25)", "ok True" }, Xr.Answers(right, rig("GetRight Menu"), rig("GetRightAxis"), rig("GetRightUp PrimaryIndexTrigger")));
-        Assert.Matches("XROrigin\\s+RecenterOffset\\s+> focus on", unfocused);
+        Assert.Matches("XROrigin\\s+RecenterOffset\\n(?! )[\\s\\S]*?> focus on", unfocused);
         Assert.Matches("XROrigin\\s+RecenterOffset\\s+LeftHand", unfocused);
         Assert.Contains("Right device disconnected", gone);
         Assert.DoesNotContain("ViveIndex", gone.Substring(gone.IndexOf("> show")));
