@@ -98,6 +98,7 @@ static class FlightScene
         GameObject takeoff = panels.transform.Find("TakeofflandButton").gameObject;
         ImageButton(takeoff, "Take off / Land", control, "JumpPressed");
         takeoff.AddComponent<SelectedButtonWhenEnable>();
+        Add<ButtonManager>(panels, ("buttons", new[] { takeoff.AddComponent<ToggleButton>() }));
         ImageButton(Child(panels, "LiveButton"), "Live / Virtual", control, "OnLiveButtonClicked");
 
         GameObject presets = Child(panels, "Presets");

@@ -55,11 +55,16 @@ static class VideoScene
         var sdStorage = Button(panel, "SdStorage", "SD card", null).gameObject.AddComponent<ToggleButtonColor>();
         GameObject storage = Child(panel, "Storage");
         Button(panel, "FormatButton", "Format", null);
-        Add<MediaPreviewControl>(panel, ("previewImage", preview.transform.Find("Image").GetComponent<RawImage>()), ("previewObject", preview),
+        var media = Add<MediaPreviewControl>(panel, ("previewImage", preview.transform.Find("Image").GetComponent<RawImage>()), ("previewObject", preview),
             ("loadingObject", preview.transform.Find("Loading").gameObject), ("noImageObject", preview.transform.Find("NoImage").gameObject),
             ("internalStorage", internalStorage), ("sdStorage", sdStorage), ("StorageText", Tmp(storage, "Text", "")),
             ("storageIcon", Child(storage, "Icon").AddComponent<Image>()), ("currentImageIndexText", panel.transform.Find("Index").GetComponent<TMP_Text>()),
             ("totalImagesText", panel.transform.Find("Total").GetComponent<TMP_Text>()));
+        foreach (var (button, method) in new[] { ("LeftButton", "LeftButtonClicked"), ("RightButton", "RightButtonClicked"), ("PreviewButton", "PreviewButtonClicked"),
+            ("InternalStorage", "OnInternalStorageClicked"), ("SdStorage", "OnSdStorageClicked"), ("FormatButton", "OnFormatClicked") })
+        {
+            Add<UiEvent>(panel.transform.Find(button).gameObject, ("target", media), ("method", method));
+        }
 
         GameObject assets = screen.transform.parent.gameObject;
         GameObject record = Button(assets, "RecordVideoButton", "Record", null).gameObject;
@@ -68,8 +73,9 @@ static class VideoScene
         GameObject latest = Child(assets, "ImagePreview");
         Button(latest, "PreviewButton", "Latest", null);
         GameObject shown = Child(latest, "Preview");
-        Add<MediaGetImage>(latest, ("iconRectTrans", Rect(latest.transform.Find("PreviewButton").gameObject, "Icon")), ("previewObject", shown),
+        var image = Add<MediaGetImage>(latest, ("iconRectTrans", Rect(latest.transform.Find("PreviewButton").gameObject, "Icon")), ("previewObject", shown),
             ("previewImage", Child(shown, "Image").AddComponent<RawImage>()), ("loadingObject", Child(shown, "Loading")));
+        Add<UiEvent>(latest.transform.Find("PreviewButton").gameObject, ("target", image), ("method", "PreviewButtonClicked"));
         Set(loader, "imagePreviewPrefab", latest);
     }
 

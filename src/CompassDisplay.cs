@@ -27,10 +27,10 @@ public class CompassDisplay : MonoBehaviour
 
     void Update()
     {
-        // The timer also serves as the Slerp fraction, so a turn completes after one second; after
-        // that the dial stays at the target.
+        // The timer also serves as the Slerp fraction, so a turn completes after one second: the
+        // first frame past it puts the dial on the target, where it stays.
         compassTimer += Time.deltaTime;
-        if (compassTimer <= 1)
+        if (compassTimer - Time.deltaTime <= 1)
             yawCircle.localRotation = Quaternion.Slerp(startRotation, targetRotation, compassTimer);
     }
     #endregion UnityMethods

@@ -167,6 +167,12 @@ public class InputCotrol : MonoBehaviour
         }
         isInputActive = true;
         idleTime = 0;
+        SmartfoxManager.instance.onTakeOffFailed += OnTakeOffFailed;
+    }
+
+    private void OnDisable()
+    {
+        SmartfoxManager.instance.onTakeOffFailed -= OnTakeOffFailed;
     }
 
     #region Mixed_InputControls-----------

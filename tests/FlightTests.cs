@@ -104,6 +104,11 @@ public sealed class DesktopFlight : Flight
         Seen["presets"] = Step(pilot, "key 2", $"click {Screen}Presets/P3");
         Seen["copilot preset"] = Copilot.Do($"call {Screen}Presets/P3 Image.get_sprite");
         Seen["presets"] += Step(pilot, "pad north");
+        string toggle = $"call {Screen}TakeofflandButton ToggleButton.get_isOn";
+        Drone("pub 1 button {\"id\":0,\"op\":1}", "pub 1 button {\"id\":1,\"op\":0}");
+        Seen["button"] = Copilot.Do(toggle);
+        Drone("pub 1 button {\"id\":0,\"op\":0}");
+        Seen["button"] += Copilot.Do(toggle);
         clock.Restart();
         Seen["tilt"] = Step(pilot, "hold up", "wait 0.35", "release up", "wait 0.3", $"click {Screen}CameratiltButton/TiltReset");
         Held["tilt"] = clock.Elapsed.TotalSeconds - 0.6;
@@ -187,6 +192,13 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
             + "\"forward_backward_speed\":15,\"minimum_threshold\":5,\"rotation_speed\":30,\"drone_max_speeds\":40,\"dead_zones\":3,\"index\":0}}", f.Server.Output);
         Assert.Matches("\"Normal\".*\"index\":1\\}[\\s\\S]*\"Sport\".*\"index\":2\\}[\\s\\S]*\"Gentle\".*\"index\":0\\}", f.Seen["presets"]);
         Assert.Contains("ok presetSelected", f.Seen["copilot preset"]);
+    }
+
+    // D1/J23: the other pilot's "button" turns the addressed cockpit button on and off; an id out of range changes nothing.
+    [Fact]
+    public void OtherPilotsButtonIsMirrored()
+    {
+        Assert.Matches("ok True\n[\\s\\S]*ok False\n", f.Seen["button"]);
     }
 
     // D2/J9: the pilot's own and the copilot's received "multi" play the cue; the engine pitch rises with the sticks.
@@ -277,6 +289,8 @@ public sealed class Arrangements : Flight
         string takeoff = "click PilotScreen(Clone)/Panels/TakeofflandButton";
         int heard = pilot.Output.Length;
         Seen["jump"] = Step(pilot, takeoff, takeoff, takeoff);
+        Drone("pub 1 takeoffstatus {\"s\":0,\"t\":1}");
+        Seen["jump"] += Step(pilot, takeoff);
         Drone("pub 1 t0");
         Seen["jump"] += Step(pilot, takeoff);
         Seen["clips"] = pilot.Output.Substring(heard);
@@ -326,12 +340,13 @@ public class ArrangementTests : IClassFixture<Arrangements>
 
     public ArrangementTests(Arrangements f) => this.f = f;
 
-    // D2/J5, D1/J9: presses alternate t1/t0 with their clips (a landing clears the take-off), another user's t0 lands this one;
+    // D2/J5, D1/J9: presses alternate t1/t0 with their clips (a landing or the drone's refusal clears the take-off), another
+    // user's t0 lands this one;
     // "atc"/"aguc" disable and enable it; the live button switches the virtual camera off again.
     [Fact]
     public void TakeOffLandAndTheirGate()
     {
-        Assert.Equal(new[] { "t1", "t0", "t1", "t1" }, Regex.Matches(f.Seen["jump"], "\\{\"m\":\"(t[01])\"").Select(m => m.Groups[1].Value));
+        Assert.Equal(new[] { "t1", "t0", "t1", "t1", "t1" }, Regex.Matches(f.Seen["jump"], "\\{\"m\":\"(t[01])\"").Select(m => m.Groups[1].Value));
         Assert.Matches("plays takeoffClip[\\s\\S]*plays landClip[\\s\\S]*plays takeoffClip", f.Seen["clips"]);
         Assert.Contains("ok False", f.Seen["atc"]);
         Assert.Contains("ok True", f.Seen["aguc"]);

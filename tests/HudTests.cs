@@ -47,6 +47,12 @@ public sealed class CockpitHudRun : IDisposable
             "ext 1 s_xyz {\"sD\":10.0}", "pub 1 warningzone", "ext 1 timer {\"seconds\":0}", "pub 1 rssi {\"v\":5}");
         Look("2");
         At["hidden"] = Call("BatteryWifi/wifiSignal", "Image.get_enabled");
+        // A new heading after the declination: each seat's dial ends on their sum.
+        Send("rssi wifi 7", "pub 1 pt_cur {\"p\":120.0,\"t\":-10.0,\"r\":0.0,\"y\":5.0}", "pub 1 rssi {\"v\":7}");
+        foreach (var (who, screen) in new[] { (pilot, Screen), (crew, "CrewScreen(Clone)/Panels/") })
+        {
+            At["dial" + screen] = VideoRoom.Until(who, $"call {screen}LeftPanel/compassPrefab(Clone)/yawCircle Transform.get_localEulerAngles", ", 130.00)");
+        }
 
         server.Type("pub 1 sessionend");
         pilot.WaitFor("Reset All");
@@ -134,7 +140,9 @@ public class CockpitHudTest : IClassFixture<CockpitHudRun>
     [Fact]
     public void CompassTurnsToHeadingPlusDeclination()
     {
-        Assert.InRange(Vector(Regex.Match(at["images1"], "ok \\(.*").Value)[2], 85f, 93.51f);
+        Assert.InRange(Vector(Regex.Match(at["images1"], "ok \\(.*").Value)[2], 93.49f, 93.51f);
+        Assert.Contains(", 130.00)", at["dialPilotScreen(Clone)/Panels/"]);
+        Assert.Contains(", 130.00)", at["dialCrewScreen(Clone)/Panels/"]);
     }
 
     [Fact]

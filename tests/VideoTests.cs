@@ -34,7 +34,14 @@ public sealed class VideoRoom : IDisposable
         {
             p.WaitFor("AddLocalCustomAvatar", p.WaitFor("[scene] cockpit"));
         }
+        // T before any video box list: nothing to move, nothing sent.
+        int mark = Server.Output.Length, heard = Copilot.Output.Length;
+        Copilot.Do("key t");
+        Copilot.Do("wait 0.3");
+        NoBoxes = Server.Output.Substring(mark) + Copilot.Output.Substring(heard);
     }
+
+    internal readonly string NoBoxes;
 
     // Repeats a command, each time after before if given, until its output satisfies done, for at most 40 s; returns the last output.
     internal static string Until(LivePlayer p, string command, Func<string, bool> done, Action before = null)
@@ -65,9 +72,11 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         Latest = Right + "/ImagePreview(Clone)", Media = "PilotScreen(Clone)/MediaPanel";
     readonly ServerRun server;
     readonly LivePlayer pilot, copilot;
+    readonly string noBoxes;
 
     public VideoRoomTests(VideoRoom room)
     {
+        noBoxes = room.NoBoxes;
         server = room.Server;
         pilot = room.Pilot;
         copilot = room.Copilot;
@@ -131,19 +140,19 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         server.Type("rv 1 preview {\"tm\":10,\"ci\":2,\"pe\":1,\"sl\":0}");
         string counted = VideoRoom.Until(copilot, "show " + Media, o => o.Contains("Total \"3/10\"") && o.Contains("100/512 MB"));
         VideoRoom.Until(pilot, "show " + Media, o => o.Contains("Total \"3/10\"") && o.Contains("100/512 MB"));
-        string moved = pilot.Do($"call {Media} MediaPreviewControl.RightButtonClicked\ncall {Media} MediaPreviewControl.PreviewButtonClicked\nshow {Media}");
+        string moved = pilot.Do($"click {Media}/RightButton\nclick {Media}/RightButton\nclick {Media}/LeftButton\nclick {Media}/PreviewButton\nshow {Media}");
         Assert.True(server.WaitFor("\"m\":\"media_request\",\"p\":{\"index\":3,\"isPreview\":0}"));
         server.Type($"pub 1 media_preview {Image},\"i\":3}}");
         string shown = VideoRoom.Until(pilot, $"show {Media}", "Total \"4/10\"") + pilot.Do($"look {Media}/Preview/Image");
         server.Type($"pub 1 media_preview {{\"url\":\"http://{server.Address}/files/none.png\",\"i\":4}}");
         string failed = VideoRoom.Until(pilot, $"show {Media}/Preview", "NoImage");
         int mark = server.Output.Length;
-        pilot.Do($"call {Media} MediaPreviewControl.OnSdStorageClicked\ncall {Media} MediaPreviewControl.OnInternalStorageClicked");
+        pilot.Do($"click {Media}/SdStorage\nclick {Media}/InternalStorage");
         Assert.True(server.WaitFor("\"m\":\"MEDIA_SET\",\"p\":{\"s\":0,\"sl\":0}"));
         string noCard = server.Output.Substring(mark);
         server.Type("rv 1 storagedetails {\"ri\":100,\"ti\":512,\"rs\":1000,\"ts\":2048}");
-        VideoRoom.Until(pilot, $"call {Media} MediaPreviewControl.OnSdStorageClicked", _ => server.Output.Contains("\"p\":{\"s\":1,\"sl\":1}"));
-        string sd = pilot.Do($"show {Media}/Storage\ncall {Media}/SdStorage ToggleButtonColor.get_isOn\ncall {Media} MediaPreviewControl.OnFormatClicked\nshow CockpitCanvas/Popup");
+        VideoRoom.Until(pilot, $"click {Media}/SdStorage", _ => server.Output.Contains("\"p\":{\"s\":1,\"sl\":1}"));
+        string sd = pilot.Do($"show {Media}/Storage\ncall {Media}/SdStorage ToggleButtonColor.get_isOn\nclick {Media}/FormatButton\nshow CockpitCanvas/Popup");
         pilot.Do("click CockpitCanvas/Popup/Window/YesButton");
         Assert.True(server.WaitFor("\"m\":\"formatsd\""));
         server.Type("rv 1 preview {\"tm\":0,\"ci\":0,\"pe\":1,\"sl\":1}");
@@ -170,16 +179,16 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         {
             VideoRoom.Until(p, "show " + Media, "Total \"1/5\"");
         }
-        pilot.Do($"call {Latest} MediaGetImage.PreviewButtonClicked");
+        pilot.Do($"click {Latest}/PreviewButton");
         Assert.True(server.WaitFor("\"m\":\"media_request_sync\",\"p\":{\"s\":true}"));
         Assert.True(server.WaitFor("\"m\":\"media_request\",\"p\":{\"index\":4,\"isPreview\":1}"));
         string opened = VideoRoom.Until(copilot, $"show {Latest}", "Preview\n") + copilot.Do($"look {Latest}/PreviewButton/Icon");
         server.Type($"pub 1 media_preview {Image},\"i\":4}}");
         string pilotImage = VideoRoom.Until(pilot, $"look {Latest}/Preview/Image", "image 4x3");
         string copilotImage = VideoRoom.Until(copilot, $"look {Latest}/Preview/Image", "image 4x3");
-        pilot.Do($"call {Latest} MediaGetImage.PreviewButtonClicked");
+        pilot.Do($"click {Latest}/PreviewButton");
         string closed = VideoRoom.Until(copilot, $"show {Latest}", o => !o.Contains("Preview\n")) + copilot.Do($"look {Latest}/PreviewButton/Icon");
-        pilot.Do($"call {Latest} MediaGetImage.PreviewButtonClicked");
+        pilot.Do($"click {Latest}/PreviewButton");
         VideoRoom.Until(copilot, $"show {Latest}", "Preview\n");
         server.Type("pub 1 media_stop");
         string stopped = VideoRoom.Until(copilot, $"show {Latest}", o => !o.Contains("Preview\n"));
@@ -217,7 +226,8 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         Assert.True(server.Output.IndexOf("HTTP 404" + fetch) < server.Output.IndexOf("HTTP 200" + fetch));
     }
 
-    // E1/J38: the room variable places the enabled video boxes; their videos load one at a time, the next once the first connects.
+    // E1/J38: the room variable places the enabled video boxes; their videos load one at a time, the next once the first connects;
+    // T sends the list with the boxes moved, and nothing before there is a list.
     [Fact]
     public void VideoBoxesPlacedAndLoadedInTurn()
     {
@@ -228,6 +238,12 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
         string placed = copilot.Do("show VideoBoxes\nlook VideoBoxes/VideoBox(Clone)");
         copilot.Do("call VideoBoxes/VideoBox(Clone)/VideoRender WebRTCPlayer.SetConnected true");
         int next = copilot.WaitFor("VideoLoadingcamB", loading);
+        int mark = server.Output.Length;
+        copilot.Do("key t");
+        Room.Wait(() => server.Output, "SetRoomVariables {\"v\":[{\"n\":\"videoboxes\",\"v\":{\"streams\":[{\"key\":\"camA\"", mark);
+
+        Assert.DoesNotContain("videoboxes", noBoxes);
+        Assert.DoesNotContain("Exception", noBoxes);
 
         Assert.DoesNotContain("VideoLoadingcamB", copilot.Output.Substring(0, copilot.Output.IndexOf("VideoLoaded camA")));
         Assert.Matches("VideoBoxes\\s+VideoBox\\(Clone\\)\\s+VideoRender\\s+VideoBox\\(Clone\\)\\n(?! )", placed);

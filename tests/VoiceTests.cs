@@ -89,21 +89,31 @@ public sealed class CrewRoom : IDisposable
             Pilot.Do("call Managers/SoundManager/bgmusicSource AudioSource.get_panStereo");
         Seen["test back"] = Pilot.Do("show CockpitCanvas/AudioTestPanel");
 
-        // Push-to-talk for the crew: nothing while the key is up; with it, until crew voice is forbidden.
+        // Push-to-talk for the crew: nothing while the key is up; with it, until crew voice is forbidden. Each speech ends for the
+        // listeners whether it ends before the key comes up, after it, or after the leave to speak is withdrawn.
         Mark("before");
         Crew.Type("mic on 0.03");
         Crew.Do("wait 1");
         Mark("mic up");
         Crew.Type("hold leftcontrol");
-        Pilot.WaitFor("[voice] " + Ids[3] + " speaks");
+        string speaks = "[voice] " + Ids[3] + " speaks", stops = "[voice] " + Ids[3] + " stops";
+        int heard = Pilot.WaitFor(speaks);
         Seen["mic held"] = Crew.Do("call CockpitCanvas/VoicePanel/MicIcon Image.get_sprite");
         Crew.Type("mic off");
-        Pilot.WaitFor("[voice] " + Ids[3] + " stops");
+        heard = Pilot.WaitFor(stops, heard);
         Crew.Type("release leftcontrol");
         Seen["mic released"] = Crew.Do("call CockpitCanvas/VoicePanel/MicIcon Image.get_sprite");
+        Crew.Type("hold leftcontrol", "mic on 0.03");
+        heard = Pilot.WaitFor(speaks, heard);
+        Crew.Type("release leftcontrol", "wait 0.5", "mic off");
+        heard = Pilot.WaitFor(stops, heard);
         Mark("ptt");
+        Crew.Type("hold leftcontrol", "mic on 0.03");
+        heard = Pilot.WaitFor(speaks, heard);
         Pilot.Type("click CockpitCanvas/CrewPanel/CrewVoiceButton", "click CockpitCanvas/CrewPanel/CrewVoiceButton");
         Crew.WaitFor("\"enabled\":false");
+        Crew.Type("wait 0.5", "mic off", "release leftcontrol");
+        Pilot.WaitFor(stops, heard);
         Seen["mic forbidden"] = Crew.Do("call CockpitCanvas/VoicePanel/MicIcon Image.get_enabled");
         Mark("forbidding");
         Crew.Type("hold leftcontrol", "mic on 0.03", "wait 1", "mic off", "release leftcontrol");
@@ -194,10 +204,16 @@ public class VoiceAudienceTests : IClassFixture<CrewRoom>
     }
 
     // C/J27: with push-to-talk, nothing goes out while Left Ctrl is up; holding it sends pushtotalk, turns the mic icon on and lets
-    // the voice out; an observer whose crew voice is forbidden sends nothing, key or not.
+    // the voice out; each of the three speeches starts and stops once for each listener, however it ends; an observer whose crew
+    // voice is forbidden sends nothing, key or not.
     [Fact]
     public void PushToTalkOpensTheMicWhileHeldAndOnlyWithCrewVoice()
     {
+        foreach (LivePlayer listener in new[] { room.Pilot, room.Copilot })
+        {
+            Assert.Equal(3, Regex.Matches(listener.Output, $"\\[voice\\] {Id(3)} speaks").Count);
+            Assert.Equal(3, Regex.Matches(listener.Output, $"\\[voice\\] {Id(3)} stops").Count);
+        }
         Assert.DoesNotContain($"<< {Id(3)} PublicMessage {{\"m\":\"au\"", room.Seen["mic up"]);
         Assert.Contains($"<< {Id(3)} PublicMessage {{\"m\":\"pushtotalk\"", room.Seen["ptt"]);
         Assert.Contains($"<< {Id(3)} PublicMessage {{\"m\":\"au\"", room.Seen["ptt"]);

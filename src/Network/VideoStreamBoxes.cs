@@ -9,10 +9,14 @@ namespace Network
         {
         }
 
-        // Moves every stream to the given (yaw, radius, pitch) and publishes the list.
+        // Moves every stream to the given (yaw, radius, pitch) and publishes the list; with no list there is nothing to send.
         public void SendVar(double[] position)
         {
-            ISFSArray streams = sfso.GetSFSArray("streams");
+            ISFSArray streams = sfso?.GetSFSArray("streams");
+            if (streams == null)
+            {
+                return;
+            }
             for (int i = 0; i < streams.Count; i++)
             {
                 ISFSArray pos = new SFSArray();

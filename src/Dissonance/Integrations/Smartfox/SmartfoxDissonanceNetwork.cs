@@ -240,9 +240,11 @@ namespace Dissonance.Integrations.Smartfox
         public void SendVoice(ArraySegment<byte> data)
         {
             // Dropped frames do not advance the sequence, so muted or observer time leaves no gaps
-            // in numbering.
-            if (!DroneSettings.micEnabled) return;
-            if (DroneSettings.isObserver && !DroneSettings.canSpeak) return;
+            // in numbering. The frame that closes a speech whose frames went out is always sent, so
+            // the listeners hear it end.
+            bool closing = !speaking && squence > 0;
+            if (!DroneSettings.micEnabled && !closing) return;
+            if (DroneSettings.isObserver && !DroneSettings.canSpeak && !closing) return;
 
             var time = DateTime.UtcNow.ToBinary();
 
