@@ -1,6 +1,7 @@
 // AR markers: the marker layer of the cockpit's maps (sharing the map's detail panel), the pilot screen's "markers" panel (the bottom
 // centre panel with the auto-mission and markers tabs, the paged marker list and its fly button), the cockpit's AR view (3D markers,
-// clicks on the video, AR light, AR support check, a spinning AR object), and the AR camera and ground that video clicks cast through.
+// clicks on the video, AR light, AR support check, a spinning AR object), and the drone, its AR camera and the ground that video clicks
+// cast through.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,11 +22,15 @@ static class MarkerScene
         return Child(assets, name);
     }
 
-    // Clicks on the video cast through the AR camera that renders over it, onto the ground of AR space: a wide box on layer 9, its top at 0.
+    // Clicks on the video cast from the drone through the AR camera that renders over it, onto the ground of AR space: a wide box on
+    // layer 9, its top at 0.
     public static void Managers(GameObject root)
     {
         var state = root.transform.Find("GameStateManager").GetComponent<GameStateManager>();
         state.virtualCamera = root.transform.Find("CockpitLoader").GetComponent<CockpitLoader>().virtualCamera;
+        // The cockpit's drone in AR space, which follows the room's telemetry; the AR camera rides on it.
+        state.mainDrone = Child(state.virtualObject, "MainDrone").AddComponent<DroneTransform>().transform;
+        state.virtualCamera.transform.SetParent(state.mainDrone, false);
         state.arObjectManager.arParent = Child(state.arObjectManager.gameObject, "arParent").transform;
         // The ground that clicks on the video hit is there while the cockpit's virtual objects are.
         GameObject ground = Child(state.virtualObject, "Ground");

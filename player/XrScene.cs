@@ -59,7 +59,10 @@ static class XrScene
     {
         // Square until VideoScreenRect fits it to the video's ratio (1280 x 720 on the screen for 16:9).
         RectTransform panel = Rect(canvas, "VideoPanel", Screen.width / 2f, Screen.height / 2f, 1280, 1280);
-        Add<VideoScreenRect>(panel.gameObject, ("panel", panel), ("videoScreen", panel));
+        // Clicks are read on the video screen from its lower-left corner, over the same area.
+        RectTransform screen = Rect(panel.gameObject, "VideoScreen", -640, -640, 1280, 1280);
+        screen.pivot = Vector2.zero;
+        Add<VideoScreenRect>(panel.gameObject, ("panel", panel), ("videoScreen", screen));
         var cockpit = Add<CockpitController>(canvas, ("videoScreen", panel));
         var trigger = panel.gameObject.AddComponent<EventTrigger>();
         trigger.triggers.Add(Util.CreateEntry(EventTriggerType.PointerDown, cockpit.OnScreenPointerDown));

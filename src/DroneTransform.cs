@@ -8,6 +8,33 @@ public class DroneTransform : MonoBehaviour
     protected Vector3 targetPosition;
     protected Quaternion targetRotation = Quaternion.identity;
 
+    // The cockpit's drone follows this room's telemetry; ARDrone's own Start follows the selected drone instead.
+    void Start()
+    {
+        SmartfoxManager.screenAngle += FollowAngle;
+        SmartfoxManager.instance.updateMapPosition += FollowPosition;
+        SmartfoxManager.instance.onTakeOff += OnTakeOff;
+    }
+
+    void OnDestroy()
+    {
+        SmartfoxManager.screenAngle -= FollowAngle;
+        SmartfoxManager.instance.updateMapPosition -= FollowPosition;
+        SmartfoxManager.instance.onTakeOff -= OnTakeOff;
+    }
+
+    void FollowPosition(double longitude, double latitude, double altitude, int roomId)
+    {
+        if (roomId == DroneSettings.roomID)
+            UpdateHaverSine(longitude, latitude, altitude, roomId);
+    }
+
+    void FollowAngle(float tilt, float pan, float roll, int roomId)
+    {
+        if (roomId == DroneSettings.roomID)
+            UpdateScreenAngle(tilt, pan, roll, roomId);
+    }
+
     protected virtual void Update()
     {
         float t = Mathf.Clamp01(Time.deltaTime * smoothing);

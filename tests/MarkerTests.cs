@@ -74,11 +74,18 @@ public sealed class MarkerRun : MapRun
         See("removedA", A, "show " + Page + "/PlaceList");
         See("removedB", B, "show " + Page + "/PlaceList");
 
-        Drone("pub 1 takeoffstatus {\"s\":1,\"t\":1}", "ext 1 xy {\"lng\":10.0015,\"lat\":50.001,\"alt\":10.0,\"rId\":1}");
+        // The drone away from the map centre, 10 m up, heading north (the session's declination is 3.5): level, a click on the sky adds
+        // nothing; tilted 30 degrees down, a click at the centre adds marker 5 on the ground ahead.
+        Drone("ext 1 xy {\"lng\":10.002,\"lat\":50.0012,\"alt\":10.0,\"rId\":1}", "pub 1 pt_cur {\"p\":-3.5,\"t\":0.0,\"r\":0.0}",
+            "pub 1 takeoffstatus {\"s\":1,\"t\":1}");
         Xr.Do(A, "click " + Tools + "AddMarkerButton");
-        Send("point CockpitCanvas/VideoPanel 0.5 0.25", "\"m\":\"AddMarker\",\"p\":{\"id\":5,");
+        int sky = Server.Output.Length;
+        Xr.Do(A, "point CockpitCanvas/VideoPanel 0.5 0.75", "wait 1");
+        Seen["sky"] = Server.Output.Substring(sky);
+        Drone("pub 1 pt_cur {\"p\":-3.5,\"t\":-30.0,\"r\":0.0}");
+        Send("point CockpitCanvas/VideoPanel 0.5 0.5", "\"m\":\"AddMarker\",\"p\":{\"id\":5,");
         Xr.Do(A, "click " + Tools + "LocationButton");
-        Send("point CockpitCanvas/VideoPanel 0.6 0.3", "\"m\":\"locAdres\"");
+        Send("point CockpitCanvas/VideoPanel 0.5 0.3", "\"m\":\"locAdres\"");
         See("addressA", A, "show LocationAddress");
         See("addressB", B, "show LocationAddress");
 
@@ -190,13 +197,16 @@ public class MarkerTests : IClassFixture<MarkerRun>
         }
     }
 
-    // E2/J2: with the add tool and the drone in the air, a click on the video adds a marker where the ray through the AR camera meets the ground.
+    // E2/J2: with the add tool and the drone in the air, a click on the video adds a marker where the ray from the drone through the AR
+    // camera meets the ground: none for a click on the sky; with the drone at (117.01, 32.81, 73.03) tilted 30 degrees down, the centre
+    // is straight ahead, 32.81 / tan 30 = 56.83 further north.
     [Fact]
     public void VideoClickAddsAMarkerAtTheGroundPoint()
     {
-        Assert.Matches("<< 1 PublicMessage \\{\"m\":\"AddMarker\",\"p\":\\{\"id\":5,\"name\":\"Left Pilot\",\"lon\":10\\.00149\\d*,\"lat\":50\\.00100\\d*," +
-            "\"px\":-1\\.185\\d*,\"py\":150\\.0,\"pz\":1\\.154\\d*,\"type\":2", log);
-        Assert.Contains("position (-1.19, 150.00, 1.15)", seen["spin"]);
+        Assert.DoesNotContain("AddMarker", seen["sky"]);
+        Assert.Matches("<< 1 PublicMessage \\{\"m\":\"AddMarker\",\"p\":\\{\"id\":5,\"name\":\"Left Pilot\",\"lon\":10\\.00200\\d*,\"lat\":50\\.001356\\d*," +
+            "\"px\":117\\.01\\d*,\"py\":150\\.0,\"pz\":129\\.86\\d*,\"type\":2", log);
+        Assert.Contains("position (117.01, 150.00, 129.86)", seen["spin"]);
     }
 
     // E2/J3, D1/J14: the remove tool removes map marker 1 ("RemoveMarker") and, from the copilot, marker 2 ("RemoveMarkerRequest", applied by
@@ -348,12 +358,13 @@ public class MarkerTests : IClassFixture<MarkerRun>
     public void ARCheckFindsNoAR() => Assert.Contains("Unsupported ar state False", pilot);
 
     // C/J53, D1/J20: with the location tool a click on the video asks for the clicked point's address ("LocationAddress"), shows it and
-    // sends "locAdres"; the other client shows it too.
+    // sends "locAdres"; the other client shows it too. A click in the middle column is straight ahead of the drone heading north:
+    // its longitude, 35.18 further north.
     [Fact]
     public void LocationToolShowsAndSendsTheClickedPointsAddress()
     {
-        Assert.Matches("getLatLngAddress&lat=50\\.00100\\d*&lng=10\\.00149\\d*&", log);
-        Assert.Matches("<< 1 PublicMessage \\{\"m\":\"locAdres\",\"p\":\\{\"x\":-1\\.01\\d*,\"y\":0\\.0,\"z\":1\\.23\\d*,\"add\":\"Local test field\"\\}\\}", log);
+        Assert.Matches("getLatLngAddress&lat=50\\.0012965\\d*&lng=10\\.002(0{5}\\d*)?&", log);
+        Assert.Matches("<< 1 PublicMessage \\{\"m\":\"locAdres\",\"p\":\\{\"x\":117\\.01\\d*,\"y\":[-\\dE.]+,\"z\":108\\.21\\d*,\"add\":\"Local test field\"\\}\\}", log);
         Assert.Contains("AddressLabel \"Local test field\"", seen["addressA"]);
         Assert.Contains("AddressLabel \"Local test field\"", seen["addressB"]);
     }

@@ -46,14 +46,15 @@ public abstract class RaceRun : IDisposable
 }
 
 // Both seats on the flat pilot screens: the game state on joining, take-off through the ring above the take-off point, shields,
-// viewers' power-ups, weapons and the radar, then the last ring ends the race.
+// viewers' power-ups, weapons and the radar, then the drone flown to the third ring (25 ft up), and the last ring ends the race.
 public sealed class FlatRaceRun : RaceRun
 {
     public FlatRaceRun()
     {
         server.Edit("files/race1.json", "\"latitude\": \"50.0018\", \"longitude\": \"10.0025\", \"altitude\": \"25\", \"rotation\": \"90\", \"sequence\": \"2\" }",
             "\"latitude\": \"50.001\", \"longitude\": \"10.0015\", \"altitude\": \"10\", \"rotation\": \"90\", \"sequence\": \"2\" }, " +
-            "{ \"objectID\": 7, \"id\": 17, \"latitude\": \"50.0018\", \"longitude\": \"10.0025\", \"altitude\": \"25\", \"rotation\": \"90\", \"sequence\": \"3\" }");
+            "{ \"objectID\": 7, \"id\": 17, \"latitude\": \"50.0018\", \"longitude\": \"10.0025\", \"altitude\": \"25\", \"rotation\": \"90\", \"sequence\": \"3\" }, " +
+            "{ \"objectID\": 7, \"id\": 18, \"latitude\": \"50.0005\", \"longitude\": \"10.001\", \"altitude\": \"20\", \"rotation\": \"0\", \"sequence\": \"4\" }");
         server.Edit("sfs.json", "\"rc\": 0,", "\"rc\": 1, \"fs\": { \"$t\": \"float\", \"v\": 0.75 }, \"obsd\": { \"$t\": \"int_array\", \"v\": [13] }, \"ARS\": [ { \"aOID\": 12, \"aOSt\": 1 } ],");
         server.Edit("sfs.json", "\"fs\": { \"$t\": \"float\", \"v\": 1 }, ", "");
         server.Edit("sfs.json", "\"drones\": []", "\"drones\": [ { \"id\": 9, \"seq\": 2, \"nn\": \"Cara\" } ]");
@@ -106,7 +107,10 @@ public sealed class FlatRaceRun : RaceRun
             + pilot.Do("show " + Screen + "Racing(Clone)/Radar");
 
         Send(pilot, 1, "ext 1 timer {\"seconds\":475}");
-        server.Type("pub 1 ring_pass {\"rNum\":3}");
+        server.Type("ext 1 xy {\"lng\":10.0025,\"lat\":50.0018,\"alt\":7.62,\"rId\":1}");
+        server.WaitFor("\"rNum\":3,");
+        copilot.Do("wait 1");
+        server.Type("pub 1 ring_pass {\"rNum\":4}");
         server.WaitFor("$Unity.endofmission");
         copilot.WaitFor("emission");
         copilot.Do("wait 1");
@@ -146,7 +150,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
     public void GameStateFillsTheMissionState()
     {
         string joined = run.At["joined"];
-        Assert.Matches("Portal\\(Clone\\)\\s+Defence\\(Clone\\)\\s+Disk\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\n(?! )[\\s\\S]*?> get", joined);
+        Assert.Matches("Portal\\(Clone\\)\\s+Defence\\(Clone\\)\\s+Disk\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\s+Ring\\(Clone\\)\\n(?! )[\\s\\S]*?> get", joined);
         Assert.Contains("> get GameStateManager.instace.droneMissionState.arObjectDestroyed\n13\n", joined);
         Assert.Contains("[12, 1]", joined);
         Assert.Contains("RingsCollected\n1\n", joined);
@@ -177,12 +181,13 @@ public class RaceTest : IClassFixture<FlatRaceRun>
         Assert.InRange(Numbers(run.At["repaired"])[0], 0.1f, 0.9f);
     }
 
-    // A ring passed near the drone is reported; the last ring, passed by another, ends the race with the report on both seats, and
-    // the cockpit state goes false (D2/J11, C/J26).
+    // A ring passed near the drone is reported, at the take-off point and where the drone flies to; the last ring, passed by another,
+    // ends the race with the report on both seats, and the cockpit state goes false (D2/J11, C/J26).
     [Fact]
     public void RingsPassedEndTheRace()
     {
         Assert.Contains("<< 1 Extension {\"c\":\"$Unity.ring_pass_time\",\"p\":{\"rId\":1,\"rNum\":2,", run.Log);
+        Assert.Contains("<< 1 Extension {\"c\":\"$Unity.ring_pass_time\",\"p\":{\"rId\":1,\"rNum\":3,", run.Log);
         Assert.Contains("<< 1 PublicMessage {\"m\":\"emission\",\"p\":{\"status\":1,\"missionTime\":125,", run.Log);
         Assert.Matches("\\$Unity.endofmission\",\"p\":\\{\"mID\":1,\"lID\":1,\"mSc\":1,\"dur\":125,.*\"pilots\":\\[.*\"Cara\"", run.Log);
         Assert.Equal(1, Flight.Count(run.Log, "\"m\":\"emission\""));

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.RectTransform and RectTransformUtility: a UI rectangle centred on its position (centre anchors and pivot).
+// Stand-in for UnityEngine.RectTransform and RectTransformUtility: a UI rectangle around its position's pivot (the centre by default),
+// with centre anchors.
 namespace UnityEngine
 {
     public sealed partial class RectTransform
@@ -11,7 +12,9 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(-sizeDelta.x * 0.5f, -sizeDelta.y * 0.5f, sizeDelta.x, sizeDelta.y);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 
     public static class RectTransformUtility
