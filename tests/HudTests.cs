@@ -76,12 +76,13 @@ public sealed class CockpitHudRun : IDisposable
 
     void Look(string step)
     {
+        // The warning box shows for three seconds: it is read first.
         At["pilot" + step] = pilot.Do("show " + Screen.TrimEnd('/'));
+        At["images" + step] = string.Join("", new[] { "Message/Box Image.get_sprite", "BatteryWifi/battery Image.get_fillAmount", "BatteryWifi/wifiSignal Image.get_sprite",
+            "LeftPanel/compassPrefab(Clone)/yawCircle Transform.get_localEulerAngles" }
+            .Select(c => pilot.Do("call " + Screen + c))) + pilot.Do("call cockpitForAvatars(Clone)/Dashboard/Wifi SpriteRenderer.get_sprite");
         At["crew" + step] = crew.Do("show CrewScreen(Clone)/Panels");
         At["model" + step] = pilot.Do("show cockpitForAvatars(Clone)/Dashboard") + pilot.Do("call cockpitForAvatars(Clone)/Dashboard/yawCircle Transform.get_localEulerAngles");
-        At["images" + step] = string.Join("", new[] { "BatteryWifi/battery Image.get_fillAmount", "BatteryWifi/wifiSignal Image.get_sprite",
-            "LeftPanel/compassPrefab(Clone)/yawCircle Transform.get_localEulerAngles", "Message/Box Image.get_sprite" }
-            .Select(c => pilot.Do("call " + Screen + c))) + pilot.Do("call cockpitForAvatars(Clone)/Dashboard/Wifi SpriteRenderer.get_sprite");
         At["alerts" + step] = string.Join("", new[] { "battery", "compass", "gps", "weather", "signal", "admin" }.Select(i => Call($"AlertIcons/{i}Image", "Image.get_sprite")));
     }
 
