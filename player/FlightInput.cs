@@ -18,6 +18,24 @@ static partial class Program
 
     static float[] Numbers(string[] a) => a.Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 
+    static readonly Keyboard keyboard = Keyboard.current;
+
+    // keyboard off|on: the keyboard is detached (Keyboard.current is null, as on a touch device) or attached again.
+    [Command("keyboard")]
+    static string AttachKeyboard(string state)
+    {
+        Keyboard.current = state == "off" ? null : keyboard;
+        return "ok";
+    }
+
+    // culture NAME: the device's locale (number formats), as the system would set it.
+    [Command("culture")]
+    static string SetCulture(string name)
+    {
+        CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo(name);
+        return "ok";
+    }
+
     // gamepad: a gamepad is connected (Gamepad.current).
     [Command("gamepad")]
     static string ConnectGamepad(string rest)

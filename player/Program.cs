@@ -203,7 +203,7 @@ static partial class Program
         string[] names = { name, name + "Key", "digit" + name + "Key", name + "ArrowKey", "Alpha" + name, name + "Arrow", name == "enter" ? "Return" : name };
         bool Match(string n) => names.Any(c => c.Equals(n, StringComparison.OrdinalIgnoreCase));
         key = typeof(Keyboard).GetProperties().Where(p => p.PropertyType == typeof(KeyControl) && Match(p.Name))
-            .Select(p => (ButtonControl)p.GetValue(Keyboard.current)).FirstOrDefault();
+            .Select(p => (ButtonControl)p.GetValue(Keyboard.current ?? keyboard)).FirstOrDefault();
         code = Enum.GetNames(typeof(KeyCode)).FirstOrDefault(Match);
         return key != null || code != null;
     }

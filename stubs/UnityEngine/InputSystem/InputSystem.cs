@@ -7,7 +7,7 @@ namespace UnityEngine.InputSystem
 {
     public class Keyboard
     {
-        public static Keyboard current { get; } = new Keyboard();
+        public static Keyboard current { get; set; } = new Keyboard();
 
         public KeyControl aKey { get; } = new KeyControl();
         public KeyControl dKey { get; } = new KeyControl();
