@@ -147,6 +147,8 @@ public class XRManager : MonoBehaviour {
     private void OnDestroy() {
         triggerRightHand.action.started -= TriggerPress;
         triggerRightHand.action.canceled -= TriggerCanceld;
+        InputDevices.deviceConnected -= InputDevices_deviceConnected;
+        InputDevices.deviceDisconnected -= InputDevices_deviceDisconnected;
     }
 
     private void RecenterHead(InputAction.CallbackContext context) {
