@@ -46,6 +46,8 @@ public class DualCockpitController : MonoBehaviour
     private void OnDestroy()
     {
         CockpitChangeButton.onCockpitChange -= CockpitChanged;
+        OVRTemp.HMDMounted -= HMDMounted;
+        OVRTemp.HMDUnmounted -= HMDUnmounted;
     }
 
     // Update is called once per frame
