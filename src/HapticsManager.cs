@@ -84,7 +84,7 @@ public class HapticsManager : MonoBehaviour {
                         hapticData = rightData.Dequeue();                   
                     rightDuration = hapticData.duration * 0.001f;
                     if(UnityEngine.InputSystem.Gamepad.current != null) {
-                        gamepadRightSpeed = (float)hapticData.a / 225;
+                        gamepadRightSpeed = (float)hapticData.a / 255;
                         UnityEngine.InputSystem.Gamepad.current.SetMotorSpeeds(gamepadLeftSpeed, gamepadRightSpeed);
                     }  
                     else {
