@@ -1,6 +1,6 @@
 // XR and pointers: the XR rig with its controllers and SenseGlove hands, and the haptics player (persistent); the cockpit's screen
 // overlay (video panel, shared mouse and screen pointers, drawing, tool bar); the 3D cockpit's crosshairs; the XrTest scene, for what
-// no scene of the code loads (the haptics wave test panel, the desktop laser pointer and its click, tabs).
+// no scene of the code loads (the haptics wave test panel, the desktop laser pointer and its click, tabs, the two-hand glove manager).
 using System.Linq;
 using System.Reflection;
 using SG;
@@ -139,6 +139,12 @@ static class XrScene
             Set(tab.AddComponent<Tab>(), "page", Child(canvas, name + "Page", name == "General"));
             Child(tab, "Icon").AddComponent<Image>().gameObject.AddComponent<TabIcon>();
         }
+
+        // Both glove hands read by one manager.
+        GameObject gloves = Root("Gloves");
+        SG_TrackedHand right = Child(gloves, "RightHand").AddComponent<SG_TrackedHand>();
+        right.rightHanded = true;
+        Add<SenseGloveManager>(gloves, ("leftHand", Child(gloves, "LeftHand").AddComponent<SG_TrackedHand>()), ("rightHand", right));
     }
 
     static RectTransform Rect(GameObject parent, string name, float x, float y, float width, float height, bool active = true)

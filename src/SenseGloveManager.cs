@@ -46,7 +46,7 @@ public class SenseGloveManager : MonoBehaviour
 
     private SenseGlove GetSeseGlove(bool right)
     {
-        if (SenseGlove.GetSenseGlove(out SenseGlove val))
+        if (SenseGlove.GetSenseGlove(right, out SenseGlove val))
         {
             return val;
         }
@@ -97,6 +97,10 @@ public class SenseGloveManager : MonoBehaviour
 
             if (isConnected)
             {
+                if (leftSenseGlove == null)
+                {
+                    leftSenseGlove = GetSeseGlove(false);
+                }
                 if (leftSenseGlove.GetSensorData(out SG_SensorData val))
                 {
                     encoderReadingsLeft = val.SensorAngles;
@@ -113,6 +117,10 @@ public class SenseGloveManager : MonoBehaviour
 
             if (isConnected)
             {
+                if (rightSenseGlove == null)
+                {
+                    rightSenseGlove = GetSeseGlove(true);
+                }
                 if (rightSenseGlove.GetSensorData(out SG_SensorData val))
                 {
                     encoderReadingsRight = val.SensorAngles;
@@ -148,7 +156,7 @@ public class SenseGloveManager : MonoBehaviour
                 apx[i] = normflex[i + 1];
             }
 
-            letData.PutFloatArray("fingersLeft", normflex);
+            letData.PutFloatArray("fingersLeft", apx);
         }
         if (rightSenseGlove != null)
         {

@@ -363,6 +363,18 @@ public class XrTestSceneTests : IClassFixture<XrTestSceneRun>
         Assert.Contains("XR haptic right controller: buffer channel 0 [100, 100, 100, 100, 100, 100, 100, 100]", sent);
     }
 
+    // E2/J22: the two-hand glove manager takes each side's glove, connected after its start, and packs both sides alike.
+    [Fact]
+    public void GloveManagerReadsEachHandAndPacksBothAlike()
+    {
+        const string manager = "Gloves SenseGloveManager";
+        string read = Xr.Do(run.Pilot, "glove left connect", "glove right connect", "wait 0.1", $"get {manager}.leftSenseGlove.IsRight",
+            $"get {manager}.rightSenseGlove.IsRight", $"call {manager}.GetData", "glove left disconnect", "glove right disconnect");
+
+        Assert.Equal(new[] { "False", "True" }, Xr.Answers(read, $"get {manager}.leftSenseGlove.IsRight", $"get {manager}.rightSenseGlove.IsRight"));
+        Assert.Matches("\\{\"fingersLeft\":(\\[[^]]*\\]),\"fingersRight\":\\1\\}", read);
+    }
+
     // E2/J30: the desktop laser ends on the box under the mouse, or 10 units along the ray past it; a click on the box clicks its toggle.
     [Fact]
     public void DesktopLaserPointsAndClicks()
