@@ -1,6 +1,6 @@
 // Racing: the rings, portal, defences and disks that ClientARObjectManager places; the race prefabs that the screens' loaders place in
-// race mode (shields with the alarm, the viewers' power-ups and their name tags, the power gauges, the radar; the weapons; the
-// end-of-mission report); the race parts of the 3D cockpit's screen; the boards and last races of the briefing.
+// race mode (shields with the alarm, the viewers' power-ups and their name tags, the power gauges of the flat and the 360 screen, the
+// radar; the weapons; the end-of-mission report); the race parts of the 3D cockpit's screen; the boards and last races of the briefing.
 using System.Linq;
 using BansheeGz.BGSpline.Components;
 using TMPro;
@@ -69,7 +69,9 @@ static class RaceScene
         Add<RacingController>(race, ("sheildFrontCollect", Gauge(shields, "Front")), ("sheildBackCollect", Gauge(shields, "Back")),
             ("sheildLeftCollect", Gauge(shields, "Left")), ("sheildRightCollect", Gauge(shields, "Right")));
         GameObject gauges = Child(race, "Gauges");
-        Add<GameManager>(gauges, ("powerCollect", Gauge(gauges, "Power")), ("healthCollect", Gauge(gauges, "Health")), ("ammoCollect", Gauge(gauges, "Ammo")));
+        GameObject gauges360 = Child(race, "Gauges360");
+        Add<GameManager>(gauges, ("powerCollect", Gauge(gauges, "Power")), ("healthCollect", Gauge(gauges, "Health")), ("ammoCollect", Gauge(gauges, "Ammo")),
+            ("powerCollect360", Gauge(gauges360, "Power")), ("healthCollect360", Gauge(gauges360, "Health")), ("ammoCollect360", Gauge(gauges360, "Ammo")));
 
         // Power-ups fly up from below the screen; the social ones to the left, where their name tags go too.
         GameObject effects = Child(race, "PowerUps");

@@ -121,7 +121,7 @@ public sealed class FlatRaceRun : RaceRun
     static string Front(LivePlayer p) => p.Do($"call {Screen}Racing(Clone)/Shields/Front/fillImage Image.get_fillAmount");
 
     // Read in one go, a frame apart.
-    static string Fills(LivePlayer p) => p.Do(string.Join("\n", new[] { "Shields/Front", "Shields/Back", "Gauges/Power" }
+    static string Fills(LivePlayer p) => p.Do(string.Join("\n", new[] { "Shields/Front", "Shields/Back", "Gauges/Power", "Gauges360/Power" }
         .Select(bar => $"call {Screen}Racing(Clone)/{bar}/fillImage Image.get_fillAmount")));
 
     // The fills after the front's power-up: a repair that comes between the front's read and the back's tears the pair, which is read
@@ -175,7 +175,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
     {
         Assert.Contains("<< 1 PublicMessage {\"m\":\"DroneState\",\"p\":{\"fs\":0.5", run.Log);
         Assert.InRange(Numbers(run.At["powerUps"].Split("copilot")[1])[1], 0.505f, 0.9f);
-        Assert.Equal(new float[] { 1, 1, 0.05f }, Numbers(run.At["restored"]));
+        Assert.Equal(new float[] { 1, 1, 0.05f, 0.05f }, Numbers(run.At["restored"]));
         Assert.Matches("Box\\s+Text \"Check shields\"[\\s\\S]*True[\\s\\S]*True", run.At["alarm"]);
         Assert.Matches("False\\n[\\s\\S]*?> show .*Controls\\s+Controls\\s+Disk", run.At["repaired"]);
         Assert.InRange(Numbers(run.At["repaired"])[0], 0.1f, 0.9f);
@@ -198,7 +198,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
         }
     }
 
-    // A single power-up and a batch fly to the cockpit: a shield gains 0.05, the power gauge fills, name tags show with the fetched
+    // A single power-up and a batch fly to the cockpit: a shield gains 0.05, the power gauges of both screens fill, name tags show with the fetched
     // avatar, a social one on the left (D2/J12, C/J58).
     [Fact]
     public void ViewerPowerUpsReachShieldsGaugesAndNameTags()
@@ -214,6 +214,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
             float[] fills = Numbers(seat);
             Assert.InRange(fills[0] - fills[1], 0.045f, 0.055f);
             Assert.Equal(0.05f, fills[2]);
+            Assert.Equal(0.05f, fills[3]);
         }
     }
 
