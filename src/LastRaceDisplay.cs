@@ -1,8 +1,8 @@
 /*
  * Fills a list with the last race results for the current passcode and mission, one prefab row per
  * entry in server order. It loads once at Start and again on every left-seat user update from
- * SmartfoxManager, but only for users who are not the main pilot. Each reload first destroys the
- * old rows.
+ * SmartfoxManager, but only for users who are not the main pilot. Each load destroys the old rows
+ * when its answer arrives, so loads that overlap leave one set of rows.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -34,6 +34,10 @@ public class LastRaceDisplay : MonoBehaviour
 
     IEnumerator LoadLastRace()
     {
+        // The passcode and missionId are joined into one query argument for the LastRace endpoint.
+        WWW myWWW = new WWW(DroneSettings.GetUrl("LastRace", DroneSettings.passcodeStr + "&missionId="+ DroneSettings.missionData.missionId));
+       
+        yield return myWWW;
         //Clean up
         foreach (Transform child in listParent)
         {
@@ -41,10 +45,6 @@ public class LastRaceDisplay : MonoBehaviour
         }
 
 
-        // The passcode and missionId are joined into one query argument for the LastRace endpoint.
-        WWW myWWW = new WWW(DroneSettings.GetUrl("LastRace", DroneSettings.passcodeStr + "&missionId="+ DroneSettings.missionData.missionId));
-       
-        yield return myWWW;
         if (string.IsNullOrEmpty(myWWW.error))
         {
             JSONObject resultData = new JSONObject(myWWW.text);
@@ -72,5 +72,6 @@ public class LastRaceDisplay : MonoBehaviour
             }
             
         }
+        myWWW.Dispose();
     }
 }

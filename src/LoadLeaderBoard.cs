@@ -274,15 +274,15 @@ public class LoadLeaderBoard : MonoBehaviour
 
     IEnumerator LoadBoard(string url, Transform listParent)
     {
-        // Old rows are cleared before each fetch, so a reload or retry does not stack duplicate
-        // rows.
+        WWW myWWW = new WWW(url);
+        yield return myWWW;
+        // Old rows are cleared when the answer arrives, so a reload, a retry or loads that overlap
+        // do not stack duplicate rows.
         foreach (Transform item in listParent)
         {
             Destroy(item.gameObject);
         }
 
-        WWW myWWW = new WWW(url);
-        yield return myWWW;
         Debug.Log("mission " + url);
 
         if (string.IsNullOrEmpty(myWWW.error))
@@ -380,18 +380,19 @@ public class LoadLeaderBoard : MonoBehaviour
                 StartCoroutine(LoadBoard(url, listParent));
             }
         }
+        myWWW.Dispose();
     }
 
     IEnumerator LoadBoardPilot(string url, Transform listParent)
     {
+        WWW myWWW = new WWW(url);
+        yield return myWWW;
         foreach (Transform item in listParent)
         {
             Destroy(item.gameObject);
         }
 
     
-        WWW myWWW = new WWW(url);
-        yield return myWWW;
         Debug.Log("mission " + url);
 
         if (string.IsNullOrEmpty(myWWW.error))
@@ -447,5 +448,6 @@ public class LoadLeaderBoard : MonoBehaviour
                 StartCoroutine(LoadBoardPilot(url, listParent));
             }
         }
+        myWWW.Dispose();
     }
 }

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.WWW, the legacy web download: a GET started at construction, yieldable until it is done.
+// Stand-in for UnityEngine.WWW, the legacy web download: a GET started at construction, yieldable until it is done; Dispose releases it.
 using System.Collections;
 using UnityEngine.Networking;
 
 namespace UnityEngine
 {
-    public class WWW : IEnumerator
+    public class WWW : IEnumerator, System.IDisposable
     {
         private readonly UnityWebRequest request;
         private Texture2D image;
@@ -23,5 +23,7 @@ namespace UnityEngine
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !isDone;
         void IEnumerator.Reset() { }
+
+        public void Dispose() => request.Dispose();
     }
 }
