@@ -150,6 +150,7 @@ public class EffectManager : MonoBehaviour
             prefab = iconHand;
             math1= scocialMath;
             spriteID = 6;
+            isSocialEmoji=true;
             
         }
         
@@ -188,6 +189,7 @@ public class EffectManager : MonoBehaviour
         {
             CreateEmojiObject(myWWW.texture,name,spriteID,isSocialEmoji);
         }       
+        myWWW.Dispose();
     }
 
     void CreateEmojiObject(Texture2D texture, string name,int spriteID,bool isSocialEmoji)
