@@ -501,12 +501,11 @@ public class PilotCockpitUI : MonoBehaviour
 		timeText.text = string.Format("{0:0}:{1:00}", minutes, seconds);
 		serverTimer = time;
 
-		// Outside replay rooms, a timer at or below zero ends the mission as failed (status 2).
-		// This can fire on every tick after that, and SendMissionComplete's isEndMission flag
-		// keeps the main pilot's network report to one.
+		// Outside replay rooms, a timer at or below zero ends the mission as failed (status 2),
+		// unless it has already ended; later ticks leave the ended mission's results as they are.
 		if (DroneSettings.isReplayRoom == false)
 		{
-			if (time <= 0)
+			if (time <= 0 && !GameStateManager.instace.isMissionCompleted)
 			{
 				warnigMessages.AddMessage(DroneMessage.RaceFailed);
 				warnigMessages.AddMessage(DroneMessage.ReturningToBase);
