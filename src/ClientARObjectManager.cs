@@ -13,6 +13,7 @@ public class ClientARObjectManager : MonoBehaviour
     public float passDistance = 30f;
 
     public float flareLoadingTime = 5f;
+    public float missileLoadingTime = 5f;
     public int missileSalvo = 4;
     public int flareSalvo = 4;
 

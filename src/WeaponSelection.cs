@@ -77,8 +77,8 @@ public class WeaponSelection : MonoBehaviour
         if (missileloding)
         {
             missileLoadingTime += Time.deltaTime;
-            missileSalvoSlider.value = missileLoadingTime / ClientARObjectManager.instance.flareLoadingTime;
-            if (missileLoadingTime >= ClientARObjectManager.instance.flareLoadingTime)
+            missileSalvoSlider.value = missileLoadingTime / ClientARObjectManager.instance.missileLoadingTime;
+            if (missileLoadingTime >= ClientARObjectManager.instance.missileLoadingTime)
             {
                 missileloding = false;
                 missileSolvo = ClientARObjectManager.instance.missileSalvo;
