@@ -103,7 +103,7 @@ public class DroneManager : MonoBehaviour
 
     void loacalDroneLable(bool enable)
     {
-        if (localDrone != null)
+        if (localDrone != null && localDrone.virtualDrone != null)
         {
             localDrone.virtualDrone.gameObject.SetActive(enable);
         }
