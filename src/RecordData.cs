@@ -32,6 +32,17 @@ public class RecordData : MonoBehaviour
         data = new DroneData();
     }
 
+    void OnDestroy()
+    {
+        if (SmartfoxManager.instance != null)
+        {
+            SmartfoxManager.screenAngle -= UpdateScreenAngle;
+            SmartfoxManager.instance.updateMapPosition -= UpdatePos;
+            SmartfoxManager.screenAngleFollower -= UpdateScreenAngleFR;
+            SmartfoxManager.instance.updateMapPositionFollower -= UpdatePosFR;
+        }
+    }
+
     // Update is called once per frame
     void Update()
     {
