@@ -251,6 +251,10 @@ public sealed class BoardsRun : RaceRun
         server.WaitFor("getleftpilotslastrace&code=2222");
         copilot.WaitFor("racehistory&code=2222&recent&");
         copilot.WaitFor("raceleaderboard&missionId=1&recent&");
+        // The left seat is told twice at once: the reloads overlap.
+        server.Type("rv 1 pilotsLeftAv {\"avatarId\":1,\"isLeft\":true,\"name\":\"Left Pilot\",\"sid\":2}");
+        server.Type("rv 1 pilotsLeftAv {\"avatarId\":1,\"isLeft\":true,\"name\":\"Left Pilot\",\"sid\":2}");
+        Room.Wait(() => Flight.Count(server.Output, "raceleaderboard&missionId=1&recent&") >= 3 ? "3" : "", "3");
         const string boards = "show BriefingCanvas/Leaderboards";
         At["copilot"] = copilot.Do("wait 1") + copilot.Do(boards) + copilot.Do("click BriefingCanvas/Leaderboards/TeamTab") + copilot.Do(boards)
             + copilot.Do("click BriefingCanvas/Leaderboards/PilotTab") + copilot.Do(boards);
@@ -280,12 +284,16 @@ public class BoardsTest : IClassFixture<BoardsRun>
 
     public BoardsTest(BoardsRun run) => this.run = run;
 
-    // The team board and the pilot's races fill with m:ss rows; a tab change goes to the other seat, which follows it; a failing
-    // board is fetched again up to 4 times (C/J44).
+    // The team board and the pilot's races fill with m:ss rows, once after overlapping reloads; a tab change goes to the other seat,
+    // which follows it; a failing board is fetched again up to 4 times (C/J44, J45).
     [Fact]
     public void BoardsRowsSharedViewAndRetries()
     {
         string copilot = run.At["copilot"];
+        foreach (string row in new[] { "LastRaceItem(Clone)", "LeaderBoardItem(Clone)", "LeaderBoardPilotItem(Clone)" })
+        {
+            Assert.Equal(2, Flight.Count(copilot, row));
+        }
         Assert.Matches("TeamBoard\\s+AllTab \\[toggle on \"All\"\\][\\s\\S]*Header \"Rank  Pilot  Time  Shields  Date\"\\s+AllRows\\s+LeaderBoardItem\\(Clone\\)\\s+rank \"1\"\\s+avatar\\s+" +
             "nickName \"Left Pilot\"\\s+time \"2:05\"\\s+score \"380\"\\s+date \"2024-05-02\"[\\s\\S]*nickName \"Anna\"\\s+time \"3:10\"", copilot);
         Assert.Matches("PilotBoard[\\s\\S]*date \"2024-05-02\"\\s+time \"2:05\"\\s+race \"Local mission\"\\s+score \"380\"[\\s\\S]*time \"-:--\"", copilot);
@@ -343,6 +351,9 @@ public sealed class Cockpit3DRaceRun : RaceRun
         pilot.Do($"click {Ui}/ReturnHomeButton");
         server.WaitFor("$Unity.endofmission");
         At["report"] = pilot.Do($"show {Ui}/RaceEndResult");
+        Send(pilot, 1, "ext 1 timer {\"seconds\":0}");
+        Send(pilot, 1, "ext 1 timer {\"seconds\":0}");
+        At["later"] = pilot.Do($"show {Ui}/RaceEndResult");
         At["log"] = pilot.Output;
     }
 }
@@ -372,11 +383,15 @@ public class Cockpit3DRaceTest : IClassFixture<Cockpit3DRaceRun>
         Assert.Matches("ok False[\\s\\S]*ok True[\\s\\S]*missileSalvoText \"3\"", run.At["salvo"]);
     }
 
-    // The return-home button after take-off ends the mission as failed: the report shows, the room is told (E1/J32).
+    // The return-home button after take-off ends the mission as failed: the report shows, the room is told; the timer's end later
+    // leaves it as it is (E1/J32).
     [Fact]
     public void ReturnHomeReport()
     {
-        Assert.Matches("RaceEndResult\\s+status \"FAILED - TIMEOUT\"\\s+time \"2:05\"\\s+shieldScore \"\\d+\"\\s+attackScore \"0/2\"", run.At["report"]);
+        foreach (string report in new[] { run.At["report"], run.At["later"] })
+        {
+            Assert.Matches("RaceEndResult\\s+status \"FAILED - TIMEOUT\"\\s+time \"2:05\"\\s+shieldScore \"\\d+\"\\s+attackScore \"0/2\"", report);
+        }
         Assert.Contains("<< 1 PublicMessage {\"m\":\"emission\",\"p\":{\"status\":2,\"missionTime\":125,", run.Log);
         Assert.Contains("\"c\":\"$Unity.endofmission\",\"p\":{\"mID\":1,\"lID\":1,\"mSc\":2,\"dur\":125,", run.Log);
     }
