@@ -121,7 +121,7 @@ public sealed class FlatRaceRun : RaceRun
     static string Front(LivePlayer p) => p.Do($"call {Screen}Racing(Clone)/Shields/Front/fillImage Image.get_fillAmount");
 
     // Read in one go, a frame apart.
-    static string Fills(LivePlayer p) => p.Do(string.Join("\n", new[] { "Shields/Front", "Shields/Back", "Gauges/Power" }
+    static string Fills(LivePlayer p) => p.Do(string.Join("\n", new[] { "Shields/Front", "Shields/Back", "Gauges/Power", "Gauges360/Power" }
         .Select(bar => $"call {Screen}Racing(Clone)/{bar}/fillImage Image.get_fillAmount")));
 
     // The fills after the front's power-up: a repair that comes between the front's read and the back's tears the pair, which is read
@@ -175,7 +175,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
     {
         Assert.Contains("<< 1 PublicMessage {\"m\":\"DroneState\",\"p\":{\"fs\":0.5", run.Log);
         Assert.InRange(Numbers(run.At["powerUps"].Split("copilot")[1])[1], 0.505f, 0.9f);
-        Assert.Equal(new float[] { 1, 1, 0.05f }, Numbers(run.At["restored"]));
+        Assert.Equal(new float[] { 1, 1, 0.05f, 0.05f }, Numbers(run.At["restored"]));
         Assert.Matches("Box\\s+Text \"Check shields\"[\\s\\S]*True[\\s\\S]*True", run.At["alarm"]);
         Assert.Matches("False\\n[\\s\\S]*?> show .*Controls\\s+Controls\\s+Disk", run.At["repaired"]);
         Assert.InRange(Numbers(run.At["repaired"])[0], 0.1f, 0.9f);
@@ -198,7 +198,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
         }
     }
 
-    // A single power-up and a batch fly to the cockpit: a shield gains 0.05, the power gauge fills, name tags show with the fetched
+    // A single power-up and a batch fly to the cockpit: a shield gains 0.05, the power gauges of both screens fill, name tags show with the fetched
     // avatar, a social one on the left (D2/J12, C/J58).
     [Fact]
     public void ViewerPowerUpsReachShieldsGaugesAndNameTags()
@@ -214,6 +214,7 @@ public class RaceTest : IClassFixture<FlatRaceRun>
             float[] fills = Numbers(seat);
             Assert.InRange(fills[0] - fills[1], 0.045f, 0.055f);
             Assert.Equal(0.05f, fills[2]);
+            Assert.Equal(0.05f, fills[3]);
         }
     }
 
@@ -250,6 +251,10 @@ public sealed class BoardsRun : RaceRun
         server.WaitFor("getleftpilotslastrace&code=2222");
         copilot.WaitFor("racehistory&code=2222&recent&");
         copilot.WaitFor("raceleaderboard&missionId=1&recent&");
+        // The left seat is told twice at once: the reloads overlap.
+        server.Type("rv 1 pilotsLeftAv {\"avatarId\":1,\"isLeft\":true,\"name\":\"Left Pilot\",\"sid\":2}");
+        server.Type("rv 1 pilotsLeftAv {\"avatarId\":1,\"isLeft\":true,\"name\":\"Left Pilot\",\"sid\":2}");
+        Room.Wait(() => Flight.Count(server.Output, "raceleaderboard&missionId=1&recent&") >= 3 ? "3" : "", "3");
         const string boards = "show BriefingCanvas/Leaderboards";
         At["copilot"] = copilot.Do("wait 1") + copilot.Do(boards) + copilot.Do("click BriefingCanvas/Leaderboards/TeamTab") + copilot.Do(boards)
             + copilot.Do("click BriefingCanvas/Leaderboards/PilotTab") + copilot.Do(boards);
@@ -279,12 +284,16 @@ public class BoardsTest : IClassFixture<BoardsRun>
 
     public BoardsTest(BoardsRun run) => this.run = run;
 
-    // The team board and the pilot's races fill with m:ss rows; a tab change goes to the other seat, which follows it; a failing
-    // board is fetched again up to 4 times (C/J44).
+    // The team board and the pilot's races fill with m:ss rows, once after overlapping reloads; a tab change goes to the other seat,
+    // which follows it; a failing board is fetched again up to 4 times (C/J44, J45).
     [Fact]
     public void BoardsRowsSharedViewAndRetries()
     {
         string copilot = run.At["copilot"];
+        foreach (string row in new[] { "LastRaceItem(Clone)", "LeaderBoardItem(Clone)", "LeaderBoardPilotItem(Clone)" })
+        {
+            Assert.Equal(2, Flight.Count(copilot, row));
+        }
         Assert.Matches("TeamBoard\\s+AllTab \\[toggle on \"All\"\\][\\s\\S]*Header \"Rank  Pilot  Time  Shields  Date\"\\s+AllRows\\s+LeaderBoardItem\\(Clone\\)\\s+rank \"1\"\\s+avatar\\s+" +
             "nickName \"Left Pilot\"\\s+time \"2:05\"\\s+score \"380\"\\s+date \"2024-05-02\"[\\s\\S]*nickName \"Anna\"\\s+time \"3:10\"", copilot);
         Assert.Matches("PilotBoard[\\s\\S]*date \"2024-05-02\"\\s+time \"2:05\"\\s+race \"Local mission\"\\s+score \"380\"[\\s\\S]*time \"-:--\"", copilot);
@@ -342,6 +351,9 @@ public sealed class Cockpit3DRaceRun : RaceRun
         pilot.Do($"click {Ui}/ReturnHomeButton");
         server.WaitFor("$Unity.endofmission");
         At["report"] = pilot.Do($"show {Ui}/RaceEndResult");
+        Send(pilot, 1, "ext 1 timer {\"seconds\":0}");
+        Send(pilot, 1, "ext 1 timer {\"seconds\":0}");
+        At["later"] = pilot.Do($"show {Ui}/RaceEndResult");
         At["log"] = pilot.Output;
     }
 }
@@ -371,11 +383,15 @@ public class Cockpit3DRaceTest : IClassFixture<Cockpit3DRaceRun>
         Assert.Matches("ok False[\\s\\S]*ok True[\\s\\S]*missileSalvoText \"3\"", run.At["salvo"]);
     }
 
-    // The return-home button after take-off ends the mission as failed: the report shows, the room is told (E1/J32).
+    // The return-home button after take-off ends the mission as failed: the report shows, the room is told; the timer's end later
+    // leaves it as it is (E1/J32).
     [Fact]
     public void ReturnHomeReport()
     {
-        Assert.Matches("RaceEndResult\\s+status \"FAILED - TIMEOUT\"\\s+time \"2:05\"\\s+shieldScore \"\\d+\"\\s+attackScore \"0/2\"", run.At["report"]);
+        foreach (string report in new[] { run.At["report"], run.At["later"] })
+        {
+            Assert.Matches("RaceEndResult\\s+status \"FAILED - TIMEOUT\"\\s+time \"2:05\"\\s+shieldScore \"\\d+\"\\s+attackScore \"0/2\"", report);
+        }
         Assert.Contains("<< 1 PublicMessage {\"m\":\"emission\",\"p\":{\"status\":2,\"missionTime\":125,", run.Log);
         Assert.Contains("\"c\":\"$Unity.endofmission\",\"p\":{\"mID\":1,\"lID\":1,\"mSc\":2,\"dur\":125,", run.Log);
     }
