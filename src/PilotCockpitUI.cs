@@ -466,28 +466,39 @@ public class PilotCockpitUI : MonoBehaviour
 		if (powerType == PowerUpType.Power)
 		{
 			recGlowRight.color = colorPower;
+			recGlowRight360.color = colorPower;
 			LeanTween.alpha(recGlowRight.gameObject, 1, 0.3f).setLoopPingPong(1);
+			LeanTween.alpha(recGlowRight360.gameObject, 1, 0.3f).setLoopPingPong(1);
 			powerValue += 0.05f;
 			powerCollect.UpdateFill(powerValue);
+			powerCollect360.UpdateFill(powerValue);
 		}
 		else if (powerType == PowerUpType.Health)
 		{
 			recGlowRight.color = colorHealth;
+			recGlowRight360.color = colorHealth;
 			LeanTween.alpha(recGlowRight.gameObject, 1, 0.3f).setLoopPingPong(1);
+			LeanTween.alpha(recGlowRight360.gameObject, 1, 0.3f).setLoopPingPong(1);
 			healthValue += 0.05f;
 			healthCollect.UpdateFill(healthValue);
+			healthCollect360.UpdateFill(healthValue);
 		}
 		else if (powerType == PowerUpType.Ammo)
 		{
 			recGlowRight.color = colorAmmo;
+			recGlowRight360.color = colorAmmo;
 			LeanTween.alpha(recGlowRight.gameObject, 1, 0.3f).setLoopPingPong(1);
+			LeanTween.alpha(recGlowRight360.gameObject, 1, 0.3f).setLoopPingPong(1);
 			ammoValue += 0.05f;
 			ammoCollect.UpdateFill(ammoValue);
+			ammoCollect360.UpdateFill(ammoValue);
 		}
 		else
 		{
 			recGlowLeft.color = colorSocial;
+			recGlowLeft360.color = colorSocial;
 			LeanTween.alpha(recGlowLeft.gameObject, 1, 0.3f).setLoopPingPong(1);
+			LeanTween.alpha(recGlowLeft360.gameObject, 1, 0.3f).setLoopPingPong(1);
 		}
 	}
 
@@ -932,8 +943,8 @@ public class PilotCockpitUI : MonoBehaviour
 		if (missileloding)
 		{
 			missileLoadingTime += Time.deltaTime;
-			missileSalvoSlider.value = missileLoadingTime / ClientARObjectManager.instance.flareLoadingTime;
-			if (missileLoadingTime >= ClientARObjectManager.instance.flareLoadingTime)
+			missileSalvoSlider.value = missileLoadingTime / ClientARObjectManager.instance.missileLoadingTime;
+			if (missileLoadingTime >= ClientARObjectManager.instance.missileLoadingTime)
 			{
 				missileloding = false;
 				missileSolvo = ClientARObjectManager.instance.missileSalvo;
