@@ -159,6 +159,7 @@ public class FirstPersonCockpitController : MonoBehaviour
                 try
                 {
                     screenGroupTrans.localPosition = screenLocalPos;
+                    screenZ = screenLocalPos.z;
                 }
                 catch
                 {

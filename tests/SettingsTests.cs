@@ -114,6 +114,7 @@ public sealed class SettingsRun : SettingsFixture
         string Action(string field, string value) => pilot.Do($"action {Fp.TrimEnd('/')} FirstPersonCockpitController.{field}ActionReference {value}");
         At["depth"] = Action("trackpad", "0 0.1") + Action("pressTrackpad", "1") + pilot.Do("wait 0.3") + Action("trackpad", "0 0.4") + pilot.Do("look " + Group);
         At["home"] = pilot.Do("wait 5") + pilot.Do("look " + Group) + Action("pressTrackpad", "0");
+        At["again"] = Action("pressTrackpad", "1") + pilot.Do("wait 0.3") + Action("trackpad", "0 0.3") + pilot.Do("look " + Group) + Action("pressTrackpad", "0");
         Server.Type("pub 1 pt_cur {\"p\":0.0,\"t\":-10.0,\"r\":0.0,\"y\":20.0}");
         At["tiltPan"] = Until(pilot, $"look {Fp}ScreenHoming/ScreenRotation", "rotation \\(350.00, 20.00");
         At["zoom"] = pilot.Do("call VRCockpit/SizeSlider Slider.set_value 0.5") + pilot.Do($"look {Group}/Screen");
@@ -238,13 +239,15 @@ public class SettingsTests : IClassFixture<SettingsRun>
         Assert.Contains("{\"m\":\"pt_reset\",\"p\":null}", at["back"]);
     }
 
-    // E1/J19: the pilot's seat, the trackpad moves the screen back 3 and homes it after 5 s; pt_cur with y turns it; the zoom scales it.
+    // E1/J19: the pilot's seat, the trackpad moves the screen back 3 and homes it after 5 s, a new drag moves it from home; pt_cur
+    // with y turns it; the zoom scales it.
     [Fact]
     public void FirstPersonScreenIsPlaced()
     {
         Assert.Contains("position (0.00, 0.17, -0.20)", at["fpv"]);
         Assert.Contains("position (0.00, 0.00, -10.80)", at["depth"]);
         Assert.Contains("position (0.00, 0.00, -7.80)", at["home"]);
+        Assert.Contains("position (0.00, 0.00, -6.80)", at["again"]);
         Assert.Contains("rotation (350.00, 20.00, 0.00)", at["tiltPan"]);
         Assert.Contains("scale (4.50, 4.50, 4.50)", at["zoom"]);
     }
