@@ -145,7 +145,7 @@ public class FirstPersonCockpitController : MonoBehaviour
                 float speed = (-lastTouchPos.y + touchPos.y) * trackpadScale;
 
                 // Larger jumps are ignored. At 60 fps the limit is 2 / 0.0167 ≈ 120.
-                if (speed <= (trackpadMaxSpeed / Time.deltaTime))
+                if (Mathf.Abs(speed) <= (trackpadMaxSpeed / Time.deltaTime))
                 {
                     screenZ -= speed;
                     // Depth stays between -14 and -3.
