@@ -17,6 +17,9 @@ public class MouseFollow : MonoBehaviour
 	void Start ()
 	{
 		currentRotation = transform.localRotation.eulerAngles;
+		// Euler x comes in 0..360: a slight upward pitch of 350 is -10 for the clamp.
+		if (currentRotation.x > 180)
+			currentRotation.x -= 360;
 		Cursor.visible = false;
 		Cursor.lockState = CursorLockMode.Locked;
 	}
