@@ -1464,9 +1464,9 @@ public class PilotCockpitUI : MonoBehaviour
 		{
 			ISFSObject jObject = new SFSObject();
 			jObject.PutUtfString("pilot_preset_name", presets["info"][i]["pilot_preset_name"].str);
-			jObject.PutInt("left_right_speed", (int)presets["info"][i]["forward_backward_speed"].n);
+			jObject.PutInt("left_right_speed", (int)presets["info"][i]["left_right_speed"].n);
 			jObject.PutInt("up_down_speed", (int)presets["info"][i]["up_down_speed"].n);
-			jObject.PutInt("forward_backward_speed", (int)presets["info"][i]["left_right_speed"].n);
+			jObject.PutInt("forward_backward_speed", (int)presets["info"][i]["forward_backward_speed"].n);
 			jObject.PutInt("minimum_threshold", (int)presets["info"][i]["minimum_threshold"].n);
 			jObject.PutInt("rotation_speed", (int)presets["info"][i]["rotation_speed"].n);
 			jObject.PutInt("drone_max_speeds", (int)presets["info"][i]["drone_max_speeds"].n);

@@ -147,9 +147,9 @@ public class PresetControls : MonoBehaviour
             // fraction. For example, 12.7 is sent as 12.
             Sfs2X.Entities.Data.ISFSObject sfsObject = new Sfs2X.Entities.Data.SFSObject();
             sfsObject.PutUtfString("pilot_preset_name", presets["info"][i]["pilot_preset_name"].str);
-            sfsObject.PutInt("left_right_speed", (int)presets["info"][i]["forward_backward_speed"].n);
+            sfsObject.PutInt("left_right_speed", (int)presets["info"][i]["left_right_speed"].n);
             sfsObject.PutInt("up_down_speed", (int)presets["info"][i]["up_down_speed"].n);
-            sfsObject.PutInt("forward_backward_speed", (int)presets["info"][i]["left_right_speed"].n);
+            sfsObject.PutInt("forward_backward_speed", (int)presets["info"][i]["forward_backward_speed"].n);
             sfsObject.PutInt("minimum_threshold", (int)presets["info"][i]["minimum_threshold"].n);
             sfsObject.PutInt("rotation_speed", (int)presets["info"][i]["rotation_speed"].n);
             sfsObject.PutInt("drone_max_speeds", (int)presets["info"][i]["drone_max_speeds"].n);

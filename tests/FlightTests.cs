@@ -184,12 +184,12 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
     }
 
     // D2/J8, D1/J23: the main pilot sends preset 0 when they load, key 2, the third button and gamepad North send theirs (the
-    // values of the served preset, speeds as the code swaps them); the copilot's highlight follows.
+    // values of the served preset); the copilot's highlight follows.
     [Fact]
     public void PresetsAreSentAndMirrored()
     {
-        Assert.Contains("<< 1 PublicMessage {\"m\":\"preset_change\",\"p\":{\"pilot_preset_name\":\"Gentle\",\"left_right_speed\":20,\"up_down_speed\":10,"
-            + "\"forward_backward_speed\":15,\"minimum_threshold\":5,\"rotation_speed\":30,\"drone_max_speeds\":40,\"dead_zones\":3,\"index\":0}}", f.Server.Output);
+        Assert.Contains("<< 1 PublicMessage {\"m\":\"preset_change\",\"p\":{\"pilot_preset_name\":\"Gentle\",\"left_right_speed\":15,\"up_down_speed\":10,"
+            + "\"forward_backward_speed\":20,\"minimum_threshold\":5,\"rotation_speed\":30,\"drone_max_speeds\":40,\"dead_zones\":3,\"index\":0}}", f.Server.Output);
         Assert.Matches("\"Normal\".*\"index\":1\\}[\\s\\S]*\"Sport\".*\"index\":2\\}[\\s\\S]*\"Gentle\".*\"index\":0\\}", f.Seen["presets"]);
         Assert.Contains("ok presetSelected", f.Seen["copilot preset"]);
     }
