@@ -231,7 +231,7 @@ public class CameraTiltControl : MonoBehaviour
 
             // Arrow keys are read only while the user has control. Pointer and stick flags still
             // apply without it.
-            if (DroneSettings.canControl)
+            if (DroneSettings.canControl && Keyboard.current != null)
             {
                 if (Keyboard.current.upArrowKey.wasPressedThisFrame)
                 {

@@ -57,6 +57,9 @@ public class PresetControls : MonoBehaviour
     {
         // The keys go through the same handlers as the buttons, so the observer check and click
         // sound apply here too.
+        if (UnityEngine.InputSystem.Keyboard.current == null)
+            return;
+
         if (UnityEngine.InputSystem.Keyboard.current.digit1Key.wasPressedThisFrame)
             OnPreset1Clicked();
 

@@ -112,6 +112,7 @@ public sealed class DesktopFlight : Flight
         clock.Restart();
         Seen["tilt"] = Step(pilot, "hold up", "wait 0.35", "release up", "wait 0.3", $"click {Screen}CameratiltButton/TiltReset");
         Held["tilt"] = clock.Elapsed.TotalSeconds - 0.6;
+        Seen["tilt touch"] = Step(pilot, "keyboard off", $"press {Screen}CameratiltButton/TiltUp", "wait 0.3", "lift", "keyboard on");
         Drone("pub 1 pt_cur {\"p\":3.5,\"t\":-12.7,\"r\":0.5}");
         Seen["tilt text"] = pilot.Do($"show {Screen}CameratiltButton/TiltText") + Copilot.Do($"show {Screen}CameratiltButton/TiltText");
         Seen["zoom"] = Step(pilot, $"drag {Screen}CamerazoomButton/ZoomSlider -20 0", "drop", $"click {Screen}CamerazoomButton/ZoomButtons/ZoomIn",
@@ -211,7 +212,8 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("Audio efxSource plays rotate_rightClip", f.Seen["pilot sound"]);
     }
 
-    // E1/J13: up arrow tilts by 10 every 0.1 s, release sends 0, reset; pt_cur sets both readouts.
+    // E1/J13: up arrow tilts by 10 every 0.1 s, release sends 0, reset; with no keyboard a held button tilts; pt_cur sets both
+    // readouts.
     [Fact]
     public void ArrowKeysTiltTheGimbal()
     {
@@ -220,6 +222,7 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("{\"m\":\"pt_vset\",\"p\":{\"tilt\":0,\"pan\":0}}", tilt.Substring(tilt.LastIndexOf("\"tilt\":10")));
         Assert.Contains("{\"m\":\"pt_reset\",\"p\":null}", tilt);
         Assert.Equal(2, Flight.Count(f.Seen["tilt text"], "TiltText \"-12\""));
+        Assert.Contains("{\"m\":\"pt_vset\",\"p\":{\"tilt\":10,\"pan\":0}}", f.Seen["tilt touch"]);
     }
 
     // E1/J14: slider drag (s 1 while held, 0 on release), +10, reset, the wheel; the copilot's slider follows; "feautures" hides it.
