@@ -343,6 +343,8 @@ public class InputCommands : MonoBehaviour
             var data = new SFSObject();
             data.PutFloat("x", 0);
             data.PutFloat("y", 0);
+            data.PutFloat("tx", 0);
+            data.PutFloat("ty", 0);
 
             SmartfoxManager.instance.sfs.Send(new PublicMessageRequest("inputDisk", data));
         }

@@ -1267,6 +1267,8 @@ public class PilotCockpitUI : MonoBehaviour
 			ISFSObject dataObject = new SFSObject();
 			dataObject.PutFloat("x", 0);
 			dataObject.PutFloat("y", 0);
+			dataObject.PutFloat("tx", 0);
+			dataObject.PutFloat("ty", 0);
 			SmartfoxManager.instance.sfs.Send(new PublicMessageRequest("inputDisk", dataObject));
 		}
 	}

@@ -153,8 +153,8 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
     public DesktopFlightTests(DesktopFlight f) => this.f = f;
 
     // D2/J1, D1/J9: keys and the gamepad stick send "multi" each 0.1 s (right stick up climbs: negative gaz, as the other input
-    // paths send it), the stick and the disk also "inputDisk"; two zero sends after release, then none; the copilot's disk follows;
-    // cmdstatus shows and hides the controls.
+    // paths send it), the stick and the disk also "inputDisk" (its release centres disk and thumb); two zero sends after release,
+    // then none; the copilot's disk follows; cmdstatus shows and hides the controls.
     [Fact]
     public void KeysStickAndDiskFlyTheDrone()
     {
@@ -167,7 +167,8 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("\"m\":\"inputDisk\"", stick);
         Assert.Contains("{\"yaw\":50,\"pitch\":0,\"roll\":-30,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}", f.Seen["disk"]);
         Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":100.0,\"y\":60.0,\"tx\":0.0,\"ty\":0.0}}", f.Seen["disk"]);
-        Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":0.0,\"y\":0.0}}", f.Seen["disk"]);
+        Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":0.0,\"y\":0.0,\"tx\":0.0,\"ty\":0.0}}", f.Seen["disk"]);
+        Assert.DoesNotContain("\"y\":0.0}}", f.Seen["disk"]);
         float[] copilot = Flight.Vector(f.Seen["copilot disk"]);
         Assert.InRange(copilot[0], 80, 100.01f);
         Assert.InRange(copilot[1], 48, 60.01f);
