@@ -1194,7 +1194,7 @@ public class PilotCockpitUI : MonoBehaviour
 			int armrestRotation = (int)(left.x*100);
 			int armrestVertical = (int)(left.y*100);
 			int armrestRotationRight = (int)(right.x*100);
-			int armrestHorizontal = (int)(right.y*100);
+			int armrestHorizontal = -(int)(right.y*100);
 
 			// For each axis, the armrest sticks replace the joystick or key value when their
 			// magnitude is larger. For example, a stick x of 0.8 gives 80 and beats a rotation of

@@ -308,7 +308,8 @@ public sealed class Arrangements : Flight
             "call Managers/SmartfoxManager SmartfoxManager.SendStopRecordCommand", "call Managers/SmartfoxManager SmartfoxManager.SendZoomIn1 5");
         Drone("pub 1 takeoffstatus {\"s\":1,\"t\":1}");
 
-        Seen["3d"] = Step(pilot, "scene cockpit3D", "wait 0.5", "hold w", "wait 0.35", "release w", $"drag {Ui}Joystick 250 0", "wait 0.3", "drop",
+        Seen["3d"] = Step(pilot, "scene cockpit3D", "wait 0.5", "hold w", "wait 0.35", "release w", "gamepad", "stick right 0 0.5", "wait 0.3",
+            "stick right 0 0", $"drag {Ui}Joystick 250 0", "wait 0.3", "drop",
             $"drag {Ui}MoveSlider 50 0", "drop", $"click {Ui}P2", "key 3", $"click {Ui}SwitchControlButton", $"click {Ui}SwitchControlButton",
             $"click {Ui}TakeOffButton", $"click {Ui}LandButton", $"click {Ui}TakeOffButton");
         Seen["mode"] = pilot.Do($"click {Ui}ControlModeButton") + pilot.Do("show PilotCockpit/FlightControl/ControlModeText");
@@ -369,14 +370,15 @@ public class ArrangementTests : IClassFixture<Arrangements>
         }
     }
 
-    // E1/J30, J31, J29, D2/J6: the 3D cockpit's PilotCockpitUI relays keys and joystick each 0.1 s with "inputDisk", the move
-    // slider, presets, the control switch, take-off and land through InputCotrol; the control-mode button; cmdstatus hides the
-    // controls.
+    // E1/J30, J31, J29, D2/J6: the 3D cockpit's PilotCockpitUI relays keys, the right armrest stick (forward as F) and joystick each
+    // 0.1 s with "inputDisk", the move slider, presets, the control switch, take-off and land through InputCotrol; the control-mode
+    // button; cmdstatus hides the controls.
     [Fact]
     public void PilotCockpitUiFliesAndSwitches()
     {
         string s = f.Seen["3d"];
         Assert.Contains("{\"yaw\":0,\"pitch\":0,\"roll\":-100,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}", s);
+        Assert.Contains("{\"yaw\":0,\"pitch\":0,\"roll\":0,\"gaz\":-50,\"ut\":1,\"isForGimbal\":0}", s);
         Assert.Contains("{\"yaw\":50,\"pitch\":0,\"roll\":0,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}", s);
         Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":250.0,\"y\":0.0,\"tx\":0.0,\"ty\":0.0}}", s);
         Assert.Contains("{\"m\":\"move\",\"p\":{\"move\":0.75}}", s);
