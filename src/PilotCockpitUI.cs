@@ -1381,7 +1381,7 @@ public class PilotCockpitUI : MonoBehaviour
 
 	IEnumerator LoadPresets(string url)
 	{
-		WWW myWWW = new WWW(url);
+		using WWW myWWW = new WWW(url);
 		yield return myWWW;
 		Debug.Log("mission " + url);
 		// When the request fails, presets stays null and preset buttons only move the highlight.

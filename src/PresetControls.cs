@@ -72,7 +72,7 @@ public class PresetControls : MonoBehaviour
 
     IEnumerator LoadPresets(string url)
     {
-        UnityEngine.Networking.UnityWebRequest uwr = UnityEngine.Networking.UnityWebRequest.Get(url);
+        using UnityEngine.Networking.UnityWebRequest uwr = UnityEngine.Networking.UnityWebRequest.Get(url);
         yield return uwr.SendWebRequest();
         Debug.Log("mission " + url);
         if (uwr.result == UnityEngine.Networking.UnityWebRequest.Result.Success)
