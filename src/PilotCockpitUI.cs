@@ -1204,7 +1204,7 @@ public class PilotCockpitUI : MonoBehaviour
 			int armrestRotation = (int)(left.x*100);
 			int armrestVertical = (int)(left.y*100);
 			int armrestRotationRight = (int)(right.x*100);
-			int armrestHorizontal = (int)(right.y*100);
+			int armrestHorizontal = -(int)(right.y*100);
 
 			// For each axis, the armrest sticks replace the joystick or key value when their
 			// magnitude is larger. For example, a stick x of 0.8 gives 80 and beats a rotation of
@@ -1277,6 +1277,8 @@ public class PilotCockpitUI : MonoBehaviour
 			ISFSObject dataObject = new SFSObject();
 			dataObject.PutFloat("x", 0);
 			dataObject.PutFloat("y", 0);
+			dataObject.PutFloat("tx", 0);
+			dataObject.PutFloat("ty", 0);
 			SmartfoxManager.instance.sfs.Send(new PublicMessageRequest("inputDisk", dataObject));
 		}
 	}
@@ -1389,7 +1391,7 @@ public class PilotCockpitUI : MonoBehaviour
 
 	IEnumerator LoadPresets(string url)
 	{
-		WWW myWWW = new WWW(url);
+		using WWW myWWW = new WWW(url);
 		yield return myWWW;
 		Debug.Log("mission " + url);
 		// When the request fails, presets stays null and preset buttons only move the highlight.
@@ -1474,9 +1476,9 @@ public class PilotCockpitUI : MonoBehaviour
 		{
 			ISFSObject jObject = new SFSObject();
 			jObject.PutUtfString("pilot_preset_name", presets["info"][i]["pilot_preset_name"].str);
-			jObject.PutInt("left_right_speed", (int)presets["info"][i]["forward_backward_speed"].n);
+			jObject.PutInt("left_right_speed", (int)presets["info"][i]["left_right_speed"].n);
 			jObject.PutInt("up_down_speed", (int)presets["info"][i]["up_down_speed"].n);
-			jObject.PutInt("forward_backward_speed", (int)presets["info"][i]["left_right_speed"].n);
+			jObject.PutInt("forward_backward_speed", (int)presets["info"][i]["forward_backward_speed"].n);
 			jObject.PutInt("minimum_threshold", (int)presets["info"][i]["minimum_threshold"].n);
 			jObject.PutInt("rotation_speed", (int)presets["info"][i]["rotation_speed"].n);
 			jObject.PutInt("drone_max_speeds", (int)presets["info"][i]["drone_max_speeds"].n);

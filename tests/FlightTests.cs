@@ -112,6 +112,7 @@ public sealed class DesktopFlight : Flight
         clock.Restart();
         Seen["tilt"] = Step(pilot, "hold up", "wait 0.35", "release up", "wait 0.3", $"click {Screen}CameratiltButton/TiltReset");
         Held["tilt"] = clock.Elapsed.TotalSeconds - 0.6;
+        Seen["tilt touch"] = Step(pilot, "keyboard off", $"press {Screen}CameratiltButton/TiltUp", "wait 0.3", "lift", "keyboard on");
         Drone("pub 1 pt_cur {\"p\":3.5,\"t\":-12.7,\"r\":0.5}");
         Seen["tilt text"] = pilot.Do($"show {Screen}CameratiltButton/TiltText") + Copilot.Do($"show {Screen}CameratiltButton/TiltText");
         Seen["zoom"] = Step(pilot, $"drag {Screen}CamerazoomButton/ZoomSlider -20 0", "drop", $"click {Screen}CamerazoomButton/ZoomButtons/ZoomIn",
@@ -152,8 +153,8 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
     public DesktopFlightTests(DesktopFlight f) => this.f = f;
 
     // D2/J1, D1/J9: keys and the gamepad stick send "multi" each 0.1 s (right stick up climbs: negative gaz, as the other input
-    // paths send it), the stick and the disk also "inputDisk"; two zero sends after release, then none; the copilot's disk follows;
-    // cmdstatus shows and hides the controls.
+    // paths send it), the stick and the disk also "inputDisk" (its release centres disk and thumb); two zero sends after release,
+    // then none; the copilot's disk follows; cmdstatus shows and hides the controls.
     [Fact]
     public void KeysStickAndDiskFlyTheDrone()
     {
@@ -166,7 +167,8 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("\"m\":\"inputDisk\"", stick);
         Assert.Contains("{\"yaw\":50,\"pitch\":0,\"roll\":-30,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}", f.Seen["disk"]);
         Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":100.0,\"y\":60.0,\"tx\":0.0,\"ty\":0.0}}", f.Seen["disk"]);
-        Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":0.0,\"y\":0.0}}", f.Seen["disk"]);
+        Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":0.0,\"y\":0.0,\"tx\":0.0,\"ty\":0.0}}", f.Seen["disk"]);
+        Assert.DoesNotContain("\"y\":0.0}}", f.Seen["disk"]);
         float[] copilot = Flight.Vector(f.Seen["copilot disk"]);
         Assert.InRange(copilot[0], 80, 100.01f);
         Assert.InRange(copilot[1], 48, 60.01f);
@@ -184,12 +186,12 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
     }
 
     // D2/J8, D1/J23: the main pilot sends preset 0 when they load, key 2, the third button and gamepad North send theirs (the
-    // values of the served preset, speeds as the code swaps them); the copilot's highlight follows.
+    // values of the served preset); the copilot's highlight follows.
     [Fact]
     public void PresetsAreSentAndMirrored()
     {
-        Assert.Contains("<< 1 PublicMessage {\"m\":\"preset_change\",\"p\":{\"pilot_preset_name\":\"Gentle\",\"left_right_speed\":20,\"up_down_speed\":10,"
-            + "\"forward_backward_speed\":15,\"minimum_threshold\":5,\"rotation_speed\":30,\"drone_max_speeds\":40,\"dead_zones\":3,\"index\":0}}", f.Server.Output);
+        Assert.Contains("<< 1 PublicMessage {\"m\":\"preset_change\",\"p\":{\"pilot_preset_name\":\"Gentle\",\"left_right_speed\":15,\"up_down_speed\":10,"
+            + "\"forward_backward_speed\":20,\"minimum_threshold\":5,\"rotation_speed\":30,\"drone_max_speeds\":40,\"dead_zones\":3,\"index\":0}}", f.Server.Output);
         Assert.Matches("\"Normal\".*\"index\":1\\}[\\s\\S]*\"Sport\".*\"index\":2\\}[\\s\\S]*\"Gentle\".*\"index\":0\\}", f.Seen["presets"]);
         Assert.Contains("ok presetSelected", f.Seen["copilot preset"]);
     }
@@ -211,7 +213,8 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("Audio efxSource plays rotate_rightClip", f.Seen["pilot sound"]);
     }
 
-    // E1/J13: up arrow tilts by 10 every 0.1 s, release sends 0, reset; pt_cur sets both readouts.
+    // E1/J13: up arrow tilts by 10 every 0.1 s, release sends 0, reset; with no keyboard a held button tilts; pt_cur sets both
+    // readouts.
     [Fact]
     public void ArrowKeysTiltTheGimbal()
     {
@@ -220,6 +223,7 @@ public class DesktopFlightTests : IClassFixture<DesktopFlight>
         Assert.Contains("{\"m\":\"pt_vset\",\"p\":{\"tilt\":0,\"pan\":0}}", tilt.Substring(tilt.LastIndexOf("\"tilt\":10")));
         Assert.Contains("{\"m\":\"pt_reset\",\"p\":null}", tilt);
         Assert.Equal(2, Flight.Count(f.Seen["tilt text"], "TiltText \"-12\""));
+        Assert.Contains("{\"m\":\"pt_vset\",\"p\":{\"tilt\":10,\"pan\":0}}", f.Seen["tilt touch"]);
     }
 
     // E1/J14: slider drag (s 1 while held, 0 on release), +10, reset, the wheel; the copilot's slider follows; "feautures" hides it.
@@ -304,7 +308,8 @@ public sealed class Arrangements : Flight
             "call Managers/SmartfoxManager SmartfoxManager.SendStopRecordCommand", "call Managers/SmartfoxManager SmartfoxManager.SendZoomIn1 5");
         Drone("pub 1 takeoffstatus {\"s\":1,\"t\":1}");
 
-        Seen["3d"] = Step(pilot, "scene cockpit3D", "wait 0.5", "hold w", "wait 0.35", "release w", $"drag {Ui}Joystick 250 0", "wait 0.3", "drop",
+        Seen["3d"] = Step(pilot, "scene cockpit3D", "wait 0.5", "hold w", "wait 0.35", "release w", "gamepad", "stick right 0 0.5", "wait 0.3",
+            "stick right 0 0", $"drag {Ui}Joystick 250 0", "wait 0.3", "drop",
             $"drag {Ui}MoveSlider 50 0", "drop", $"click {Ui}P2", "key 3", $"click {Ui}SwitchControlButton", $"click {Ui}SwitchControlButton",
             $"click {Ui}TakeOffButton", $"click {Ui}LandButton", $"click {Ui}TakeOffButton");
         Seen["mode"] = pilot.Do($"click {Ui}ControlModeButton") + pilot.Do("show PilotCockpit/FlightControl/ControlModeText");
@@ -365,14 +370,15 @@ public class ArrangementTests : IClassFixture<Arrangements>
         }
     }
 
-    // E1/J30, J31, J29, D2/J6: the 3D cockpit's PilotCockpitUI relays keys and joystick each 0.1 s with "inputDisk", the move
-    // slider, presets, the control switch, take-off and land through InputCotrol; the control-mode button; cmdstatus hides the
-    // controls.
+    // E1/J30, J31, J29, D2/J6: the 3D cockpit's PilotCockpitUI relays keys, the right armrest stick (forward as F) and joystick each
+    // 0.1 s with "inputDisk", the move slider, presets, the control switch, take-off and land through InputCotrol; the control-mode
+    // button; cmdstatus hides the controls.
     [Fact]
     public void PilotCockpitUiFliesAndSwitches()
     {
         string s = f.Seen["3d"];
         Assert.Contains("{\"yaw\":0,\"pitch\":0,\"roll\":-100,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}", s);
+        Assert.Contains("{\"yaw\":0,\"pitch\":0,\"roll\":0,\"gaz\":-50,\"ut\":1,\"isForGimbal\":0}", s);
         Assert.Contains("{\"yaw\":50,\"pitch\":0,\"roll\":0,\"gaz\":0,\"ut\":1,\"isForGimbal\":0}", s);
         Assert.Contains("{\"m\":\"inputDisk\",\"p\":{\"x\":250.0,\"y\":0.0,\"tx\":0.0,\"ty\":0.0}}", s);
         Assert.Contains("{\"m\":\"move\",\"p\":{\"move\":0.75}}", s);
