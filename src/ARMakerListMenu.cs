@@ -75,11 +75,13 @@ public class ARMakerListMenu : MonoBehaviour
         }
 
         // Without the key, auto-flight stays off. It is read after the initial markers were added,
-        // so only markers added later can reveal the AutoFly block.
+        // so the AutoFly block is shown here for markers that already exist.
         if (ConfigLoader.configData.HasField("autoflight"))
         {
             autoFlightEnable = ConfigLoader.configData["autoflight"].b;
         }
+        if (autoFlightEnable && list.Count + fixedList.Count > 0)
+            autoflyObject?.SetActive(true);
 
         ARMarkerManager.onAddMaker += AddMarker;
         ARMarkerManager.onRemoveMaker += RemoveMarker;
@@ -158,7 +160,8 @@ public class ARMakerListMenu : MonoBehaviour
             flyStarted = true;
         else
             flyStarted = false;
-        flyButtonToggle.isOn = flyStarted;
+        if (flyButtonToggle != null)
+            flyButtonToggle.isOn = flyStarted;
     }
 
     public void NextClicked()
@@ -296,7 +299,7 @@ public class ARMakerListMenu : MonoBehaviour
         UpdatePage();
 
         // Disables the fly button, since the removed marker may have been the selection.
-        flyButtonToggle.SetEnable(false);
+        flyButtonToggle?.SetEnable(false);
 
     }
 
@@ -328,7 +331,7 @@ public class ARMakerListMenu : MonoBehaviour
         prevSelectedId = id;
         prevSelectedFixed = isFixed;
 
-        flyButtonToggle.SetEnable(true);
+        flyButtonToggle?.SetEnable(true);
         int index=0;
         if (isFixed)
         {

@@ -24,6 +24,9 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
     Dictionary<int, ARMarkerMapItem> fixedList = new Dictionary<int, ARMarkerMapItem>();
     int prevButtonSelected = 1;
     int prevSelectedId;
+    bool refSet;
+    double refLon, refLat;
+    Vector3 itemScale = Vector3.one;
 
     private void Start()
     {
@@ -94,7 +97,8 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Runs when map data loads, because items placed earlier used the old centre and factors.
+    /// Runs when map data loads, because items and the reference point placed earlier used the old
+    /// centre and factors.
     /// </summary>
     void UpdateAllMarkers()
     {
@@ -115,6 +119,7 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
 
             item.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
         }
+        SetRefPoint(refSet, refLon, refLat);
     }
 
     void AddMarker(ARMarker marker)
@@ -143,6 +148,8 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
             list.Add(marker.id, item);
 
         item.marker = marker;
+        if (!isFixed)
+            obj.transform.localScale = itemScale;
         if (marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             item.imageUrl = marker.imageURL;
@@ -265,6 +272,9 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
 
     public void SetRefPoint(bool isSet, double lon, double lat)
     {
+        refSet = isSet;
+        refLon = lon;
+        refLat = lat;
         if (referencePoint == null)
             return;
 
@@ -293,7 +303,9 @@ public class ARMarkerMap : MonoBehaviour, IPointerClickHandler
             scale = new Vector3(0.5f, 0.5f, 0.5f);
         }
 
-        // Only non-fixed items are rescaled; fixed items keep their scale.
+        // Only non-fixed items are rescaled, and those added later take the same scale; fixed
+        // items keep theirs.
+        itemScale = scale;
         foreach (ARMarkerMapItem item in list.Values)
             item.transform.localScale = scale;
 

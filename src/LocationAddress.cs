@@ -84,7 +84,7 @@ public class LocationAddress : MonoBehaviour
 
     IEnumerator LoadAddress(double lon, double lat, Vector3 point3d, Vector3 screenPoint)
     {
-        string url = DroneSettings.GetUrl("LocationAddress", "lat=" + lat.ToString() + "&lng=" + lon.ToString());
+        string url = DroneSettings.GetUrl("LocationAddress", "lat=" + lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&lng=" + lon.ToString(System.Globalization.CultureInfo.InvariantCulture));
         using(UnityWebRequest uwr = UnityWebRequest.Get(url))
         {
             yield return uwr.SendWebRequest();

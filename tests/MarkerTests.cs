@@ -25,9 +25,10 @@ public sealed class MarkerRun : MapRun
         foreach (LivePlayer p in new[] { A, B })
         {
             p.WaitFor("AddLocalCustomAvatar", p.WaitFor("[scene] cockpit", 0, 90000), 90000);
+            Room.Wait(() => Server.Output, "\"m\":\"AddMarker\",\"p\":{\"id\":2,");
             Xr.Do(p, "click " + Panel + "/Tabs/MarkersTab", "click CockpitCanvas/ToolBar/MouseButton", "click " + Tools + "AddMarkerButton");
         }
-        Room.Wait(() => Server.Output, "\"m\":\"AddMarker\",\"p\":{\"id\":2,");
+        See("flyShown", A, "show " + Page + "/AutoFly");
         Server.Edit("http.json", saved, none);
         See("saved", A, "show " + Page + "/PlaceList");
         See("tabs", A, "show " + Panel + "/Tabs");
@@ -84,10 +85,11 @@ public sealed class MarkerRun : MapRun
         Seen["sky"] = Server.Output.Substring(sky);
         Drone("pub 1 pt_cur {\"p\":-3.5,\"t\":-30.0,\"r\":0.0}");
         Send("point CockpitCanvas/VideoPanel 0.5 0.5", "\"m\":\"AddMarker\",\"p\":{\"id\":5,");
-        Xr.Do(A, "click " + Tools + "LocationButton");
+        Xr.Do(A, "culture de-DE", "click " + Tools + "LocationButton");
         Send("point CockpitCanvas/VideoPanel 0.5 0.3", "\"m\":\"locAdres\"");
         See("addressA", A, "show LocationAddress");
         See("addressB", B, "show LocationAddress");
+        A.Do("culture en-US");
 
         Drone("pub 1 gps_lla {\"lat\":50.0012,\"lng\":10.0012,\"alt\":5.0,\"uId\":7,\"type\":1,\"name\":\"Admin\"}");
         Room.Wait(() => Server.Output, "\"m\":\"AddMarker\",\"p\":{\"id\":6,");
@@ -130,6 +132,7 @@ public sealed class MarkerRun : MapRun
         B.WaitFor("Reloading map data", from);
         B.Do("wait 1");
         See("relaid", B, "look " + Map + "/Markers/MarkerMapItem(Clone)");
+        See("refRelaid", B, "look " + Map + "/ReferencePoint");
         Drone("pub 1 refPointRemoved");
         See("refPointGone", B, "show " + Map);
 
@@ -306,7 +309,8 @@ public class MarkerTests : IClassFixture<MarkerRun>
 
     // E2/J10, D1/J15: Fly sends "dest_points" for the selected map marker, a second press "dest_cancel"; the drone's "dest_start" turns the
     // other client's button on and the cancel turns it off; with a fixed marker selected nothing is sent. With "autoflight" the auto-mission
-    // tab stays; without it (the observer's later config) it hides and the markers page shows.
+    // tab stays, and the fly button shows for the markers already there when the list opens; without it (the observer's later config) the
+    // tab hides and the markers page shows.
     [Fact]
     public void FlyButtonFliesToTheSelectedMarkerAndCancels()
     {
@@ -317,6 +321,7 @@ public class MarkerTests : IClassFixture<MarkerRun>
         Assert.Contains("sprite autofly_start_button", seen["cancelled"]);
         Assert.Equal("0", seen["fixedFlights"]);
         Assert.Contains("AutoMissionTab", seen["tabs"]);
+        Assert.Contains("FlyButton", seen["flyShown"]);
         Assert.DoesNotContain("AutoMission", seen["panelC"]);
         Assert.Contains("MarkersPage", seen["panelC"]);
     }
@@ -333,7 +338,7 @@ public class MarkerTests : IClassFixture<MarkerRun>
     }
 
     // E2/J12: the map layer halves the map markers (not the fixed ones) while the cockpit's map is maximized, lays them out again on new map
-    // data, and shows the reference point while one is set.
+    // data, the reference point with them, and shows the reference point while one is set.
     [Fact]
     public void MapLayerFollowsSizeMapDataAndReferencePoint()
     {
@@ -342,6 +347,7 @@ public class MarkerTests : IClassFixture<MarkerRun>
         Assert.Contains("position (426.61, -179.80, 0.00) rotation (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00)", halved[2]);
         Assert.Contains("position (213.28, 180.20, 0.00)", seen["refPoint"]);
         Assert.Contains("position (243.16, 25.00, 0.00)", Lines(seen["relaid"])[0]);
+        Assert.Contains("position (319.87, 180.20, 0.00)", seen["refRelaid"]);
         Assert.DoesNotContain("ReferencePoint", seen["refPointGone"]);
     }
 
@@ -359,7 +365,7 @@ public class MarkerTests : IClassFixture<MarkerRun>
 
     // C/J53, D1/J20: with the location tool a click on the video asks for the clicked point's address ("LocationAddress"), shows it and
     // sends "locAdres"; the other client shows it too. A click in the middle column is straight ahead of the drone heading north:
-    // its longitude, 35.18 further north.
+    // its longitude, 35.18 further north, asked with a decimal point though the device's locale writes a decimal comma.
     [Fact]
     public void LocationToolShowsAndSendsTheClickedPointsAddress()
     {
