@@ -430,6 +430,8 @@ public class DroneManager : MonoBehaviour
 
         }
         data.UpdateData(lng, lat, alt, rot,seq);
+        // A label hidden while its drone was silent shows again with the fresh position.
+        data.virtualDrone.gameObject.SetActive(true);
 
         UpdatePositions();
 

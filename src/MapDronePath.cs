@@ -14,7 +14,7 @@ public class MapDronePath : MonoBehaviour
 	/// <summary>
 	/// Seconds without a fresh timestamp before the icon is hidden.
 	/// </summary>
-	const float DISAPPEAR_TIME = 7f;
+	public const float DISAPPEAR_TIME = 7f;
 
 	/// <summary>
     /// rectTransform of the drone icon.

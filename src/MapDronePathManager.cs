@@ -25,7 +25,11 @@ public class MapDronePathManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-
+        // An icon hides itself when its drone falls silent and so stops updating; it is shown
+        // again here once a fresh position arrives.
+        foreach (MapDronePath path in drones.Values)
+            if (!path.gameObject.activeSelf && (Time.time - path.droneData.timeStamp) <= MapDronePath.DISAPPEAR_TIME)
+                path.gameObject.SetActive(true);
     }
 
     public void OnDroneDataCreate(RemoteDroneData data)

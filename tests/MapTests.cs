@@ -105,6 +105,11 @@ public sealed class CockpitMapRun : MapRun
         See("addressB", B, "show LocationAddress");
         A.Do("wait 7.5");
         See("silent", A, "show " + Model + "/Drones");
+        See("labelsSilent", A, "show Managers/GameStateManager/VirtualObjects/DroneManager");
+        Console("ext 1 p_xy {\"pilot_xy\":[{\"id\":21,\"nn\":\"Red\",\"lng\":10.0012,\"lat\":50.0012,\"alt\":5.0,\"rot\":45.0,\"seq\":0}]}");
+        A.Do("wait 1.5");
+        See("back", A, "look " + Model + "/Drones/DroneIcon(Clone)");
+        See("labelsBack", A, "show Managers/GameStateManager/VirtualObjects/DroneManager");
         See("addressLater", B, "show LocationAddress");
     }
 }
@@ -155,7 +160,7 @@ public class CockpitMapTests : IClassFixture<CockpitMapRun>
     }
 
     // E1/J46: "p_xy" with two drones gives each an icon of its colour, moving and turning with its updates and leaving dots; silent for
-    // 7 s, the icons hide.
+    // 7 s, the icons hide, and the next update shows the icon and the drone's label again.
     [Fact]
     public void OtherDronesHaveColouredIconsWithTrailsThatHideWhenSilent()
     {
@@ -163,6 +168,8 @@ public class CockpitMapTests : IClassFixture<CockpitMapRun>
             "position \\(426.61, 288.20, 0.00\\) rotation \\(0.00, 0.00, 270.00\\).* RGBA\\(0.933, 0.706, 1.000, 1.000\\)", seen["drones"]);
         Assert.True(Regex.Matches(seen["trails"], "DroneDot").Count > 10);
         Assert.DoesNotContain("DroneIcon", seen["silent"]);
+        Assert.Contains("position (-128.06, 72.20, 0.00)", seen["back"]);
+        Assert.True(Regex.Matches(seen["labelsBack"], "VirtualDrone").Count > Regex.Matches(seen["labelsSilent"], "VirtualDrone").Count, seen["labelsBack"]);
     }
 
     // C/J53: an address from the room ("locAdres") shows on both clients' label in free flight with the pro tier, for 5 s.
