@@ -163,10 +163,13 @@ public class MapControl : MonoBehaviour {
          // Detaches every handler added in Start so the static events stop calling into a
          // destroyed panel.
          SmartfoxManager.screenAngle-=UpdateRotation;
+         if (SmartfoxManager.instance != null)
+         {
             SmartfoxManager.instance.updateMapPosition-=UpdateMap;
             SmartfoxManager.instance.mapTourismButtonClick -= LoadDisplayRemote;
             SmartfoxManager.instance.onChangeMap -= OnRemoteChangeMap;
             SmartfoxManager.instance.onPlaceDetailClose -= OnRemotePlaceDetailClose;
+         }
             Collectable.OnCollect-=OnCollect;
             ARObject.OnDestroyed -= DefenseDestroyed;
             GameStateManager.MapDataLoaded -= MapLoaded;
