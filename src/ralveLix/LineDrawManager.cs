@@ -103,7 +103,8 @@ namespace ralveLix
                 return;
             }
 
-            if (!MouseFuntionSelection.isDrawingActive())
+            // A stroke under way runs on to its mouse-up, even if drawing was turned off meanwhile.
+            if (!MouseFuntionSelection.isDrawingActive() && !lineActive)
             {
                 return;
             }
