@@ -421,7 +421,7 @@ public class ARMarkerManager : MonoBehaviour
         else
         {
             latitude = pos.z / 364173.0f + DroneSettings.mapData.centerLatitude;
-            longitude = pos.x / (364173.0f * Mathf.Cos((float)latitude * Mathf.PI / 180)) + DroneSettings.mapData.centerLongitude;
+            longitude = pos.x / (364173.0f * Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.PI / 180)) + DroneSettings.mapData.centerLongitude;
         }
         instance.AddMarker(pos, longitude, latitude, TYPE_NORMAL, 0);
     }
