@@ -104,6 +104,9 @@ public class ReferencePointSet : MonoBehaviour
     }
     public void UpdateRadius(int radius)
     {
+        // Without the optional label there is nothing to show.
+        if (radiusText == null)
+            return;
         // The number is shown as received and only the unit suffix changes: 50 gives "50m" or
         // "50ft".
         if (DroneSettings.isMetricUnits)
