@@ -109,6 +109,8 @@ public class ConfigJSONGenarator
         // promode stays set, so the race file is the pro layout with race added.
         race = true;
         System.IO.File.WriteAllText(path + "/customracetour.json", toConfigSFSObject());
+        race = false;
+        promode = false;
     }
 
     /// <summary>

@@ -150,9 +150,9 @@ public class ConfigLoader : MonoBehaviour
         if (currentConfig != newConfig)
         {
             currentConfig = newConfig;
-            // Before init is set, only the id is changed and saved. Tier data is applied by Load's
-            // downloads.
-            if(init)
+            // A tier not downloaded yet has only its id changed and saved. Its data is applied by
+            // Load's download.
+            if(isConfigLoaded)
             {
                 // 2 is enterprise and 1 is pro. Any other value falls back to basic.
                 if (currentConfig == 2)
@@ -183,6 +183,7 @@ public class ConfigLoader : MonoBehaviour
     {
             configData = new JSONObject(jsonData, -2, false, false);
 
+            standardMode = false;
             if (configData.HasField("mode"))
             {
                 if (configData["mode"].str == "standard")

@@ -55,6 +55,7 @@ public sealed class SettingsRun : SettingsFixture
     {
         Server.Edit("sessions.json", "\"brand_logo_show\": \"0\", \"brand_logo_img\": \"\"", "\"brand_logo_show\": \"1\", \"brand_logo_img\": \"{base}files/media1.png\"");
         Server.Edit("sessions.json", "\"logo_url1\": \"\", \"logo_txt1\": \"LOCAL\"", "\"logo_url1\": \"{base}files/map.png\", \"logo_txt1\": \"SKY TOURS\"");
+        Server.Edit("sessions.json", "config/enterprise.json", "config/gone.json");
         string data = Room.Player(Server, 1);
         LivePlayer copilot = Start(Room.Player(Server, 1), "2222", "copilot", "[scene] mission2d");
         LivePlayer pilot = Start(data, "1111", "pilot", "[scene] mission2d");
@@ -87,6 +88,10 @@ public sealed class SettingsRun : SettingsFixture
             pilot.Do($"call {Panel}ShareGPSButton Button.Select") + pilot.Do($"call {Panel}ShareGPSButton/Icon Image.get_color");
         At["tier"] = pilot.Do($"click {Panel}TierToggle") + pilot.Do($"call {Panel}TierToggle Image.get_sprite") + pilot.Do("get ConfigLoader.standardMode");
         At["prefs"] = Prefs(data);
+        Server.Type("rv 1 appmode 2");
+        At["tierBack"] = Until(pilot, "get ConfigLoader.currentConfig", "\n2\n") + Prefs(data);
+        Server.Type("rv 1 appmode 1");
+        At["tierBack"] += Until(pilot, "get ConfigLoader.currentConfig", "\n1\n") + pilot.Do("get ConfigLoader.standardMode");
 
         mark = Server.Output.Length;
         pilot.Do("key h");
@@ -164,12 +169,14 @@ public class SettingsTests : IClassFixture<SettingsRun>
         Assert.Matches("SettingsPanel\\s+CloseButton[\\s\\S]*Altitude\\s+Value \"150 ft\"", at["settings"]);
     }
 
-    // C/J22: the tier toggle switches from pro to basic through ConfigLoader.ChangeConfig, which saves it.
+    // C/J22: the tier toggle switches from pro to basic through ConfigLoader.ChangeConfig, which saves it; the room's appmode saves a tier
+    // whose download failed, and pro again leaves the standard mode.
     [Fact]
     public void TierToggleSwitchesToBasic()
     {
         Assert.Matches("config changes 0[\\s\\S]*ok basic_on[\\s\\S]*\nTrue", at["tier"]);
         Assert.Contains("\"config\": 0", at["prefs"]);
+        Assert.Matches("\"config\": 2[\\s\\S]*\nFalse", at["tierBack"]);
     }
 
     // C/J50: H opens the pilot's help and the copilot's; the copilot's close closes the pilot's.
@@ -355,6 +362,7 @@ public sealed class DevToolsRun : SettingsFixture
         At["focus"] = pilot.Do("click DevToolsCanvas/FocusButton") + pilot.Do("wait 0.2") + pilot.Do("call EventSystem EventSystem.get_currentSelectedGameObject") +
             pilot.Do("gamepad") + pilot.Do("click DevToolsCanvas/FocusButton") + pilot.Do("wait 0.2") + pilot.Do("call EventSystem EventSystem.get_currentSelectedGameObject");
         pilot.Do("click DevToolsCanvas/GenerateLayoutsButton");
+        pilot.Do("click DevToolsCanvas/GenerateLayoutsButton");
         Server.Type("ext 1 xy {\"lng\":10.001,\"lat\":50.001,\"alt\":30.0,\"rId\":1}");
         Server.Type("pub 1 pt_cur {\"p\":90.0,\"t\":-10.0,\"r\":0.0}");
         Until(pilot, "get Telemetry RecordData.data.droneRotations.Count", "\n1\n");
@@ -399,7 +407,7 @@ public class DevToolsTests : IClassFixture<DevToolsRun>
         Assert.Matches("get_currentSelectedGameObject\nok\n[\\s\\S]*ok FocusTarget", at["focus"]);
     }
 
-    // C/J21: the generator writes its layout files beside the data folder.
+    // C/J21: the generator writes its layout files beside the data folder, the same on a second run.
     [Fact]
     public void LayoutGeneratorWritesItsFiles()
     {
@@ -410,6 +418,7 @@ public class DevToolsTests : IClassFixture<DevToolsRun>
             Assert.StartsWith("{", File.ReadAllText(Path.Combine(dir, name + ".json")));
         }
         Assert.Contains("\"mode\":\"standard\"", File.ReadAllText(Path.Combine(dir, "standard.json")));
+        Assert.Contains("{\"key\":\"shared\"}", File.ReadAllText(Path.Combine(dir, "mobile_enterprise.json")));
     }
 
     // C/J57: C writes the recorded position and angle to data.json; PlayData replays them into the same events, recorded again.
