@@ -56,7 +56,7 @@ public class CodeEntryInputManager : MonoBehaviour
     void Update()
     {
         // Tab swaps the target field, the same as clicking the other field.
-        if (Keyboard.current.tabKey.wasPressedThisFrame)
+        if (Keyboard.current != null && Keyboard.current.tabKey.wasPressedThisFrame)
         {
             isPasscodeSelected = !isPasscodeSelected;
             UpdateColor();

@@ -18,7 +18,7 @@ public class FullScreenToggle : MonoBehaviour
     {
 
         // P swaps the two canvases, so after each press exactly one of them is active.
-        if (UnityEngine.InputSystem.Keyboard.current.pKey.wasPressedThisFrame)
+        if (UnityEngine.InputSystem.Keyboard.current != null && UnityEngine.InputSystem.Keyboard.current.pKey.wasPressedThisFrame)
         {
             fullscreen = !fullscreen;
             mainCanvas.SetActive(!fullscreen);

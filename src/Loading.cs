@@ -100,7 +100,7 @@ public class Loading : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(Keyboard.current.iKey.wasPressedThisFrame)
+        if(Keyboard.current != null && Keyboard.current.iKey.wasPressedThisFrame)
         {
             settingsPopup.SetActive(true);
         }

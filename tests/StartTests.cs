@@ -19,8 +19,9 @@ public class TermsTest
         Assert.Matches("(?s)LoadingScene.*MenuPC", s[6]);
         Assert.Matches("\"pv\": 1", File.ReadAllText(Path.Combine(data, "playerprefs.json")));
 
-        string next = string.Concat(PlayerRun.Run(data, "wait 2.5"));
+        string next = string.Concat(PlayerRun.Run(data, "keyboard off", "wait 2.5"));
         Assert.Contains("[scene] MenuPC", next);
+        Assert.DoesNotContain("NullReferenceException", next);
         Assert.DoesNotContain("TermsWindow", next);
 
         string[] refused = PlayerRun.Run(PlayerRun.NewDataDir(), "wait 2.2", "click Canvas/TermsWindow/DisagreeButton", "wait 2", "show");
@@ -81,13 +82,15 @@ public class CodeKeyboardTest
         const string keys = "MainCanvas/CodeEntry/Keys";
         string[] s = PlayerRun.Run(PlayerRun.NewDataDir(termsAccepted: true), "wait 2.5", "call MainMenu MainMenu.EnterCodeClicked",
             $"click {keys}/a", $"click {keys}/CapsLock", $"click {keys}/b", "show MainCanvas/CodeEntry",
-            "key tab", $"click {keys}/1", $"click {keys}/Backspace", $"click {keys}/c", "show MainCanvas/CodeEntry");
+            "key tab", $"click {keys}/1", $"click {keys}/Backspace", $"click {keys}/c", "show MainCanvas/CodeEntry", "keyboard off",
+            $"click {keys}/Backspace", "show MainCanvas/CodeEntry");
         Assert.Contains("PasscodeInput [input \"aB\"]", s[6]);
         Assert.Contains("PasswordInput [input \"\"]", s[6]);
         Assert.DoesNotContain("NextButton", s[6]);
         Assert.Contains("a [button \"A\"]", s[6]);
         Assert.Contains("PasswordInput [input \"C\"]", s[11]);
         Assert.Contains("NextButton [button \"Next\"]", s[11]);
+        Assert.DoesNotContain("NextButton", s[14]);
     }
 }
 
