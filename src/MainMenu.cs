@@ -255,7 +255,7 @@ public class MainMenu : MonoBehaviour
         string url = DroneSettings.GetUrl("Appointment", Uri.EscapeDataString(passcode) + "&pwd=" + Uri.EscapeDataString(password));
         Debug.Log("passcodeapi request");
 
-        WWW myWWW = new WWW(url);
+        using WWW myWWW = new WWW(url);
 
         yield return myWWW;
 
@@ -447,11 +447,13 @@ public class MainMenu : MonoBehaviour
         using (UnityWebRequest uwr = UnityWebRequest.Get(url))
         {
             yield return uwr.SendWebRequest();
-            // On a request error only a log line is written: the status stays "Connecting.." and
-            // the main menu stays hidden.
+            // A request error shows its text on the loading menu, whose back button returns to the
+            // main menu.
             if (uwr.isHttpError || uwr.isNetworkError)
             {
                 Debug.Log("Error");
+                connectingStatus.text = uwr.error;
+                loadingMenuObject.SetActive(true);
             }
             else
             {

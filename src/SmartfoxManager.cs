@@ -1175,6 +1175,8 @@ public class SmartfoxManager : MonoBehaviour
         {
             sfs.Disconnect();
         }
+        isRoomJoined = false;
+        serverPingTest = false;
     }
     void OnDestroy()
     {
@@ -1618,6 +1620,7 @@ public class SmartfoxManager : MonoBehaviour
             serverPingTest = true;
             //initial time
             lastServerPing = Time.time;
+            reconnectCount = 0;
             return;
         }
         if (command == "$Udp.PING")
@@ -1674,7 +1677,7 @@ public class SmartfoxManager : MonoBehaviour
                 {
                     ISFSObject sfso = val.GetSFSObjectValue();
                     bool isObserver = sfso.GetBool("ob");
-                    string name = outData.GetUtfString("name");
+                    string name = sfso.GetUtfString("name");
                     if (name == "admin" || isObserver)
                     {
                         muteSpeatPos = new Vector3(0f, 0f, -1f);
@@ -2339,7 +2342,7 @@ public class SmartfoxManager : MonoBehaviour
                 {
                     ISFSObject sfso = val.GetSFSObjectValue();
                     bool isObserver = sfso.GetBool("ob");
-                    string name = outData.GetUtfString("name");
+                    string name = sfso.GetUtfString("name");
                     if (name == "admin" || isObserver)
                     {
                         muteSpeatPos = new Vector3(0f, 0f, -1f);

@@ -221,7 +221,8 @@ public class TwoPlayerSessionTest
 public class KeepAliveTest
 {
     // In a cockpit room with stereo video: a video loss shows its message; pings are answered; a lost link shows the status and the
-    // network error, and 15 s without pings reconnects and rejoins; a kick goes back to code entry (D1/J2, J5, J28; C/J32, C/J36).
+    // network error, and 15 s without pings reconnects and rejoins, the next ping clearing the count of drops; a kick goes back to code
+    // entry (D1/J2, J5, J28; C/J32, C/J36).
     [Fact]
     public void VideoMessagePongLostLinkReconnectAndKick()
     {
@@ -243,6 +244,8 @@ public class KeepAliveTest
         }
         p.WaitFor("OnRoomjoin", p.WaitFor("dissconnect detect", 0, 25000));
         string back = p.Do("show CockpitCanvas");
+        Room.Wait(() => server.Output, "\"c\":\"$Unity.PONG\"", server.Output.Length);
+        string count = p.Do("get Managers/SmartfoxManager SmartfoxManager.reconnectCount");
         server.Type("kick 2");
         p.WaitFor("[scene] MenuPC", p.WaitFor("OnConnectionLost reason kick"));
         string menu = p.Do("show MainCanvas");
@@ -253,6 +256,7 @@ public class KeepAliveTest
         Assert.DoesNotMatch("(?m)^WebRTCPlayer\\(Clone\\)", video);
         Assert.Matches("ConnectionStatus\\s+Text \"Reconnecting\"\\s+ConnectionMessage\\s+Text \"Network error, Please Wait\"", lost);
         Assert.Matches("ConnectionStatus\\s+Text \"connected\"", back);
+        Assert.Contains("\n0\n", count);
         Assert.DoesNotContain("ConnectionMessage", back);
         Assert.Contains("VersionLabel", menu);
     }

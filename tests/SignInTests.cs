@@ -21,11 +21,13 @@ public class VersionGateTest
     {
         string data = PlayerRun.NewDataDir();
         File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"pv\": 1, \"privateServerSelected\": 1, \"serverip\": \"127.0.0.1:9\"}");
-        string[] s = PlayerRun.Run(data, "wait 2.6", "show MainCanvas/ConnectingStatus", "wait 3.9", "show MainCanvas/ConnectingStatus", "wait 1.5");
+        string[] s = PlayerRun.Run(data, "wait 2.6", "show MainCanvas/ConnectingStatus", "wait 3.9", "show MainCanvas/ConnectingStatus", "wait 1.5",
+            "call MainMenu MainMenu.JoinCrewClicked", "call MainMenu MainMenu.JoinCrewClicked", "wait 1", "show MainCanvas");
         Assert.Contains("ConnectingStatus \"Checking for Update.\"", s[2]);
         Assert.DoesNotContain("versioncheck", s[3]);
         Assert.Contains("ConnectingStatus \"Checking for Update.\"", s[4]);
         Assert.Contains("versioncheck http://127.0.0.1:9/", s[5]);
+        Assert.Contains("LoadingMenu\n    BackButton", s[9]);
     }
 }
 
@@ -66,19 +68,21 @@ public class SignInWalkTest
 
 public class CommandLineSignInTest
 {
-    // --passcode signs in without the menu, --mute mutes; a cockpit room routes to the cockpit.
+    // --passcode signs in without the menu, --mute mutes; a cockpit room routes to the cockpit; a logout stays logged out.
     [Fact]
     public void PasscodeArgumentSignsInAndACockpitRoomOpensTheCockpit()
     {
         using var server = new ServerRun();
         server.Edit("sfs.json", "\"Session Room 1\", \"vars\": { \"isCockpit\": false", "\"Session Room 1\", \"vars\": { \"isCockpit\": true");
-        string[] s = PlayerRun.RunWith(new[] { "--passcode", "1111", "pilot", "--mute" }, server.PlayerDataDir(), "wait 4", "show WaitingCanvas", "wait 6");
+        string[] s = PlayerRun.RunWith(new[] { "--passcode", "1111", "pilot", "--mute" }, server.PlayerDataDir(), "wait 4", "show WaitingCanvas", "wait 6",
+            "call Managers/SmartfoxManager SmartfoxManager.OnLogoutButtonClick", "wait 17");
         Assert.Contains("\nmute\n", s[1]);
         Assert.DoesNotContain("MainMenu.Start", s[1]);
         Assert.Contains("StatusText \"Waiting for the operator", s[2]);
         Assert.Contains("Room IsCockpitTrue", s[3]);
         Assert.Contains("Change StateCockpit", s[3]);
         Assert.Contains("action=logincodepwd&code=1111&pwd=pilot", server.Output);
+        Assert.DoesNotContain("dissconnect detect", s[5]);
     }
 }
 

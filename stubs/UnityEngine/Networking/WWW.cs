@@ -4,7 +4,7 @@ using UnityEngine.Networking;
 
 namespace UnityEngine
 {
-    public class WWW : IEnumerator
+    public class WWW : IEnumerator, System.IDisposable
     {
         private readonly UnityWebRequest request;
         private Texture2D image;
@@ -23,5 +23,6 @@ namespace UnityEngine
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !isDone;
         void IEnumerator.Reset() { }
+        public void Dispose() => request.Dispose();
     }
 }
