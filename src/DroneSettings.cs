@@ -164,7 +164,7 @@ public class DroneSettings {
     /// </summary>
     public static Dictionary<string, string> urls = new Dictionary<string, string>()
     {
-         ["ChatOff"] = " admin/apisessions.php?action=turnOffChat",
+         ["ChatOff"] = "admin/apisessions.php?action=turnOffChat",
 
          ["Appointment"] = "admin/apisessions.php?action=logincodepwd&code=",
 

@@ -70,6 +70,11 @@ public class ServerSelection : MonoBehaviour
         // value indexes video_servers directly, which works because options were added in list
         // order.
         DroneSettings.videoServer = ServerLocationSettings.instance.serversData["info"]["video_servers"][value]["domain"].str;
+        // An entry without thresholds keeps the earlier ones, as OnDataLoad does.
+        if (!ServerLocationSettings.instance.serversData["info"]["video_servers"][value].HasField("threshold"))
+        {
+            return;
+        }
         thresholdNormal = (int)ServerLocationSettings.instance.serversData["info"]["video_servers"][value]["threshold"]["normal"].n;
         thresholdLow = (int)ServerLocationSettings.instance.serversData["info"]["video_servers"][value]["threshold"]["low"].n;
     }
