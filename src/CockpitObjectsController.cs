@@ -24,6 +24,9 @@ public class CockpitObjectsController : MonoBehaviour
    /// state.
    /// </summary>
    private Dictionary<string,GameObject> cockpitObjects = new Dictionary<string, GameObject>();
+   // Ids whose object is still being created, so a later update neither creates them again nor
+   // parents a child before them.
+   private HashSet<string> loadingIds = new HashSet<string>();
    [SerializeField] Transform followCamTrans;
    public GameObject robotPrefab;
    public GameObject robotHandsPrefab;
@@ -70,12 +73,12 @@ public class CockpitObjectsController : MonoBehaviour
             ISFSObject obj = objects.GetSFSObject(i);
             string id = obj.GetUtfString("id");
             // An id enters the dictionary only once its object has been instantiated, after any
-            // asynchronous load.
+            // asynchronous load; until then it is in loadingIds and later updates skip it.
             if(cockpitObjects.ContainsKey(id))
             {
                 UpdateObject(cockpitObjects[id],obj);
             }
-            else{
+            else if(loadingIds.Add(id)){
                 StartCoroutine(CreateObjectAddress(id,obj));
             }
         }
@@ -84,6 +87,9 @@ public class CockpitObjectsController : MonoBehaviour
     {
         string objectStr = sfso.GetUtfString("object");
         string parentId = sfso.GetUtfString("parentId");
+        // A parent still being created is waited for.
+        while(parentId != id && loadingIds.Contains(parentId))
+            yield return null;
 
         // Parent lookup: "HeadCamera" means the follow transform and a known id means that object;
         // an unknown or empty parent falls back to this transform here, whereas CreateObject gives
@@ -123,6 +129,7 @@ public class CockpitObjectsController : MonoBehaviour
                 CreateObject(id, sfso);
             }
         }
+        loadingIds.Remove(id);
     }
     /// <summary>
     /// Synchronous creation from serialized prefabs; an unknown parent id or object name creates
