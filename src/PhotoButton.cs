@@ -66,11 +66,12 @@ public class PhotoButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs the TakePhotoMulti child found in Awake; the field is null otherwise.
+    /// Does nothing without the TakePhotoMulti child found in Awake.
     /// </summary>
     public void SetMultiPhotoActive(bool active)
     {
-        captureImageMultiButton.gameObject.SetActive(active);
+        if (captureImageMultiButton != null)
+            captureImageMultiButton.gameObject.SetActive(active);
     }
 
     private void OnDestroy()
@@ -94,7 +95,8 @@ public class PhotoButton : MonoBehaviour
 
     private void OnCaptureImage()
     {
-        captureImageButton.AnimateBlink();
+        if (captureImageButton != null)
+            captureImageButton.AnimateBlink();
     }
 
     /// <summary>
@@ -120,7 +122,8 @@ public class PhotoButton : MonoBehaviour
     /// </summary>
     private void OnCaptureMulti(bool status)
     {
-        captureImageMultiButton.isOn = status;
+        if (captureImageMultiButton != null)
+            captureImageMultiButton.isOn = status;
         DroneSettings.DisableVideoCheck = status;
     }
 
