@@ -40,7 +40,7 @@ public class VideoScreenEnabler : MonoBehaviour
     {
         if (DroneSettings.videoMode == VideoMode.V360)
         {
-            if (Keyboard.current.iKey.wasPressedThisFrame)
+            if (Keyboard.current != null && Keyboard.current.iKey.wasPressedThisFrame)
             {
                 screen360.SetActive(!screen360.activeSelf);
                 screen360Flat.SetActive(!screen360Flat.activeSelf);
