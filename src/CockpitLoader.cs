@@ -70,6 +70,10 @@ public class CockpitLoader : MonoBehaviour
         isVideoLoaded = false;
         CockpitChangeButton.onCockpitChange += CockpitChanged;
     }
+    private void OnDestroy()
+    {
+        CockpitChangeButton.onCockpitChange -= CockpitChanged;
+    }
     /// <summary>
     /// Relies on Load having created currentCockpit.
     /// </summary>

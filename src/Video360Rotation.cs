@@ -11,6 +11,11 @@ public class Video360Rotation : MonoBehaviour
         SmartfoxManager.instance.droneRotation += DroneRotation;
     }
 
+    private void OnDestroy()
+    {
+        SmartfoxManager.instance.droneRotation -= DroneRotation;
+    }
+
     public void DroneRotation(float x, float y, float z)
     {
         // Stores the negated drone angles, and Update eases toward them.

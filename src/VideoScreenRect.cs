@@ -54,7 +54,8 @@ public class VideoScreenRect : MonoBehaviour
 
     private void OnDestroy()
     {
-        
+        if (CockpitLoader.webRTCPlayer != null)
+            CockpitLoader.webRTCPlayer.OnScreenSizeChange -= OnScreenSizeChange;
     }
 
     /// <summary>
