@@ -101,9 +101,10 @@ public class MediaGetImage : MonoBehaviour
 
     void TextureDownloaded(int index, Texture texture)
     {
+        Destroy(previewImage.texture);
         previewImage.texture = texture;
         previewImage.gameObject.SetActive(true);
-        previewObject.SetActive(true);
+        previewObject.SetActive(isOn);
         selectIndex = index;
         Debug.Log("TextutreDownloaded");
     }
