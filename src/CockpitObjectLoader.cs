@@ -256,6 +256,8 @@ public class CockpitObjectLoader : MonoBehaviour
     private void ButtonClickUpdate(JsonUI.MenuItem item)
     {
         ISFSObject sfso = GetSFSObject(item.key);
+        if (sfso == null)
+            return;
         // State becomes "Clicked" or an empty string before the whole menu is sent.
         string state = ((JsonUI.ButtonItem)item).isClicked ? "Clicked" : "";
         sfso.PutUtfString("state", state);
@@ -272,10 +274,10 @@ public class CockpitObjectLoader : MonoBehaviour
             if (mKey == key)
             {
                
-                break;
+                return sfso;
             }
         }
-        return sfso;
+        return null;
     }
 
     private void LoadRightPanel(JSONObject rightPanelData)
