@@ -109,6 +109,8 @@ public class ScreenRotation : MonoBehaviour
         }
 
         screenTrans.localEulerAngles = new Vector3(targetAngle,0,0);
+        currentAngle = targetAngle;
+        time = 1;
     }
 
     private void Update()
