@@ -24,9 +24,9 @@ public class CockpitObjectsController : MonoBehaviour
    /// state.
    /// </summary>
    private Dictionary<string,GameObject> cockpitObjects = new Dictionary<string, GameObject>();
-   // Ids whose object is still being created, so a later update neither creates them again nor
-   // parents a child before them.
-   private HashSet<string> loadingIds = new HashSet<string>();
+   // Ids whose object is still being created, with their latest update: a later update neither
+   // creates them again nor parents a child before them, and is applied once they exist.
+   private Dictionary<string,ISFSObject> loadingObjects = new Dictionary<string, ISFSObject>();
    [SerializeField] Transform followCamTrans;
    public GameObject robotPrefab;
    public GameObject robotHandsPrefab;
@@ -73,12 +73,17 @@ public class CockpitObjectsController : MonoBehaviour
             ISFSObject obj = objects.GetSFSObject(i);
             string id = obj.GetUtfString("id");
             // An id enters the dictionary only once its object has been instantiated, after any
-            // asynchronous load; until then it is in loadingIds and later updates skip it.
+            // asynchronous load; until then its latest update is kept in loadingObjects.
             if(cockpitObjects.ContainsKey(id))
             {
                 UpdateObject(cockpitObjects[id],obj);
             }
-            else if(loadingIds.Add(id)){
+            else if(loadingObjects.ContainsKey(id))
+            {
+                loadingObjects[id] = obj;
+            }
+            else{
+                loadingObjects[id] = obj;
                 StartCoroutine(CreateObjectAddress(id,obj));
             }
         }
@@ -88,7 +93,7 @@ public class CockpitObjectsController : MonoBehaviour
         string objectStr = sfso.GetUtfString("object");
         string parentId = sfso.GetUtfString("parentId");
         // A parent still being created is waited for.
-        while(parentId != id && loadingIds.Contains(parentId))
+        while(parentId != null && parentId != id && loadingObjects.ContainsKey(parentId))
             yield return null;
 
         // Parent lookup: "HeadCamera" means the follow transform and a known id means that object;
@@ -129,7 +134,11 @@ public class CockpitObjectsController : MonoBehaviour
                 CreateObject(id, sfso);
             }
         }
-        loadingIds.Remove(id);
+        if(cockpitObjects.ContainsKey(id) && loadingObjects[id] != sfso)
+        {
+            UpdateObject(cockpitObjects[id],loadingObjects[id]);
+        }
+        loadingObjects.Remove(id);
     }
     /// <summary>
     /// Synchronous creation from serialized prefabs; an unknown parent id or object name creates
