@@ -270,7 +270,7 @@ public class VideoRoomTests : IClassFixture<VideoRoom>
 public class Video360Test
 {
     // E1/J33, E2/J36: a 360 seat outside free flight shows the 360 screen and its controls, I swaps it for the flat view, the flat panel
-    // keeps its scale, and the media panel turns itself off.
+    // keeps its scale, and the media panel turns itself off; without a keyboard the screens stay as they are.
     [Fact]
     public void Screen360ControlsAndNoMediaPanelOnATour()
     {
@@ -280,11 +280,14 @@ public class Video360Test
         using var p = new LivePlayer(Room.Player(server, 1), Room.SignIn("2222", "copilot"));
         p.WaitFor("AddLocalCustomAvatar", p.WaitFor("[scene] cockpit"));
         string screens = p.Do("show CockpitCanvas/VideoScreens\nkey i\nshow CockpitCanvas/VideoScreens\nvideosize 640 480\nlook CockpitCanvas/VideoPanel\nshow PilotScreen(Clone)");
+        string keyless = p.Do("keyboard off\nwait 0.3\nshow CockpitCanvas/VideoScreens");
 
         Assert.Matches("VideoScreens\\s+Screen360\\s+Controls360\\n(?! )(?s).*VideoScreens\\s+Screen360Flat\\s+Controls360\\n(?! )", screens);
         Assert.Contains("scale (1.00, 1.00, 1.00)", screens);
         Assert.Matches("PilotScreen\\(Clone\\)\\s+Panels", screens);
         Assert.DoesNotContain("MediaPanel", screens);
+        Assert.DoesNotContain("VideoScreenEnabler", keyless);
+        Assert.Contains("Screen360Flat", keyless);
     }
 }
 
