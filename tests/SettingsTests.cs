@@ -104,6 +104,16 @@ public sealed class SettingsRun : SettingsFixture
         Server.Type("rv 1 cockpitobjects {\"objects\":[{\"id\":\"r1\",\"object\":\"cholera\",\"parentId\":\"\",\"color\":\"#0000FFFF\",\"position\":[1.0,2.0,3.0]," +
             "\"rotation\":[0.0,90.0,0.0],\"scale\":2.0,\"enabled\":false}]}");
         At["hidden"] = Until(pilot, "show CockpitObjects", "(?s)^(?!.*  cholera)");
+        // A parent and its child new in one update; then two quick updates of one new object.
+        const string Pose = "\"color\":\"#00FF00FF\",\"rotation\":[0.0,0.0,0.0],\"scale\":1.0,\"enabled\":true,\"position\":[0.0,";
+        Server.Type("rv 1 cockpitobjects {\"objects\":[{\"id\":\"r2\",\"object\":\"choleraHands\",\"parentId\":\"\"," + Pose + "0.0,0.0]}," +
+            "{\"id\":\"h2\",\"object\":\"leftHand\",\"parentId\":\"r2\"," + Pose + "1.0,0.0]}]}");
+        At["pending"] = Until(pilot, "show CockpitObjects", "choleraHands\\(Clone\\)\\s+leftHand", 5);
+        foreach (string y in new[] { "1.0", "2.0" })
+        {
+            Server.Type("rv 1 cockpitobjects {\"objects\":[{\"id\":\"w3\",\"object\":\"rightWrist\",\"parentId\":\"\"," + Pose + y + ",0.0]}]}");
+        }
+        At["pending"] += Until(pilot, "look CockpitObjects/rightWrist(Clone)", "position \\(0.00, 2.00", 5) + pilot.Do("show CockpitObjects");
 
         pilot.Do("click PilotScreen(Clone)/Panels/RightPanel/PhotoButton(Clone)/TakePhoto");
 
@@ -189,7 +199,7 @@ public class SettingsTests : IClassFixture<SettingsRun>
     }
 
     // E1/J25: objects come from the serialized prefabs (no catalog), with pose, scale and colour, a child under its parent id; an
-    // update hides one.
+    // update hides one; a child new with its parent goes under it, and an object updated while it loads is made once, as last sent.
     [Fact]
     public void CockpitObjectsFollowTheRoomVariable()
     {
@@ -197,6 +207,10 @@ public class SettingsTests : IClassFixture<SettingsRun>
         Assert.Contains("position (0.00, 1.00, 0.00)", at["objects"]);
         Assert.Contains("RGBA(1.000, 0.000, 0.000, 1.000)", at["objects"]);
         Assert.DoesNotContain("  cholera", at["hidden"]);
+        Assert.Matches("choleraHands\\(Clone\\)\\s+leftHand\\(Clone\\)", at["pending"]);
+        Assert.Contains("position (0.00, 2.00, 0.00)", at["pending"]);
+        Assert.Single(Regex.Matches(at["pending"].Substring(at["pending"].LastIndexOf("> show")), "rightWrist"));
+        Assert.DoesNotContain("same key", at["pilot"]);
     }
 
     // C/J29: the logo and the session logo load from the server; the briefing header is the session's text.
