@@ -24,6 +24,9 @@ public class CockpitObjectsController : MonoBehaviour
    /// state.
    /// </summary>
    private Dictionary<string,GameObject> cockpitObjects = new Dictionary<string, GameObject>();
+   // Ids whose object is still being created, with their latest update: a later update neither
+   // creates them again nor parents a child before them, and is applied once they exist.
+   private Dictionary<string,ISFSObject> loadingObjects = new Dictionary<string, ISFSObject>();
    [SerializeField] Transform followCamTrans;
    public GameObject robotPrefab;
    public GameObject robotHandsPrefab;
@@ -70,12 +73,17 @@ public class CockpitObjectsController : MonoBehaviour
             ISFSObject obj = objects.GetSFSObject(i);
             string id = obj.GetUtfString("id");
             // An id enters the dictionary only once its object has been instantiated, after any
-            // asynchronous load.
+            // asynchronous load; until then its latest update is kept in loadingObjects.
             if(cockpitObjects.ContainsKey(id))
             {
                 UpdateObject(cockpitObjects[id],obj);
             }
+            else if(loadingObjects.ContainsKey(id))
+            {
+                loadingObjects[id] = obj;
+            }
             else{
+                loadingObjects[id] = obj;
                 StartCoroutine(CreateObjectAddress(id,obj));
             }
         }
@@ -84,6 +92,9 @@ public class CockpitObjectsController : MonoBehaviour
     {
         string objectStr = sfso.GetUtfString("object");
         string parentId = sfso.GetUtfString("parentId");
+        // A parent still being created is waited for.
+        while(parentId != null && parentId != id && loadingObjects.ContainsKey(parentId))
+            yield return null;
 
         // Parent lookup: "HeadCamera" means the follow transform and a known id means that object;
         // an unknown or empty parent falls back to this transform here, whereas CreateObject gives
@@ -123,6 +134,11 @@ public class CockpitObjectsController : MonoBehaviour
                 CreateObject(id, sfso);
             }
         }
+        if(cockpitObjects.ContainsKey(id) && loadingObjects[id] != sfso)
+        {
+            UpdateObject(cockpitObjects[id],loadingObjects[id]);
+        }
+        loadingObjects.Remove(id);
     }
     /// <summary>
     /// Synchronous creation from serialized prefabs; an unknown parent id or object name creates
