@@ -132,8 +132,8 @@ public class XRManager : MonoBehaviour {
         Instance = this;
         List<UnityEngine.XR.InputDevice> inputDevices = new List<UnityEngine.XR.InputDevice>();
         InputDevices.GetDevices(inputDevices);
-        foreach (var b in inputDevices) {
-            InputDevices_deviceConnected(b);
+        foreach (var device in inputDevices) {
+            InputDevices_deviceConnected(device);
         }
         InputDevices.deviceConnected += InputDevices_deviceConnected;
         InputDevices.deviceDisconnected += InputDevices_deviceDisconnected;
