@@ -40,7 +40,7 @@ namespace ralveLix
                 return;
             }
 
-            Sfs2X.Entities.User u = (Sfs2X.Entities.User)evt.Params["sender"];
+            Sfs2X.Entities.User sender = (Sfs2X.Entities.User)evt.Params["sender"];
             Sfs2X.Entities.Data.SFSObject dataObj = (Sfs2X.Entities.Data.SFSObject)evt.Params["data"];
             bool isLeft = dataObj.GetBool("isLeft");
             bool active = dataObj.GetBool("active");
@@ -49,14 +49,14 @@ namespace ralveLix
 
             // There is one renderer per sending user, so each message replaces that user's whole
             // stroke. The colour is chosen only when the renderer is created.
-            if (activeLines.ContainsKey(u.Id))
+            if (activeLines.ContainsKey(sender.Id))
             {
-                tempLineRenderer = activeLines[u.Id];
+                tempLineRenderer = activeLines[sender.Id];
             }
             else
             {
                 tempLineRenderer = Instantiate(uiLine, transform).GetComponent<UILineRenderer>();
-                activeLines.Add(u.Id, tempLineRenderer);
+                activeLines.Add(sender.Id, tempLineRenderer);
                 if (!isLeft)
                 {
                     tempLineRenderer.color = DroneSettings.rightColor;
@@ -83,7 +83,7 @@ namespace ralveLix
                 // The line leaves the map at once, so the sender's next stroke gets a fresh
                 // renderer while this one stays visible for one more second.
                 Destroy(tempLineRenderer.gameObject, 1f);
-                activeLines.Remove(u.Id);
+                activeLines.Remove(sender.Id);
             }
         }
 
@@ -164,8 +164,8 @@ namespace ralveLix
             float yMultiplier = VideoScreenRect.Instance.panel.rect.height * 0.5f;
             for (int i = 0; i < lineRenderer.points.Count; i++)
             {
-                pointArr.AddDouble((double)(lineRenderer.points[i].x / xMultiplier));
-                pointArr.AddDouble((double)(lineRenderer.points[i].y / yMultiplier));
+                pointArr.AddDouble(lineRenderer.points[i].x / xMultiplier);
+                pointArr.AddDouble(lineRenderer.points[i].y / yMultiplier);
             }
             dataObj.PutSFSArray("points", pointArr);
             Network.NetworkManager.Instance.SendPublicMessage("line", dataObj);
@@ -188,9 +188,9 @@ namespace ralveLix
             {
                 lineRenderer.color = DroneSettings.rightColor;
             }
-            Vector2 pos2 = lineRenderer.GetComponent<RectTransform>().InverseTransformPoint(mousePos);
-            lineRenderer.points.Add(pos2);
-            lastPosition = pos2;
+            Vector2 linePos = lineRenderer.GetComponent<RectTransform>().InverseTransformPoint(mousePos);
+            lineRenderer.points.Add(linePos);
+            lastPosition = linePos;
 
             lineRenderer.SetMaterialDirty();
 
