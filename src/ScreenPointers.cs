@@ -76,17 +76,17 @@ public class ScreenPointers : MonoBehaviour
     void SPointerEvent(Sfs2X.Core.BaseEvent evt)
     {
         Sfs2X.Entities.User sender = (Sfs2X.Entities.User)evt.Params["sender"];
-        ISFSObject val = (SFSObject)evt.Params["data"];
+        ISFSObject data = (SFSObject)evt.Params["data"];
 
         // Values arrive as fractions of half the panel size and are scaled by this client's own
         // panel, so screens of different sizes agree. For example, x = 0.5 on an 800-wide panel
         // gives 200.
-        float x = SmartfoxManager.getFloatValue(val, "x") * (VideoScreenRect.Instance.panel.rect.width * 0.5f);
-        float y = SmartfoxManager.getFloatValue(val, "y") * (VideoScreenRect.Instance.panel.rect.height * 0.5f);
+        float x = SmartfoxManager.getFloatValue(data, "x") * (VideoScreenRect.Instance.panel.rect.width * 0.5f);
+        float y = SmartfoxManager.getFloatValue(data, "y") * (VideoScreenRect.Instance.panel.rect.height * 0.5f);
         
         // The sender sets isLeft from isMainPilot, so the main pilot moves the left pointer and
         // everyone else moves the right one.
-        if (val.GetInt("isLeft") == 1)
+        if (data.GetInt("isLeft") == 1)
         {
             // move the left pointer
             leftPosTarget = new Vector2(x, y);
@@ -100,7 +100,7 @@ public class ScreenPointers : MonoBehaviour
         }
     }
 
-    Vector2 localPos1 = Vector2.zero;
+    Vector2 localMousePos = Vector2.zero;
     private void Update()
     {
        
@@ -140,18 +140,18 @@ public class ScreenPointers : MonoBehaviour
 
         // The screen mouse position is put into the panel's local space, the same space used by
         // rect.Contains and anchoredPosition.
-        localPos1 = VideoScreenRect.Instance.panel.InverseTransformPoint(Input.mousePosition);
+        localMousePos = VideoScreenRect.Instance.panel.InverseTransformPoint(Input.mousePosition);
        
         // send 10 times per second
-        if (VideoScreenRect.Instance.panel.rect.Contains(localPos1))
+        if (VideoScreenRect.Instance.panel.rect.Contains(localMousePos))
         {
             if (DroneSettings.seatPlace == SeatPlace.LEFT)
             {
-                leftPointerLocal.anchoredPosition = localPos1;
+                leftPointerLocal.anchoredPosition = localMousePos;
             }
             else if (DroneSettings.seatPlace == SeatPlace.RIGHT)
             {
-                rightPointerLocal.anchoredPosition = localPos1;
+                rightPointerLocal.anchoredPosition = localMousePos;
             }
 
             // Sends at most one message per 0.1 s.
@@ -161,15 +161,15 @@ public class ScreenPointers : MonoBehaviour
 
                 // This is the inverse of the scaling in SPointerEvent. For example, x = 200 on an
                 // 800-wide panel sends 0.5.
-                float x = (localPos1.x / (VideoScreenRect.Instance.panel.rect.width * 0.5f));
-                float y = (localPos1.y / (VideoScreenRect.Instance.panel.rect.height * 0.5f));
+                float x = (localMousePos.x / (VideoScreenRect.Instance.panel.rect.width * 0.5f));
+                float y = (localMousePos.y / (VideoScreenRect.Instance.panel.rect.height * 0.5f));
 
-                ISFSObject val = new SFSObject();
-                val.PutDouble("x", x);
-                val.PutDouble("y", y);
-                val.PutInt("isLeft", DroneSettings.isMainPilot ? 1 : 0);
+                ISFSObject data = new SFSObject();
+                data.PutDouble("x", x);
+                data.PutDouble("y", y);
+                data.PutInt("isLeft", DroneSettings.isMainPilot ? 1 : 0);
 
-                NetworkManager.Instance.SendPublicMessage("spointer", val);
+                NetworkManager.Instance.SendPublicMessage("spointer", data);
             }
         }
         else
