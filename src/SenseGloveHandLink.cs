@@ -97,9 +97,9 @@ public class SenseGloveHandLink : MonoBehaviour
 
                 if (senseGlove != null)
                 {
-                    if (senseGlove.GetSensorData(out SG_SensorData val))
+                    if (senseGlove.GetSensorData(out SG_SensorData sensorData))
                     {
-                        encoderReadings = val.SensorAngles;
+                        encoderReadings = sensorData.SensorAngles;
                     }
                     sghand.GetNormalizedFlexion(out flexion);
                 }
@@ -137,15 +137,15 @@ public class SenseGloveHandLink : MonoBehaviour
     /// </summary>
     public void HandHapticsUpdateBuzz(int[] array, float duration)
     {
-        int[] val = new int[array.Length];
+        int[] buzzLevels = new int[array.Length];
         for (int i = 0; i < array.Length; i++)
         {
-            val[i] = array[i];
-            fingerGlowValue[i] = val[i] / 100f;
+            buzzLevels[i] = array[i];
+            fingerGlowValue[i] = buzzLevels[i] / 100f;
         }
 
         glowTimer = duration;
-        SG_TimedBuzzCmd cmd = new SG_TimedBuzzCmd(new SG_BuzzCmd(val), duration, 0f);
+        SG_TimedBuzzCmd cmd = new SG_TimedBuzzCmd(new SG_BuzzCmd(buzzLevels), duration, 0f);
         if (sghand != null && sghand.IsConnected())
         {
             sghand.SendCmd(cmd);
@@ -154,9 +154,9 @@ public class SenseGloveHandLink : MonoBehaviour
 
     private SenseGlove GetSeseGlove(bool right)
     {
-        if (SenseGlove.GetSenseGlove(right, out SenseGlove val))
+        if (SenseGlove.GetSenseGlove(right, out SenseGlove glove))
         {
-            return val;
+            return glove;
         }
         else
         {
@@ -169,15 +169,13 @@ public class SenseGloveHandLink : MonoBehaviour
     /// </summary>
     public void SendHaptic()
     {
-        ISFSObject val = new SFSObject();
-        val.PutBool("isLeftHand", false);
+        ISFSObject data = new SFSObject();
+        data.PutBool("isLeftHand", false);
 
-        int[] f = new int[5];
-        val.PutIntArray("ffb", f);
-        int[] b = new int[5];
-        val.PutIntArray("buzz", b);
+        data.PutIntArray("ffb", new int[5]);
+        data.PutIntArray("buzz", new int[5]);
 
-        SmartfoxManager.instance.SendPublicMessage("sghaptics", val);
+        SmartfoxManager.instance.SendPublicMessage("sghaptics", data);
     }
 
     /// <summary>

@@ -46,9 +46,9 @@ public class SenseGloveManager : MonoBehaviour
 
     private SenseGlove GetSeseGlove(bool right)
     {
-        if (SenseGlove.GetSenseGlove(right, out SenseGlove val))
+        if (SenseGlove.GetSenseGlove(right, out SenseGlove glove))
         {
-            return val;
+            return glove;
         }
         else
         {
@@ -67,10 +67,10 @@ public class SenseGloveManager : MonoBehaviour
         {
             if (hand.handTrackingSource != null)
             {
-                IHandPoseProvider ps = hand.handTrackingSource.GetComponent<IHandPoseProvider>();
-                if (ps is SG_HapticGlove)
+                IHandPoseProvider poseProvider = hand.handTrackingSource.GetComponent<IHandPoseProvider>();
+                if (poseProvider is SG_HapticGlove)
                 {
-                    return (SG_HapticGlove)ps;
+                    return (SG_HapticGlove)poseProvider;
                 }
             }
             else if (hand.hapticsSource != null)
@@ -101,9 +101,9 @@ public class SenseGloveManager : MonoBehaviour
                 {
                     leftSenseGlove = GetSeseGlove(false);
                 }
-                if (leftSenseGlove.GetSensorData(out SG_SensorData val))
+                if (leftSenseGlove.GetSensorData(out SG_SensorData sensorData))
                 {
-                    encoderReadingsLeft = val.SensorAngles;
+                    encoderReadingsLeft = sensorData.SensorAngles;
                 }
                 
                 leftHand.GetNormalizedFlexion(out flexionLeft);
@@ -121,9 +121,9 @@ public class SenseGloveManager : MonoBehaviour
                 {
                     rightSenseGlove = GetSeseGlove(true);
                 }
-                if (rightSenseGlove.GetSensorData(out SG_SensorData val))
+                if (rightSenseGlove.GetSensorData(out SG_SensorData sensorData))
                 {
-                    encoderReadingsRight = val.SensorAngles;
+                    encoderReadingsRight = sensorData.SensorAngles;
                 }
                 
                 rightHand.GetNormalizedFlexion(out flexionRight);

@@ -13,9 +13,9 @@ public class SenseGloveTracker : MonoBehaviour
     {
         // The && short-circuits, so sensor data is read only when a glove is found. Flexion is
         // read every frame, and this requires an SG_TrackedHand on the same object.
-        if (SenseGlove.GetSenseGlove(out SenseGlove val) && val.GetSensorData(out SG_SensorData val2))
+        if (SenseGlove.GetSenseGlove(out SenseGlove glove) && glove.GetSensorData(out SG_SensorData sensorData))
         {
-            encoderReadings = val2.SensorAngles;
+            encoderReadings = sensorData.SensorAngles;
         }
         GetComponent<SG_TrackedHand>().GetNormalizedFlexion(out flexion);
     }
