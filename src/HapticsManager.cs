@@ -27,10 +27,10 @@ public class HapticsManager : MonoBehaviour {
     float iosPlayStartTimeStamp;
     float ioslastEventDuration;
     public struct HapticData {
-        public int a, duration, sharpness;
+        public int amplitude, duration, sharpness;
         public float timeStamp;
         public HapticData(int amplitude, int duration, float time, int sharpness = 128) {
-            this.a = amplitude;
+            this.amplitude = amplitude;
             this.duration = duration;
             this.sharpness = sharpness;
             this.timeStamp = time;
@@ -60,11 +60,11 @@ public class HapticsManager : MonoBehaviour {
                     else
                         hapticData = leftData.Dequeue();                   
                     if(UnityEngine.InputSystem.Gamepad.current != null) {
-                        gamepadLeftSpeed = (float)hapticData.a / 255;
+                        gamepadLeftSpeed = (float)hapticData.amplitude / 255;
                         UnityEngine.InputSystem.Gamepad.current.SetMotorSpeeds(gamepadLeftSpeed, gamepadRightSpeed);
                     }
                     else {
-                        SetVibrationLeft(hapticData.a, hapticData.duration);
+                        SetVibrationLeft(hapticData.amplitude, hapticData.duration);
                     }
                     leftDuration = hapticData.duration * 0.001f;
                 }
@@ -84,12 +84,12 @@ public class HapticsManager : MonoBehaviour {
                         hapticData = rightData.Dequeue();                   
                     rightDuration = hapticData.duration * 0.001f;
                     if(UnityEngine.InputSystem.Gamepad.current != null) {
-                        gamepadRightSpeed = (float)hapticData.a / 255;
+                        gamepadRightSpeed = (float)hapticData.amplitude / 255;
                         UnityEngine.InputSystem.Gamepad.current.SetMotorSpeeds(gamepadLeftSpeed, gamepadRightSpeed);
                     }  
                     else {
                         iOSRestartHaptic();
-                        SetVibrationRight(hapticData.a, hapticData.duration, hapticData.sharpness);
+                        SetVibrationRight(hapticData.amplitude, hapticData.duration, hapticData.sharpness);
                     }
                 }
                 else {
@@ -122,7 +122,7 @@ public class HapticsManager : MonoBehaviour {
 					}
 					else
 						hapticData = leftData.Dequeue();
-					SetVibrationLeft(hapticData.a, hapticData.duration);
+					SetVibrationLeft(hapticData.amplitude, hapticData.duration);
                     yield return new WaitForSeconds(hapticData.duration * 0.001f);
                 }
                 else
@@ -144,7 +144,7 @@ public class HapticsManager : MonoBehaviour {
                 if(rightData.Count > 0) {
                     HapticData hapticData = rightData.Peek();
                     hapticData = rightData.Dequeue();
-                    SetVibrationRight(hapticData.a, hapticData.duration, hapticData.sharpness);
+                    SetVibrationRight(hapticData.amplitude, hapticData.duration, hapticData.sharpness);
                     yield return new WaitForSeconds(hapticData.duration * 0.001f);
                 }
                 else {
