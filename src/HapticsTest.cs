@@ -108,10 +108,10 @@ public class HapticsTest : MonoBehaviour
             }
 
             // Each sample carries its strength as "a" and its length in milliseconds as "dt".
-            ISFSObject obj= new SFSObject();
-            obj.PutInt("a",a);
-            obj.PutInt("dt",durationLeft);
-            left.AddSFSObject(obj);
+            ISFSObject sample= new SFSObject();
+            sample.PutInt("a",a);
+            sample.PutInt("dt",durationLeft);
+            left.AddSFSObject(sample);
             
         }
         }
@@ -153,12 +153,12 @@ public class HapticsTest : MonoBehaviour
             }
             }
 
-            ISFSObject obj= new SFSObject();
-            obj.PutInt("a",a);
-            obj.PutInt("dt",durationRight);
+            ISFSObject sample= new SFSObject();
+            sample.PutInt("a",a);
+            sample.PutInt("dt",durationRight);
             // Right samples also repeat the strength under "s"; left samples do not.
-            obj.PutInt("s",a);
-            right.AddSFSObject(obj);
+            sample.PutInt("s",a);
+            right.AddSFSObject(sample);
             
 
         }
@@ -248,17 +248,17 @@ public class HapticsTest : MonoBehaviour
             
             if (rightController)
             {
-                ISFSObject obj= new SFSObject();
-                obj.PutInt("a",newa);
-                obj.PutInt("dt",durationLeft);
-                right.AddSFSObject(obj);
+                ISFSObject sample= new SFSObject();
+                sample.PutInt("a",newa);
+                sample.PutInt("dt",durationLeft);
+                right.AddSFSObject(sample);
             }
             if (leftController)
             {
-                ISFSObject obj= new SFSObject();
-                obj.PutInt("a",newa);
-                obj.PutInt("dt",durationLeft);
-                left.AddSFSObject(obj);
+                ISFSObject sample= new SFSObject();
+                sample.PutInt("a",newa);
+                sample.PutInt("dt",durationLeft);
+                left.AddSFSObject(sample);
             }
             if(Time.time-lastSendTime >= 0.1f )
             {
