@@ -118,11 +118,11 @@ public class MouseIcons : MonoBehaviour
             pos.y = sfso.GetFloat("y");
             // The received point is in videoScreen's local space and is converted with
             // TransformPoint.
-            Vector2 pp = CockpitController.instance.videoScreen.GetComponent<RectTransform>().TransformPoint(pos);
+            Vector2 worldPos = CockpitController.instance.videoScreen.GetComponent<RectTransform>().TransformPoint(pos);
 
             if (sfso.GetInt("isLeft") == 1)
             {
-                leftPosTarget = pp;
+                leftPosTarget = worldPos;
                 // A y below -1900 means no crosshair and hides the pointer.
                 if (pos.y < -1900)
                 {
@@ -141,7 +141,7 @@ public class MouseIcons : MonoBehaviour
             }
             else
             {
-                rightPosTarget = pp;
+                rightPosTarget = worldPos;
                 if (pos.y < -1900)
                 {
                     rightPointer.gameObject.SetActive(false);
@@ -180,10 +180,10 @@ public class MouseIcons : MonoBehaviour
         if (CockpitController.instance != null)
         {
             RectTransform screen = CockpitController.instance.videoScreen.GetComponent<RectTransform>();
-            Vector2 p2 = screen.InverseTransformPoint(pos);
+            Vector2 localPos = screen.InverseTransformPoint(pos);
             // A remote mouse pointer is hidden while it is over the video screen and shown
             // elsewhere.
-            if (screen.rect.Contains(p2))
+            if (screen.rect.Contains(localPos))
             {
                 if (isLeft)
                 {
