@@ -73,12 +73,12 @@ public class MouseFuntionSelection : MonoBehaviour
         canvasGroup.interactable = false;
         state = None;
         buttons = new ToggleButtonImage[6];
-        buttons[0] = noneButton;
-        buttons[1] = drawingButton;
-        buttons[2] = locationButton;
-        buttons[3] = addmarkerButton;
-        buttons[4] = removeMarkerButton;
-        buttons[5] = videoFocusButton;
+        buttons[None] = noneButton;
+        buttons[Drawing] = drawingButton;
+        buttons[Location] = locationButton;
+        buttons[AddMarker] = addmarkerButton;
+        buttons[RemoveMarker] = removeMarkerButton;
+        buttons[VideoFocus] = videoFocusButton;
 
         videoFocusButton.gameObject.SetActive(false);
         if(!ConfigLoader.IsPro || DroneSettings.videoMode == VideoMode.V360) {
