@@ -372,7 +372,7 @@ public class PilotCockpitUI : MonoBehaviour
 
 
 	/// <summary>
-	/// The alarm only runs after takeoff, before mission completion, and in game mode "0". Any
+	/// The alarm only runs after takeoff, before mission completion, and in mission mode. Any
 	/// shield under 0.1 locks the controls. The sound and message repeat at most once every 5
 	/// seconds while the shield stays low.
 	/// </summary>
@@ -382,7 +382,7 @@ public class PilotCockpitUI : MonoBehaviour
 		{
 			return;
 		}
-		if (GameStateManager.gameMode != "0")
+		if (GameStateManager.gameMode != GameStateManager.MissionMode)
 		{
 			return;
 		}
@@ -535,8 +535,8 @@ public class PilotCockpitUI : MonoBehaviour
 	{
 		Debug.Log("Controls " + enable);
 		// isRaceStarted flips once, on the first control change after takeoff, in any mode except
-		// "6".
-		if ((GameStateManager.gameMode != "6" && isRaceStarted == false) && SmartfoxManager.instance.isTakeOff)
+		// discovery.
+		if ((GameStateManager.gameMode != GameStateManager.DiscoveryMode && isRaceStarted == false) && SmartfoxManager.instance.isTakeOff)
 		{
 			isRaceStarted = true;
 		}
@@ -778,8 +778,8 @@ public class PilotCockpitUI : MonoBehaviour
 		int minutes = missionCompleteTime / 60;
 		int seconds = missionCompleteTime % 60;
 
-		// Modes "1" and "3" skip the results panel.
-		if (GameStateManager.gameMode == "1" || GameStateManager.gameMode == "3")
+		// Free flight and tourism modes skip the results panel.
+		if (GameStateManager.gameMode == GameStateManager.FreeFlightMode || GameStateManager.gameMode == GameStateManager.TourismMode)
 		{
 		}
 		else
@@ -818,15 +818,15 @@ public class PilotCockpitUI : MonoBehaviour
 			dataObject.PutInt("ssc", shieldValue);
 			dataObject.PutInt("sfr", 31);
 			dataObject.PutInt("ode", 4);
-			if (GameStateManager.gameMode == "2")
+			if (GameStateManager.gameMode == GameStateManager.CollectionMode)
 			{
-				// In mode "2", the score compares rings plus disks collected against the total
+				// In collection mode, the score compares rings plus disks collected against the total
 				// rings plus disks.
 				dataObject.PutInt("ict", ClientARObjectManager.instance.totalRingCount + ClientARObjectManager.instance.totalDiskCount);  //Collected score - Total objects
 				dataObject.PutInt("ic", droneMissionState.RingsCollected + disks);       //Collected score
 
 			}
-			if (GameStateManager.gameMode == "0")
+			if (GameStateManager.gameMode == GameStateManager.MissionMode)
 			{
 				List<RemoteDroneData> pilots = GameStateManager.instace.droneManager.dronesList;
 
@@ -910,7 +910,7 @@ public class PilotCockpitUI : MonoBehaviour
 	{
 		if (SmartfoxManager.instance.isTakeOff)
 		{
-			if (GameStateManager.gameMode == "0" || GameStateManager.gameMode == "2")
+			if (GameStateManager.gameMode == GameStateManager.MissionMode || GameStateManager.gameMode == GameStateManager.CollectionMode)
 			{
 				// Elapsed time is the limit minus the server's remaining time. For example, limit
 				// 300 with 180 left gives 120, shown as "2:00". The clock keeps running only while

@@ -8,8 +8,8 @@ public class PositionUI : MonoBehaviour
 
     private void Start()
     {
-        // Only game mode "0" shows the position; other modes hide this object and never subscribe.
-        if(GameStateManager.gameMode != "0")
+        // Only mission mode shows the position; other modes hide this object and never subscribe.
+        if(GameStateManager.gameMode != GameStateManager.MissionMode)
         {
             this.gameObject.SetActive(false);
             return;
@@ -20,7 +20,7 @@ public class PositionUI : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (GameStateManager.gameMode == "0")
+        if (GameStateManager.gameMode == GameStateManager.MissionMode)
         {
             DroneManager.PositionUpdate -= OnPositionChanged;
         }
