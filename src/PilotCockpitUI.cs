@@ -1081,7 +1081,7 @@ public class PilotCockpitUI : MonoBehaviour
 			// received from the controlling seat.
 			if (DroneSettings.canControl == false)
 			{
-				joystick.localPosition = Vector3.Lerp(joystick.localPosition, (Vector3)targetDiskPosition, 0.2f);
+				joystick.localPosition = Vector3.Lerp(joystick.localPosition, targetDiskPosition, 0.2f);
 			}
 
 			// Commands are sent at most every 0.1 s. The early return skips only the rest of this
@@ -1397,8 +1397,7 @@ public class PilotCockpitUI : MonoBehaviour
 		// When the request fails, presets stays null and preset buttons only move the highlight.
 		if (string.IsNullOrEmpty(myWWW.error) == true)
 		{
-			JSONObject a = new JSONObject(myWWW.text, -2, false, false);
-			presets = a;
+			presets = new JSONObject(myWWW.text, -2, false, false);
 			// Once presets arrive, the main pilot pushes preset 0 so every seat starts on the same
 			// one.
 			if (DroneSettings.isMainPilot == true)
