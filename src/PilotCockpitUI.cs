@@ -1249,10 +1249,10 @@ public class PilotCockpitUI : MonoBehaviour
 	/// </summary>
 	static UnityEngine.Vector2 CalculateAbsMax(UnityEngine.Vector2 a, UnityEngine.Vector2 b)
 	{
-		float maxMagintude = a.sqrMagnitude;
-		float minMagnitude = b.sqrMagnitude;
+		float aSqr = a.sqrMagnitude;
+		float bSqr = b.sqrMagnitude;
 
-		if (maxMagintude >= minMagnitude)
+		if (aSqr >= bSqr)
 		{
 			return a;
 		}
