@@ -45,13 +45,13 @@ public class AltitudeTest : MonoBehaviour
         // mark. Needs a non-empty list.
         if (values[0].itemValue < (currentValue - 3))
         {
-            var a = values[0];
-            a.itemValue = values[values.Count - 1].rectTrans.anchoredPosition.y + 1;
-            a.text.text = "- " + ((int)a.itemValue * 100);
-            a.rectTrans.anchoredPosition = new Vector2(0.045f, a.itemValue);
+            var item = values[0];
+            item.itemValue = values[values.Count - 1].rectTrans.anchoredPosition.y + 1;
+            item.text.text = "- " + ((int)item.itemValue * 100);
+            item.rectTrans.anchoredPosition = new Vector2(0.045f, item.itemValue);
 
             values.RemoveAt(0);
-            values.Add(a);
+            values.Add(item);
 
 
         }
@@ -60,13 +60,13 @@ public class AltitudeTest : MonoBehaviour
         // Both moves keep the list sorted by height, which the first and last lookups depend on.
         if (values[values.Count - 1].itemValue > (currentValue + 2))
         {
-            var a = values[values.Count - 1];
-            a.itemValue = values[0].rectTrans.anchoredPosition.y - 1;
-            a.text.text = "- " + ((int)a.itemValue * 100);
-            a.rectTrans.anchoredPosition = new Vector2(0.045f, a.itemValue);
+            var item = values[values.Count - 1];
+            item.itemValue = values[0].rectTrans.anchoredPosition.y - 1;
+            item.text.text = "- " + ((int)item.itemValue * 100);
+            item.rectTrans.anchoredPosition = new Vector2(0.045f, item.itemValue);
 
             values.RemoveAt(values.Count - 1);
-            values.Insert(0, a);
+            values.Insert(0, item);
 
 
         }
