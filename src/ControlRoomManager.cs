@@ -113,11 +113,11 @@ public class ControlRoomManager : MonoBehaviour
         drone.leftcode = data.GetInt("lcode");
         drone.observerCode = data.GetInt("ocode");
         drone.uid = data.GetInt("uId");
-        drone.s = data.GetInt("s");
+        drone.status = data.GetInt("s");
         drone.item.snText.text = drone.SN.ToString();
         drone.item.id.text = roomId.ToString();
         drone.item.itemName.text = drone.roomName;
-        SetStatus(drone.item.status1, drone.s);
+        SetStatus(drone.item.status1, drone.status);
         drone.marker.markerName.text = drone.roomName;
         if (drone.marker3D != null)
             drone.marker3D.droneNameText.text = drone.roomName;
@@ -133,7 +133,7 @@ public class ControlRoomManager : MonoBehaviour
     {
         if (Drones.TryGetValue(roomId, out DroneInfo drone))
         {
-            drone.s = status;
+            drone.status = status;
             SetStatus(drone.item.status2, status);
         }
     }

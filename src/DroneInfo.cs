@@ -15,7 +15,7 @@ public class DroneInfo
     public int uid;
     public float droneAltitude;
     public ItemType type;
-    public int s;
+    public int status;
     public bool missionLoaded;
     public int currentMission;
 
