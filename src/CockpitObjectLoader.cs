@@ -73,8 +73,8 @@ public class CockpitObjectLoader : MonoBehaviour
                 Instantiate(publicObserverSeat, transform, true);
             }
         }
-        // The game mode is compared as a string, so "3" must match exactly.
-        if (GameStateManager.gameMode == "3")
+        // The game mode is compared as a string, so TourismMode must match exactly.
+        if (GameStateManager.gameMode == GameStateManager.TourismMode)
         {
             Instantiate(placeListObject, root, false);
             Instantiate(audienceResponce, root, false);
@@ -82,7 +82,7 @@ public class CockpitObjectLoader : MonoBehaviour
         }
         if (!DroneSettings.basicMode)
         {
-            if (GameStateManager.gameMode == "1")
+            if (GameStateManager.gameMode == GameStateManager.FreeFlightMode)
             {
                 Instantiate(userListPrefab, root, false);
             }
