@@ -39,7 +39,7 @@ public class CockpitObjectsController : MonoBehaviour
    private Transform cameraTrans;
     void Start()
     {
-      networkVar = (CockpitObjects)NetworkVariables.Instance.GetVariableInstance<CockpitObjects>();
+      networkVar = NetworkVariables.Instance.GetVariableInstance<CockpitObjects>();
       networkVar.OnUpdate += OnNetworkVarUpdate;
       // If the variable already holds data, apply it now instead of waiting for the first
       // OnUpdate.

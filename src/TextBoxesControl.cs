@@ -43,7 +43,7 @@ public class TextBoxesControl : MonoBehaviour
 
     void Start()
     {
-        networkVar = Network.NetworkVariables.Instance.GetVariableInstance<Network.TextBoxes>() as Network.TextBoxes;
+        networkVar = Network.NetworkVariables.Instance.GetVariableInstance<Network.TextBoxes>();
         networkVar.OnUpdate += OnNetworkVarUpdate;
         // Applies a list already held by the variable, so boxes received before this Start appear
         // without waiting for the next update.

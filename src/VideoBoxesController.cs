@@ -86,7 +86,7 @@ public class VideoBoxesController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        networkVar = Network.NetworkVariables.Instance.GetVariableInstance<Network.VideoStreamBoxes>() as Network.VideoStreamBoxes;
+        networkVar = Network.NetworkVariables.Instance.GetVariableInstance<Network.VideoStreamBoxes>();
         networkVar.OnUpdate += OnNetworkVarUpdate;
         if (networkVar.sfso != null)
         {
