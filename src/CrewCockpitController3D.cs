@@ -56,11 +56,11 @@ public class CrewCockpitController3D : MonoBehaviour
             // handles other values.
             if (!HandRaiseController.isPilotCockpit)
             {
-                var var = Network.NetworkManager.Instance.GetRoomVariable("left_seat_pilot_type");
-                if (var != null)
+                var pilotTypeVariable = Network.NetworkManager.Instance.GetRoomVariable("left_seat_pilot_type");
+                if (pilotTypeVariable != null)
                 {
                     // If the room variable is missing, the role flags stay as they were.
-                    string type = var.GetStringValue();
+                    string type = pilotTypeVariable.GetStringValue();
                     SetPilotType(type);
                 }
                 CameraController.Instance.PlaceInLeftSeat();
@@ -75,10 +75,10 @@ public class CrewCockpitController3D : MonoBehaviour
         {
             if (!HandRaiseController.isPilotCockpit)
             {
-                var var = Network.NetworkManager.Instance.GetRoomVariable("right_seat_pilot_type");
-                if (var != null)
+                var pilotTypeVariable = Network.NetworkManager.Instance.GetRoomVariable("right_seat_pilot_type");
+                if (pilotTypeVariable != null)
                 {
-                    string type = var.GetStringValue();
+                    string type = pilotTypeVariable.GetStringValue();
                     SetPilotType(type);
                 }
                 CameraController.Instance.PlaceInRightSeat();
