@@ -15,13 +15,13 @@ public class StereoSeparationControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Screens move symmetrically in local space: val 0.1 puts the left screen at x = 0.1 and the
+    /// Screens move symmetrically in local space: distance 0.1 puts the left screen at x = 0.1 and the
     /// right at x = -0.1.
     /// </summary>
-    private void DistanceChanged(float val)
+    private void DistanceChanged(float distance)
     {
-        leftScreen.localPosition = new Vector3(val,0,0);
-        rightScreen.localPosition = new Vector3(-val,0,0);
-        Debug.Log("Distance changed "+val);
+        leftScreen.localPosition = new Vector3(distance,0,0);
+        rightScreen.localPosition = new Vector3(-distance,0,0);
+        Debug.Log("Distance changed "+distance);
     }
 }
