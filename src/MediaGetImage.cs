@@ -36,16 +36,16 @@ public class MediaGetImage : MonoBehaviour
         if(SmartfoxManager.previewSFSO != null){
             totalMedia = SmartfoxManager.previewSFSO.GetInt("tm");
             selectIndex = SmartfoxManager.previewSFSO.GetInt("ci");
-            int photo_video_id = SmartfoxManager.previewSFSO.GetInt("pe");
+            int previewIsOn = SmartfoxManager.previewSFSO.GetInt("pe");
         }
     }
     /// <summary>
     /// Mirrors a toggle made on another client. It does not send a sync or a media request itself;
     /// it only shows the panel and loading state.
     /// </summary>
-    void MeadiaRequestRemote(bool s)
+    void MeadiaRequestRemote(bool isOnRemote)
     {
-        isOn = s;
+        isOn = isOnRemote;
         if(isOn)
         {
             iconRectTrans.localRotation = Quaternion.Euler(0,0,180);
