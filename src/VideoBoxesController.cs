@@ -133,17 +133,17 @@ public class VideoBoxesController : MonoBehaviour
         Debug.Log("videoboxes  " + array.ToJson());
         for (int i = 0; i < array.Count; i++)
         {
-            var tboxSfso = array.GetSFSObject(i);
-            string id = tboxSfso.GetUtfString("key");
+            var boxSfso = array.GetSFSObject(i);
+            string id = boxSfso.GetUtfString("key");
             if (videoBoxes.ContainsKey(id))
             {
-                UpdateVideoBox(videoBoxes[id], tboxSfso);
+                UpdateVideoBox(videoBoxes[id], boxSfso);
             }
             else if (videoBoxes.Count < 6)
             {
                 // The same six-box cap as the text boxes applies here; further new keys are
                 // ignored.
-                CreateVideoBox(id, tboxSfso);
+                CreateVideoBox(id, boxSfso);
             }
         }
     }
