@@ -32,13 +32,13 @@ public class HelpControl : MonoBehaviour
 
     void Start()
     {
-        // Mode 1 and robot mode share the free-flight image; any other mode keeps the sprite set
+        // Free-flight mode and robot mode share the free-flight image; any other mode keeps the sprite set
         // in the scene.
-        if (GameStateManager.gameMode == "1" || GameStateManager.IsRobotMode)
+        if (GameStateManager.gameMode == GameStateManager.FreeFlightMode || GameStateManager.IsRobotMode)
         {
             helpImage.sprite = freeFlightSprite;
         }
-        else if (GameStateManager.gameMode == "3")
+        else if (GameStateManager.gameMode == GameStateManager.TourismMode)
         {
             if (DroneSettings.isGimbal)
             {

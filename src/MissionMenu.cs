@@ -86,11 +86,11 @@ public class MissionMenu : MonoBehaviour
         {
             headerText.text = "RVR";
         }
-        else if (GameStateManager.gameMode == "3")
+        else if (GameStateManager.gameMode == GameStateManager.TourismMode)
         {
             headerText.text = "TOUR";
         }
-        else if (GameStateManager.gameMode == "1")
+        else if (GameStateManager.gameMode == GameStateManager.FreeFlightMode)
         {
             headerText.text = "FLIGHT";
         }
@@ -278,7 +278,7 @@ public class MissionMenu : MonoBehaviour
         missionDes.text = DroneSettings.missionData.missionDescription;
         // Tour mode adds the place list under root. In 3D it gets a fixed local pose and scale so
         // it sits inside the briefing room.
-        if (GameStateManager.gameMode == "3")
+        if (GameStateManager.gameMode == GameStateManager.TourismMode)
         {
             GameObject go = Instantiate(placeListObject, root, false);
 

@@ -322,18 +322,18 @@ public class WaitingScreenControl : MonoBehaviour
         DroneSettings.seatPlace = SeatPlace.BACK;
         if (resultData["info"].HasField("Mode"))
         {
-            // Each Mode maps to a gameMode code; Gimbal and GroundVehicle share code 6 and are
+            // Each Mode maps to a gameMode code; Gimbal and GroundVehicle share DiscoveryMode and are
             // told apart by isGimbal and IsRvr. An unknown Mode leaves gameMode unchanged.
             switch (resultData["info"]["Mode"].str)
             {
                 case "Race":
-                    GameStateManager.gameMode = "0";
+                    GameStateManager.gameMode = GameStateManager.MissionMode;
                     break;
                 case "Tour":
-                    GameStateManager.gameMode = "3";
+                    GameStateManager.gameMode = GameStateManager.TourismMode;
                     break;
                 case "Enterprise":
-                    GameStateManager.gameMode = "1";
+                    GameStateManager.gameMode = GameStateManager.FreeFlightMode;
                     if (resultData["info"].HasField("enterprise_mode"))
                     {
                         // basicMode is set only here and in the Gimbal case, before the pilotType
@@ -342,7 +342,7 @@ public class WaitingScreenControl : MonoBehaviour
                     }
                     break;
                 case "Gimbal":
-                    GameStateManager.gameMode = "6";
+                    GameStateManager.gameMode = GameStateManager.DiscoveryMode;
                     DroneSettings.isGimbal = true;
                     if (resultData["info"].HasField("enterprise_mode"))
                     {
@@ -352,10 +352,10 @@ public class WaitingScreenControl : MonoBehaviour
                     break;
 
                 case "Robot":
-                    GameStateManager.gameMode = "9";
+                    GameStateManager.gameMode = GameStateManager.RobotMode;
                     break;
                 case "GroundVehicle":
-                    GameStateManager.gameMode = "6";
+                    GameStateManager.gameMode = GameStateManager.DiscoveryMode;
                     GameStateManager.IsRvr = true;
                     break;
             }
@@ -428,9 +428,9 @@ public class WaitingScreenControl : MonoBehaviour
                 DroneSettings.micEnabled = true;
                 DroneSettings.isObserver = false;
                 DroneSettings.isMainPilot = true;
-                // web_observer sets gameMode 6 after the Mode switch, overriding it, and sets the
+                // web_observer sets DiscoveryMode after the Mode switch, overriding it, and sets the
                 // take-off and control flags directly on the SmartfoxManager instance.
-                GameStateManager.gameMode = "6";
+                GameStateManager.gameMode = GameStateManager.DiscoveryMode;
                 SmartfoxManager.instance.isTakeOff = true;
                 SmartfoxManager.instance.isControlsEnabled = true;
                 break;
