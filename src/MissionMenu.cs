@@ -261,7 +261,7 @@ public class MissionMenu : MonoBehaviour
 
     public void StartSimulator()
     {
-        DroneSettings.droneType = 3;
+        DroneSettings.droneType = DroneSettings.DRONE_SIMULATOR;
 
         GameStateManager.instace.ChangeToCockpit();
         

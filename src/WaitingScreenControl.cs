@@ -214,11 +214,11 @@ public class WaitingScreenControl : MonoBehaviour
                 else if (status == 0)
                 {
                     LoadInfo(mydata);
-                    // Checked after LoadInfo, so this override of droneType to 3 replaces the
+                    // Checked after LoadInfo, so this override of droneType to DRONE_SIMULATOR replaces the
                     // value LoadInfo parsed from droneType.
                     if (mydata["info"]["simulator_mode"].str == "1")
                     {
-                        DroneSettings.droneType = 3;
+                        DroneSettings.droneType = DroneSettings.DRONE_SIMULATOR;
                     }
                     StartSession();
                 }
