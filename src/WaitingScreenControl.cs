@@ -246,12 +246,12 @@ public class WaitingScreenControl : MonoBehaviour
     void LoadSectorData(JSONObject resultData)
     {
         DroneSettings.passcodeStr = resultData["info"]["passcode"].str;
-        int passFinalcode = 0;
+        int parsedNumber = 0;
         // TryParse writes 0 when the text is not a number, so a non-numeric passcode keeps
         // passcodeStr but leaves passcode at 0.
-        int.TryParse(resultData["info"]["passcode"].str, out passFinalcode);
-        DroneSettings.passcode = passFinalcode;
-        passFinalcode = 0;
+        int.TryParse(resultData["info"]["passcode"].str, out parsedNumber);
+        DroneSettings.passcode = parsedNumber;
+        parsedNumber = 0;
 
         // The out target is the static field itself, so a failed parse overwrites roomID with 0.
         int.TryParse(resultData["info"]["roomId"].str, out DroneSettings.roomID);
@@ -450,10 +450,10 @@ public class WaitingScreenControl : MonoBehaviour
         int.TryParse(resultData["info"]["roomId"].str, out DroneSettings.roomID);
         Debug.Log(resultData["info"]["roomId"].str + " room id " + DroneSettings.roomID);
         DroneSettings.passcodeStr = resultData["info"]["passcode"].str;
-        int passFinalcode = 0;
-        int.TryParse(resultData["info"]["passcode"].str, out passFinalcode);
-        DroneSettings.passcode = passFinalcode;
-        passFinalcode = 0;
+        int parsedNumber = 0;
+        int.TryParse(resultData["info"]["passcode"].str, out parsedNumber);
+        DroneSettings.passcode = parsedNumber;
+        parsedNumber = 0;
         DroneSettings.version = resultData["info"]["apk_version"].str;
        
 
@@ -464,8 +464,8 @@ public class WaitingScreenControl : MonoBehaviour
         {
             DroneSettings.isMainPilot = false;
 
-            int.TryParse(resultData["info"]["can_speak"].str, out passFinalcode);
-            DroneSettings.canSpeak = passFinalcode != 0;
+            int.TryParse(resultData["info"]["can_speak"].str, out parsedNumber);
+            DroneSettings.canSpeak = parsedNumber != 0;
             DroneSettings.isPushToTalk = true;
             Debug.Log("can speak" + DroneSettings.canSpeak);
         }
@@ -480,12 +480,12 @@ public class WaitingScreenControl : MonoBehaviour
         {
             DroneSettings.canControl = false;
         }
-        passFinalcode = 0;
-        int.TryParse(resultData["info"]["threshold_joystick"].str, out passFinalcode);
+        parsedNumber = 0;
+        int.TryParse(resultData["info"]["threshold_joystick"].str, out parsedNumber);
         // The threshold is kept both raw and divided by ten, e.g. "25" gives 25 and 2.5; a bad
         // value gives 0 for both.
-        DroneSettings.joystickThresoldFacter = passFinalcode / 10.0f;
-        DroneSettings.joystickThresold = passFinalcode;
+        DroneSettings.joystickThresoldFacter = parsedNumber / 10.0f;
+        DroneSettings.joystickThresold = parsedNumber;
         Debug.Log("thresold " + DroneSettings.joystickThresoldFacter);
         // The stream source is read only for recorded rooms; in every other case the flag is
         // cleared explicitly.
@@ -507,9 +507,9 @@ public class WaitingScreenControl : MonoBehaviour
             GameStateManager.instace.JoinTwitchChannel(twichChanelName);
             
         }
-        passFinalcode = 0;
-        int.TryParse(resultData["info"]["debug_mode"].str, out passFinalcode);
-        DroneSettings.debug = passFinalcode != 0;
+        parsedNumber = 0;
+        int.TryParse(resultData["info"]["debug_mode"].str, out parsedNumber);
+        DroneSettings.debug = parsedNumber != 0;
         if (resultData["info"]["pilotInfo"].HasField("pilotId"))
         {
             DroneSettings.pilotId = (int)resultData["info"]["pilotInfo"]["pilotId"].n;
