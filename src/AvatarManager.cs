@@ -227,8 +227,8 @@ public class AvatarManager : MonoBehaviour {
             remoteUsers.Remove(userID);
         }
     }
-    public void SetRemoteAvatarActive(bool val) {
-        avatarRoot.SetActive(val);
+    public void SetRemoteAvatarActive(bool active) {
+        avatarRoot.SetActive(active);
     }
     /// <summary>
     /// Keys are copied first because removing from remoteUsers while enumerating it would throw.

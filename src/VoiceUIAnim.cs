@@ -50,12 +50,12 @@ public class VoiceUIAnim : MonoBehaviour
             }
         }
     }
-    private void VoiceUpdate(float val)
+    private void VoiceUpdate(float amplitude)
     {
         if (_animImage != null)
         {
-            // Alpha is val * 20, so a level of 0.05 already gives alpha 1.
-            _animColor.a = val * 20;
+            // Alpha is amplitude * 20, so a level of 0.05 already gives alpha 1.
+            _animColor.a = amplitude * 20;
             _animImage.color = _animColor;  
         }
     }
