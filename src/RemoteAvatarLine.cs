@@ -40,8 +40,7 @@ public class RemoteAvatarLine : MonoBehaviour
         {
             // At 4 per second, a glide takes about a quarter second.
             time+=Time.deltaTime*4;
-            Vector3 t = Vector3.Lerp(startPoint, targetEndPoint, time);
-            lineRenderer.SetPosition(1, t);
+            lineRenderer.SetPosition(1, Vector3.Lerp(startPoint, targetEndPoint, time));
         }
 
 		
