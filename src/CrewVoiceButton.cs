@@ -81,10 +81,10 @@ public class CrewVoiceButton : MonoBehaviour
 
         UpdateNormalImage();
 
-        ISFSObject obj = new SFSObject();
-        obj.PutUtfString("code", "");
-        obj.PutBool("enabled", isOn);
-        NetworkManager.Instance.SendPublicMessage("CrewVoice", obj);
+        ISFSObject data = new SFSObject();
+        data.PutUtfString("code", "");
+        data.PutBool("enabled", isOn);
+        NetworkManager.Instance.SendPublicMessage("CrewVoice", data);
     }
 
 
