@@ -703,7 +703,7 @@ public class SmartfoxPublicMessages
         int uId = dt.GetInt("uId");
 
         // The connection status travels under "s".
-        int s = dt.GetInt("s");
+        int status = dt.GetInt("s");
 
         OnDroneConnect(dt);
     }
@@ -867,15 +867,15 @@ public class SmartfoxPublicMessages
     public void ReturnHome(BaseEvent evt)
     {
         ISFSObject dt = (SFSObject)evt.Params["data"];
-        int s = dt.GetInt("s");
-        Debug.Log("On ReturnHome " + s.ToString());
+        int status = dt.GetInt("s");
+        Debug.Log("On ReturnHome " + status.ToString());
         // The event fires before controls are disabled, so listeners still see controls enabled
         // during the call.
-        OnReturnHome(s);
+        OnReturnHome(status);
         
         // Only status 1 disables controls and stops the music, and other statuses leave both as
         // they are.
-        if (s == 1) {
+        if (status == 1) {
             SmartfoxManager.instance.isControlsEnabled = false;
             SoundManager.instance.StopMusic();
         }
