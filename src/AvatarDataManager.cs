@@ -125,7 +125,7 @@ public class AvatarDataManager
         // Cast to a byte, so avatar ids above 255 wrap. The reader skips this byte.
         rawAvatarData[offset] = (byte)DroneSettings.AvatarId;
         offset += 1;
-        rawAvatarData[offset] = (byte)((avatarEnable) ? (short)1 : (short)0);
+        rawAvatarData[offset] = (byte)((avatarEnable) ? 1 : 0);
         offset += 1;
         // In Normal XR mode the position is zeroed both in the packet and in localAvatarData.
         if (XRManager.xrType == XRType.Normal)
