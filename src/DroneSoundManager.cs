@@ -306,11 +306,11 @@ public class DroneSoundManager : MonoBehaviour
         // positive values can win, ties keep the first pair, and a trailing odd token is skipped.
         for (int i = 0; i < cmdData.Length - 1; i = i + 2)
         {
-            var euler = 0;
-            int.TryParse(cmdData[i + 1], out euler);
-            if (euler > maxValue)
+            var value = 0;
+            int.TryParse(cmdData[i + 1], out value);
+            if (value > maxValue)
             {
-                maxValue = euler;
+                maxValue = value;
                 maxId = i;
             }
 
