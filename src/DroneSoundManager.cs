@@ -280,7 +280,7 @@ public class DroneSoundManager : MonoBehaviour
     public void UpdateSound(string curentCommond)
     {
 
-        if (!isJump && curentCommond == "t1")
+        if (!isJump && curentCommond == InputCotrol.takeoff)
         {
             StartCoroutine(JumpUP());
             previousCmd = curentCommond;
@@ -329,7 +329,7 @@ public class DroneSoundManager : MonoBehaviour
         // direction.
         if (maxId == 0)
         {
-            if (cmdData[maxId] == "es1")
+            if (cmdData[maxId] == InputCotrol.move_left)
             {
                 SoundManager.instance.PlaySingle(InputCotrol.instance.move_leftClip, false);
                 rotate = -maxValue;
@@ -342,7 +342,7 @@ public class DroneSoundManager : MonoBehaviour
         }
         else if (maxId == 2)
         {
-            if (cmdData[maxId] == "ea1")
+            if (cmdData[maxId] == InputCotrol.move_up)
             {
                 SoundManager.instance.PlaySingle(InputCotrol.instance.move_upClip, false);
                 upDown = maxValue;
@@ -356,7 +356,7 @@ public class DroneSoundManager : MonoBehaviour
         }
         else if (maxId == 4)
         {
-            if (cmdData[maxId] == "em1")
+            if (cmdData[maxId] == InputCotrol.motion_forward)
             {
                 move = -maxValue;
                 SoundManager.instance.PlaySingle(InputCotrol.instance.motion_forwardClip, false);
@@ -369,7 +369,7 @@ public class DroneSoundManager : MonoBehaviour
         }
         else if (maxId == 6)
         {
-            if (cmdData[maxId] == "er1")
+            if (cmdData[maxId] == InputCotrol.rotate_left)
             {
                 SoundManager.instance.PlaySingle(InputCotrol.instance.rotate_leftClip, false);
                 rotate = -maxValue;
