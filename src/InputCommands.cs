@@ -125,7 +125,7 @@ public class InputCommands : MonoBehaviour
         Debug.Log("Controls " + enable);
         // Latches true once after takeoff, outside game mode "6" and for non-crew users; nothing
         // here resets it.
-        if (GameStateManager.gameMode != "6" && !isRaceStarted && SmartfoxManager.instance.isTakeOff && !DroneSettings.isCrew)
+        if (GameStateManager.gameMode != GameStateManager.DiscoveryMode && !isRaceStarted && SmartfoxManager.instance.isTakeOff && !DroneSettings.isCrew)
         {
             isRaceStarted = true;
         }

@@ -65,7 +65,7 @@ public class ZoomControl : MonoBehaviour
         {
             // The zoom buttons are only wired in these game modes. In any other mode the buttons
             // and the slider are hidden.
-            if (GameStateManager.gameMode == "1" || GameStateManager.gameMode == "3" || GameStateManager.gameMode == "6")
+            if (GameStateManager.gameMode == GameStateManager.FreeFlightMode || GameStateManager.gameMode == GameStateManager.TourismMode || GameStateManager.gameMode == GameStateManager.DiscoveryMode)
             {
                 zoomParent.SetActive(true);
 
@@ -107,7 +107,7 @@ public class ZoomControl : MonoBehaviour
     void OnDestroy()
     {
 
-        if (GameStateManager.gameMode == "1" || GameStateManager.gameMode == "3" || GameStateManager.gameMode == "6")
+        if (GameStateManager.gameMode == GameStateManager.FreeFlightMode || GameStateManager.gameMode == GameStateManager.TourismMode || GameStateManager.gameMode == GameStateManager.DiscoveryMode)
         {
             if (!DroneSettings.isObserver)
             {
