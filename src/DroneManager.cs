@@ -260,9 +260,9 @@ public class DroneManager : MonoBehaviour
         {
 
             GameObject go;
-            // Mode "0" gives the local pilot the same prefab as the remote drones; other modes use
+            // MissionMode gives the local pilot the same prefab as the remote drones; other modes use
             // the local prefab.
-            if (GameStateManager.gameMode == "0") { 
+            if (GameStateManager.gameMode == GameStateManager.MissionMode) { 
                  go = Instantiate(dronePrefab, transform, false);
             }else{
                 go = Instantiate(droneLocalPrefab, transform, false);

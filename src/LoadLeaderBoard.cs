@@ -292,7 +292,7 @@ public class LoadLeaderBoard : MonoBehaviour
 
             GameObject itemPrefab;
 
-            if(GameStateManager.gameMode == "2") //for collection missions
+            if(GameStateManager.gameMode == GameStateManager.CollectionMode) //for collection missions
             {
                     headerLeaderboard.SetActive(false);
                     headerLeaderboardCollection.SetActive(true);
@@ -336,7 +336,7 @@ public class LoadLeaderBoard : MonoBehaviour
                     // In collection missions the score column shows items collected, and
                     // raceSuccess 1 marks the run complete. In other modes it shows the shield
                     // score.
-                    if (GameStateManager.gameMode == "2") //for collection missions
+                    if (GameStateManager.gameMode == GameStateManager.CollectionMode) //for collection missions
                     {
                         item.score.text = jsonObject["info"][i]["items_collected"].n.ToString() ?? "";
                       

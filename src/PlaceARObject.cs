@@ -38,11 +38,11 @@ public class PlaceARObject : MonoBehaviour
 
     private void Update()
     {
-        // Clicks are ignored before takeoff, after the mission completes, in game mode "3", and
+        // Clicks are ignored before takeoff, after the mission completes, in TourismMode, and
         // for observers.
         if (SmartfoxManager.instance.isTakeOff == false
             || GameStateManager.instace.isMissionCompleted
-            || GameStateManager.gameMode == "3"
+            || GameStateManager.gameMode == GameStateManager.TourismMode
             || DroneSettings.isObserver
             ) return;
 

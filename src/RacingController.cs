@@ -97,10 +97,10 @@ public class RacingController : MonoBehaviour
     {
         if (SmartfoxManager.instance.isTakeOff)
         {
-            // Runs every frame while airborne in modes "0" and "2". Once the ring count reaches
+            // Runs every frame while airborne in MissionMode and CollectionMode. Once the ring count reaches
             // the total, the warnings and SendMissionComplete(1) run once; a non-main pilot then
             // waits for the main pilot's emission.
-            if (GameStateManager.gameMode == "0" || GameStateManager.gameMode == "2")
+            if (GameStateManager.gameMode == GameStateManager.MissionMode || GameStateManager.gameMode == GameStateManager.CollectionMode)
             {
 
                 if (droneMissionState.RingsCollected >= ClientARObjectManager.instance.totalRingCount && !DroneSettings.freeFlight && !GameStateManager.instace.isMissionCompleted && !isRaceCompleted)
@@ -285,7 +285,7 @@ public class RacingController : MonoBehaviour
     }
 
     /// <summary>
-    /// The alarm applies only in game mode "0", while airborne and before the mission is completed.
+    /// The alarm applies only in MissionMode, while airborne and before the mission is completed.
     /// If any shield is under 0.1, it plays the alarm and warning at most every five seconds and
     /// sends CommandsStatus disabled on every call. Otherwise it stops the music and re-enables
     /// commands only if SmartfoxManager's isControlsEnabled is set. Example: front at 0.05 disables
@@ -296,7 +296,7 @@ public class RacingController : MonoBehaviour
         if (GameStateManager.instace.isMissionCompleted || !SmartfoxManager.instance.isTakeOff)
             return;
 
-        if (GameStateManager.gameMode != "0")
+        if (GameStateManager.gameMode != GameStateManager.MissionMode)
             return;
 
         if (droneMissionState.shieldFrontValue < 0.1f || droneMissionState.shieldBackValue < 0.1f || droneMissionState.shieldLeftValue < 0.1f || droneMissionState.shieldRightValue < 0.1f)
@@ -461,9 +461,9 @@ public class RacingController : MonoBehaviour
         int mints = missionTime / 60;
         int secs = missionTime % 60;
 
-        // Modes "1" and "3" skip the results panel, but they still stop the music, end the mission
+        // FreeFlightMode and TourismMode skip the results panel, but they still stop the music, end the mission
         // and send both messages.
-        if (GameStateManager.gameMode != "1" && GameStateManager.gameMode != "3" && RaceEndResults.Instance != null)
+        if (GameStateManager.gameMode != GameStateManager.FreeFlightMode && GameStateManager.gameMode != GameStateManager.TourismMode && RaceEndResults.Instance != null)
         {
             RaceEndResults raceEndResults = RaceEndResults.Instance;
             raceEndResults.status.text = status == 1 ? "COMPLETED" : "FAILED - TIMEOUT";
@@ -550,17 +550,17 @@ public class RacingController : MonoBehaviour
             data.PutInt("ode", 4);
 
 
-            // Mode "2" adds item counts: all rings plus disks as the total, and only the ring
+            // CollectionMode adds item counts: all rings plus disks as the total, and only the ring
             // count as collected.
-            if (GameStateManager.gameMode == "2")
+            if (GameStateManager.gameMode == GameStateManager.CollectionMode)
             {
                 data.PutInt("ict", ClientARObjectManager.instance.totalRingCount + ClientARObjectManager.instance.totalDiskCount);
                 data.PutInt("ic", droneMissionState.RingsCollected);
             }
 
-            // Mode "0" adds one pilot entry per drone in DroneManager's list. rings_collected is
+            // MissionMode adds one pilot entry per drone in DroneManager's list. rings_collected is
             // the drone's sequence only when its id is -1, and 0 for every other drone.
-            if (GameStateManager.gameMode == "0")
+            if (GameStateManager.gameMode == GameStateManager.MissionMode)
             {
                 List<RemoteDroneData> remoteDronesList = GameStateManager.instace.droneManager.dronesList;
                 ISFSArray droneArray = new SFSArray();
