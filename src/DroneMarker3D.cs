@@ -51,7 +51,7 @@ public class DroneMarker3D : MonoBehaviour
         var cos = Mathf.Cos((float)ControlRoomManager.centerLat * Mathf.Deg2Rad);
         xx = (float)((lon - ControlRoomManager.centerLon) * cos) * 364173;
         yy = (float)(lat - ControlRoomManager.centerLat) * 364173;
-        targetPos = new Vector3((float)xx, (float)alt, yy);
+        targetPos = new Vector3(xx, (float)alt, yy);
     }
 
     public void SetTargetRotation(float yaw)
