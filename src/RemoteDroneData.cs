@@ -44,7 +44,7 @@ public class RemoteDroneData
             // arXFactor 1000, x is -1.
             TargetPos.x = (float)(( DroneSettings.mapData.centerLongitude - lon) * DroneSettings.mapData.arXFactor);
             TargetPos.z = (float)((DroneSettings.mapData.centerLatitude - lat) * DroneSettings.mapData.arYFactor);
-            TargetPos.y = (float)TargetAlt;
+            TargetPos.y = TargetAlt;
             // Start equals target, so the first update doesn't glide from the origin.
             StartPos = TargetPos;
 
@@ -71,7 +71,7 @@ public class RemoteDroneData
         {
             TargetPos.x = (float)(( DroneSettings.mapData.centerLongitude - lon) * DroneSettings.mapData.arXFactor);
             TargetPos.z = (float)((DroneSettings.mapData.centerLatitude - lat) * DroneSettings.mapData.arYFactor);
-            TargetPos.y = (float)TargetAlt;
+            TargetPos.y = TargetAlt;
 
             TargetMapPos.x = (float)(( DroneSettings.mapData.centerLongitude - lon) * DroneSettings.mapData.mapXFactor);
             TargetMapPos.y = (float)((DroneSettings.mapData.centerLatitude - lat) * DroneSettings.mapData.mapYFactor);
