@@ -75,7 +75,7 @@ public class PlaceARObject : MonoBehaviour
             bool isVideoHit = false;
 
 
-            Vector2 localCursor2 = VideoScreenRect.Instance.panel.InverseTransformPoint(Input.mousePosition);
+            Vector2 panelCursor = VideoScreenRect.Instance.panel.InverseTransformPoint(Input.mousePosition);
 
             if (videoScreen.rect.Contains(localCursor))
             {
@@ -85,30 +85,28 @@ public class PlaceARObject : MonoBehaviour
                 localCursor.y = (localCursor.y / (videoScreen.rect.height));
                 isVideoHit = true;
                 rayTargetDirection = GameStateManager.instace.virtualCamera.GetComponent<Camera>().ViewportPointToRay(localCursor).direction;
-                var hit = " PC hit" + localCursor.ToString();
-
-                Debug.Log(hit);
+                Debug.Log(" PC hit" + localCursor.ToString());
             }
 
 
             if (MouseFuntionSelection.isVideoFocusActive())
             {
 
-                if (VideoScreenRect.Instance.panel.rect.Contains(localCursor2))
+                if (VideoScreenRect.Instance.panel.rect.Contains(panelCursor))
                 {
 
                     // Dividing by half the size gives -1..1 measured from a centred pivot; e.g. x
                     // = 150 on a 600-wide panel sends 0.5.
-                    var xx = localCursor2.x / (VideoScreenRect.Instance.panel.rect.width * 0.5f);
-                    var yy = localCursor2.y / (VideoScreenRect.Instance.panel.rect.height * 0.5f);
+                    var xx = panelCursor.x / (VideoScreenRect.Instance.panel.rect.width * 0.5f);
+                    var yy = panelCursor.y / (VideoScreenRect.Instance.panel.rect.height * 0.5f);
 
                     Debug.Log("  hit% " + xx.ToString() + "  " + yy.ToString());
 
-                    ISFSObject pkt2 = new SFSObject();
-                    pkt2.PutFloat("x", xx);
-                    pkt2.PutFloat("y", yy);
+                    ISFSObject screenClick = new SFSObject();
+                    screenClick.PutFloat("x", xx);
+                    screenClick.PutFloat("y", yy);
 
-                    NetworkManager.Instance.SendPublicMessage("ScreenClick", pkt2);
+                    NetworkManager.Instance.SendPublicMessage("ScreenClick", screenClick);
 
                 }
             }
