@@ -268,11 +268,11 @@ public class DroneManager : MonoBehaviour
                 go = Instantiate(droneLocalPrefab, transform, false);
             }
 
-            var v = go.GetComponent<VirtualDroneControl>();
+            var virtualDrone = go.GetComponent<VirtualDroneControl>();
 
-            localDrone.virtualDrone = v;
-            v.droneNameText.text = DroneSettings.leftPilotName;
-            v.droneData = localDrone;
+            localDrone.virtualDrone = virtualDrone;
+            virtualDrone.droneNameText.text = DroneSettings.leftPilotName;
+            virtualDrone.droneData = localDrone;
          
             
             // Starts hidden; TryEnableLocalLable decides whether it shows.
@@ -367,10 +367,10 @@ public class DroneManager : MonoBehaviour
                 {
                     for (int i = 0; i < droneList.Size(); ++i)
                     {
-                        var obj = droneList.GetSFSObject(i);
-                        int id = obj.GetInt("id");
-                        int seq = obj.GetInt("seq");
-                        string name = obj.GetUtfString("nn");
+                        var entry = droneList.GetSFSObject(i);
+                        int id = entry.GetInt("id");
+                        int seq = entry.GetInt("seq");
+                        string name = entry.GetUtfString("nn");
                         AddDrone(id, seq, name);
                     }
                 }
@@ -411,10 +411,10 @@ public class DroneManager : MonoBehaviour
         // Only on a ring advance: flash the ring just passed (seq-1), then measure from the
         // previous TargetPos, because UpdateData applies the new coordinates afterwards.
         if(data.sequence < seq){
-            Collectable ring1 = ClientARObjectManager.instance.GetRing(seq-1);
-            if (ring1 != null)
+            Collectable passedRing = ClientARObjectManager.instance.GetRing(seq-1);
+            if (passedRing != null)
             {
-               ring1.UpdateCollect();
+               passedRing.UpdateCollect();
                data.virtualDrone.UpdateCollect();
             }
             Collectable ring = ClientARObjectManager.instance.GetRing(seq);
