@@ -55,14 +55,14 @@ public class EffectManager : MonoBehaviour
     /// Ignored once the mission is completed. A message holding a "BATCH" array makes one item per
     /// entry; otherwise the message itself is a single item.
     /// </summary>
-    public void OnPowerUp(ISFSObject sfso1)
+    public void OnPowerUp(ISFSObject sfso)
     {
         if(GameStateManager.instace.isMissionCompleted)
         {
             return;
         }
-        Debug.Log("OnPowerUp "+sfso1.ToJson());
-        ISFSArray powerArray = sfso1.GetSFSArray("BATCH");
+        Debug.Log("OnPowerUp "+sfso.ToJson());
+        ISFSArray powerArray = sfso.GetSFSArray("BATCH");
         if (powerArray != null)
         {
             for (int i = 0; i < powerArray.Size(); i++)
@@ -72,7 +72,7 @@ public class EffectManager : MonoBehaviour
         }
         else
         {
-            CreatePowerUp(sfso1);
+            CreatePowerUp(sfso);
         }
     }
 
@@ -87,7 +87,7 @@ public class EffectManager : MonoBehaviour
 
         int spriteID=0;
         GameObject prefab=null;
-        BansheeGz.BGSpline.Components.BGCcMath math1=math;
+        BansheeGz.BGSpline.Components.BGCcMath curveMath=math;
         bool isSocialEmoji = false;
         if (sfso.ContainsKey("sf"))
         {
@@ -133,7 +133,7 @@ public class EffectManager : MonoBehaviour
         else if (sfso.ContainsKey("th"))
         {
             prefab = iconLike;
-            math1= scocialMath;
+            curveMath= scocialMath;
             spriteID = 5;
             isSocialEmoji=true;
             
@@ -141,14 +141,14 @@ public class EffectManager : MonoBehaviour
         else if (sfso.ContainsKey("ha"))
         {
             prefab = iconSmile;
-            math1= scocialMath;
+            curveMath= scocialMath;
             spriteID = 4;
             isSocialEmoji=true;
         }
         else if (sfso.ContainsKey("hr"))
         {
             prefab = iconHand;
-            math1= scocialMath;
+            curveMath= scocialMath;
             spriteID = 6;
             isSocialEmoji=true;
             
@@ -160,7 +160,7 @@ public class EffectManager : MonoBehaviour
             // Parked at y = 2000 until PowerUp.Update first sets its position from the curve.
             go.transform.position = new Vector3(0, 2000, 0);
             PowerUp spu = go.GetComponent<PowerUp>();
-            spu.math = math1;
+            spu.math = curveMath;
             spu.effectManager = this;
 
             // "PublicObserver" means there is no avatar to fetch, so the tag is built at once
@@ -219,11 +219,11 @@ public class EffectManager : MonoBehaviour
 
     void PowerUpTest(string name)
     {
-        ISFSObject endPoint = new SFSObject();
-        endPoint.PutInt(name, 2);
-        endPoint.PutText("nn", "viewer01");
-        endPoint.PutText("av", "https://static-cdn.jtvnw.net/user-default-pictures/bb97f7e6-f11a-4194-9708-52bf5a5125e8-profile_image-300x300.jpg");
-        CreatePowerUp(endPoint);
+        ISFSObject testPowerUp = new SFSObject();
+        testPowerUp.PutInt(name, 2);
+        testPowerUp.PutText("nn", "viewer01");
+        testPowerUp.PutText("av", "https://static-cdn.jtvnw.net/user-default-pictures/bb97f7e6-f11a-4194-9708-52bf5a5125e8-profile_image-300x300.jpg");
+        CreatePowerUp(testPowerUp);
     }
 
     /// <summary>
