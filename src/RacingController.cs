@@ -184,7 +184,7 @@ public class RacingController : MonoBehaviour
     /// Listener for SessionTimeOutEvent. Observers and drones still on the ground do not end the
     /// mission. Status 2 marks the result as a timeout.
     /// </summary>
-    void OnTimeOut(IEvent event1)
+    void OnTimeOut(IEvent timeOutEvent)
     {
         if (!DroneSettings.isObserver)
         {
