@@ -208,7 +208,7 @@ public class SmartfoxManager : MonoBehaviour
         paramsObj.PutDouble("lat", DroneSettings.latitude);
         paramsObj.PutDouble("lng", DroneSettings.longitude);
         paramsObj.PutUtfString("rjak", DroneSettings.roomJoinAccessKey);
-        if (DroneSettings.droneType == 3)//simulator
+        if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)//simulator
         {
             sfs.Send(new LoginRequest("", "", "Simulator", paramsObj));
         }
@@ -1560,7 +1560,7 @@ public class SmartfoxManager : MonoBehaviour
     public void SendPublicMessage(string msg)
     {
         if (myRoom == null) { return; }
-        if (DroneSettings.droneType == 3)
+        if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)
         {
             sfs.Send(new PublicMessageRequest(msg, null, myRoom));
         }
@@ -1574,7 +1574,7 @@ public class SmartfoxManager : MonoBehaviour
     {
         if (myRoom != null && myRoom.IsJoined)
         {
-            if (DroneSettings.droneType == 3)
+            if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)
             {
                 sfs.Send(new PublicMessageRequest(msg, sfso, myRoom));
             }
@@ -1598,7 +1598,7 @@ public class SmartfoxManager : MonoBehaviour
             return;
         }
         //check if we need a room or login request
-        if (DroneSettings.droneType == 3)
+        if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)
         {
             instance.sfs.Send(new ExtensionRequest(msg, sfso, myRoom, useUdp));
         }
@@ -2118,7 +2118,7 @@ public class SmartfoxManager : MonoBehaviour
                 val.GetSFSObjectValue().GetBool("isLeft");
             }
         }
-        if (GameStateManager.gameMode != "6")
+        if (GameStateManager.gameMode != GameStateManager.DiscoveryMode)
         {
             if (DroneSoundManager.instace != null)
             {
@@ -2159,7 +2159,7 @@ public class SmartfoxManager : MonoBehaviour
     void emission(BaseEvent evt) {
         Debug.Log("emission");
         User sender = (User)evt.Params["sender"];
-        if (sender.Id == sfs.MySelf.Id && DroneSettings.droneType == 3) {
+        if (sender.Id == sfs.MySelf.Id && DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR) {
             CockpitLoader.simulationManager.EndMission();
             return;
         } else {
