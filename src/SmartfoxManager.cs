@@ -253,7 +253,7 @@ public class SmartfoxManager : MonoBehaviour
         }
         sfs.Send(new SetUserVariablesRequest(sfs.MySelf.GetVariables()));
 
-        sfs.Send(new JoinRoomRequest((object)DroneSettings.roomID));
+        sfs.Send(new JoinRoomRequest(DroneSettings.roomID));
         Debug.Log("Room join request");
     }
     void OnLogin(BaseEvent evt)
@@ -406,9 +406,9 @@ public class SmartfoxManager : MonoBehaviour
 
     public void SendPilotSettings()
     {
-        ISFSObject val = (ISFSObject)new SFSObject();
-        val.PutBool("ov", observerVoice);
-        RoomVariable roomVar = (RoomVariable)new SFSRoomVariable("psettings", (object)val);
+        ISFSObject sfso = new SFSObject();
+        sfso.PutBool("ov", observerVoice);
+        RoomVariable roomVar = new SFSRoomVariable("psettings", sfso);
         sfs.Send(new SetRoomVariablesRequest(new RoomVariable[] { roomVar }));
 
     }
@@ -624,7 +624,7 @@ public class SmartfoxManager : MonoBehaviour
         {
             ISFSObject gameStatusObj = gameStatus.GetSFSObjectValue();
             if (gameStatusObj == null) { return; }
-            string stream = (string)gameStatusObj.GetUtfString("video");
+            string stream = gameStatusObj.GetUtfString("video");
             Debug.Log("stream " + stream);
             if (stream == "publish")
             {
@@ -816,7 +816,7 @@ public class SmartfoxManager : MonoBehaviour
         RoomVariable stream = myRoom.GetVariable("ctrRtmpUrl");
         if (stream != null)
         {
-            string rtmpStatus =(string) stream.GetStringValue();
+            string rtmpStatus = stream.GetStringValue();
             Debug.Log("stream " + rtmpStatus);
             if (rtmpStatus == "publish")
             {
@@ -1792,7 +1792,7 @@ public class SmartfoxManager : MonoBehaviour
             {
                 if (droneAltitude != null)
                 {
-                    droneAltitude((float)current_altitude);
+                    droneAltitude(current_altitude);
                 }
             }
             DataCaptureManager.Instance.AddPosition(current_latitude, current_longitude, alt);
