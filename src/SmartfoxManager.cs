@@ -913,11 +913,9 @@ public class SmartfoxManager : MonoBehaviour
     {
         ISFSObject sfso = new SFSObject();
         sfso.PutBool("isLeftHand", false);
-        int[] array = new int[5];
-        sfso.PutIntArray("ffb", array);
+        sfso.PutIntArray("ffb", new int[5]);
         sfso.PutDouble("ffbDuration", 1f);
-        int[] array2 = new int[5];
-        sfso.PutIntArray("buzz", array2);
+        sfso.PutIntArray("buzz", new int[5]);
         sfso.PutDouble("buzzDuration", 1f);
         SmartfoxManager.instance.SendPublicMessage("sghaptics", sfso);
     }
