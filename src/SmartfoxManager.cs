@@ -1997,26 +1997,26 @@ public class SmartfoxManager : MonoBehaviour
     {
         ISFSObject sfso = (SFSObject)evt.Params["data"];
         float horizontalTilt = 0;
-        float verticalTilt = (float)sfso.GetDouble("p");
-        float roll = (float)sfso.GetDouble("t");
-        float tilt = (float)sfso.GetDouble("r");
+        float pan = (float)sfso.GetDouble("p");
+        float tilt = (float)sfso.GetDouble("t");
+        float roll = (float)sfso.GetDouble("r");
         int roomId = DroneSettings.roomID;
         if (sfso.ContainsKey("roomId"))
         {
             roomId = sfso.GetInt("roomId");
         }
 
-        screenAngle(roll, verticalTilt + DroneSettings.magnetic_declination, tilt, roomId);
+        screenAngle(tilt, pan + DroneSettings.magnetic_declination, roll, roomId);
         if (sfso.ContainsKey("y"))
         {
             horizontalTilt = (float)sfso.GetDouble("y");
-            tiltPan(roll, horizontalTilt, tilt);
+            tiltPan(tilt, horizontalTilt, roll);
         }
         float prev_tilt_y = prev_tilt;
         horizontalTilt = UnwrapAngle(prev_actualpan, horizontalTilt);
-        roll = UnwrapAngle(prev_tilt, roll);
-        tilt = UnwrapAngle(prev_roll, tilt);
-        Vector3 delta_angles = new Vector3(roll, horizontalTilt, tilt) - prev_angles;
+        tilt = UnwrapAngle(prev_tilt, tilt);
+        roll = UnwrapAngle(prev_roll, roll);
+        Vector3 delta_angles = new Vector3(tilt, horizontalTilt, roll) - prev_angles;
         if (sfso.ContainsKey("head_translation"))
         {
             ISFSArray newTran = sfso.GetSFSArray("head_translation");
@@ -2026,10 +2026,10 @@ public class SmartfoxManager : MonoBehaviour
             float vps_screen_z = ht_x;
             screenPosition(vps_screen_x, vps_screen_y, vps_screen_z);
 
-            prev_tilt = roll;
+            prev_tilt = tilt;
             prev_actualpan = horizontalTilt;
-            prev_roll = tilt;
-            prev_angles = new Vector3(roll, horizontalTilt, tilt);
+            prev_roll = roll;
+            prev_angles = new Vector3(tilt, horizontalTilt, roll);
         }
     }
     float prev_tilt = 0;
