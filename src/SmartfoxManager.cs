@@ -248,8 +248,8 @@ public class SmartfoxManager : MonoBehaviour
         sfs.MySelf.SetVariable(userVar);
         if (!DroneSettings.isObserver)
         {
-            UserVariable userVar2 = new SFSUserVariable("vp", DroneSettings.localUserVideoPart);
-            sfs.MySelf.SetVariable(userVar2);
+            UserVariable videoPartVar = new SFSUserVariable("vp", DroneSettings.localUserVideoPart);
+            sfs.MySelf.SetVariable(videoPartVar);
         }
         sfs.Send(new SetUserVariablesRequest(sfs.MySelf.GetVariables()));
 
@@ -870,8 +870,8 @@ public class SmartfoxManager : MonoBehaviour
         onControlChanged(DroneSettings.userControl);
         if (DroneSettings.canControl)
         {
-            RoomVariable controlStatus2 = new SFSRoomVariable("headSet", OVRTemp.isHmdPresent);
-            Network.NetworkManager.Instance.SendRoomVariable(controlStatus2);
+            RoomVariable headSetStatus = new SFSRoomVariable("headSet", OVRTemp.isHmdPresent);
+            Network.NetworkManager.Instance.SendRoomVariable(headSetStatus);
         }
     }
     void UpdateCockpit() {
@@ -1265,11 +1265,11 @@ public class SmartfoxManager : MonoBehaviour
     /// SEND EVENT
     /// </summary>
     public void SendSingleEvent(ISFSObject sfso) {
-        ISFSObject t = new SFSObject();
+        ISFSObject eventsObj = new SFSObject();
         ISFSArray array = new SFSArray();
         array.AddSFSObject(sfso);
-        t.PutSFSArray("events", array);
-        SmartfoxManager.instance.SendPublicMessage("events", t);
+        eventsObj.PutSFSArray("events", array);
+        SmartfoxManager.instance.SendPublicMessage("events", eventsObj);
     }
     // Handle joining a room
     void OnRoomJoin(BaseEvent evt)
@@ -1300,11 +1300,11 @@ public class SmartfoxManager : MonoBehaviour
         {
             Debug.Log("IsCockpit no value  " + roomVars.Count);
         }
-        ISFSObject event1 = new SFSObject();
-        event1.PutUtfString("id", "get_ui_state");
-        event1.PutUtfString("type", "update");
-        event1.PutUtfString("state", "");
-        SendSingleEvent(event1);
+        ISFSObject uiStateEvent = new SFSObject();
+        uiStateEvent.PutUtfString("id", "get_ui_state");
+        uiStateEvent.PutUtfString("type", "update");
+        uiStateEvent.PutUtfString("state", "");
+        SendSingleEvent(uiStateEvent);
         #endregion
         ChangeUserControl(DroneSettings.canControl);
         if (DroneSettings.isSector)
