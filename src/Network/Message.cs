@@ -80,10 +80,10 @@ namespace Network
             Debug.Log("Haptics message received");
 
             // Extract the haptic data from the event parameters
-            ISFSObject test = (SFSObject)evt.Params["data"];
+            ISFSObject hapticData = (SFSObject)evt.Params["data"];
 
             // Broadcast the received haptic data to any listening components
-            OnReceive(test);
+            OnReceive(hapticData);
         }
 
         /// <summary>
