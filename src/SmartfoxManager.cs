@@ -208,7 +208,7 @@ public class SmartfoxManager : MonoBehaviour
         paramsObj.PutDouble("lat", DroneSettings.latitude);
         paramsObj.PutDouble("lng", DroneSettings.longitude);
         paramsObj.PutUtfString("rjak", DroneSettings.roomJoinAccessKey);
-        if (DroneSettings.droneType == 3)//simulator
+        if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)//simulator
         {
             sfs.Send(new LoginRequest("", "", "Simulator", paramsObj));
         }
@@ -248,12 +248,12 @@ public class SmartfoxManager : MonoBehaviour
         sfs.MySelf.SetVariable(userVar);
         if (!DroneSettings.isObserver)
         {
-            UserVariable userVar2 = new SFSUserVariable("vp", DroneSettings.localUserVideoPart);
-            sfs.MySelf.SetVariable(userVar2);
+            UserVariable videoPartVar = new SFSUserVariable("vp", DroneSettings.localUserVideoPart);
+            sfs.MySelf.SetVariable(videoPartVar);
         }
         sfs.Send(new SetUserVariablesRequest(sfs.MySelf.GetVariables()));
 
-        sfs.Send(new JoinRoomRequest((object)DroneSettings.roomID));
+        sfs.Send(new JoinRoomRequest(DroneSettings.roomID));
         Debug.Log("Room join request");
     }
     void OnLogin(BaseEvent evt)
@@ -406,9 +406,9 @@ public class SmartfoxManager : MonoBehaviour
 
     public void SendPilotSettings()
     {
-        ISFSObject val = (ISFSObject)new SFSObject();
-        val.PutBool("ov", observerVoice);
-        RoomVariable roomVar = (RoomVariable)new SFSRoomVariable("psettings", (object)val);
+        ISFSObject sfso = new SFSObject();
+        sfso.PutBool("ov", observerVoice);
+        RoomVariable roomVar = new SFSRoomVariable("psettings", sfso);
         sfs.Send(new SetRoomVariablesRequest(new RoomVariable[] { roomVar }));
 
     }
@@ -624,7 +624,7 @@ public class SmartfoxManager : MonoBehaviour
         {
             ISFSObject gameStatusObj = gameStatus.GetSFSObjectValue();
             if (gameStatusObj == null) { return; }
-            string stream = (string)gameStatusObj.GetUtfString("video");
+            string stream = gameStatusObj.GetUtfString("video");
             Debug.Log("stream " + stream);
             if (stream == "publish")
             {
@@ -816,7 +816,7 @@ public class SmartfoxManager : MonoBehaviour
         RoomVariable stream = myRoom.GetVariable("ctrRtmpUrl");
         if (stream != null)
         {
-            string rtmpStatus =(string) stream.GetStringValue();
+            string rtmpStatus = stream.GetStringValue();
             Debug.Log("stream " + rtmpStatus);
             if (rtmpStatus == "publish")
             {
@@ -870,8 +870,8 @@ public class SmartfoxManager : MonoBehaviour
         onControlChanged(DroneSettings.userControl);
         if (DroneSettings.canControl)
         {
-            RoomVariable controlStatus2 = new SFSRoomVariable("headSet", OVRTemp.isHmdPresent);
-            Network.NetworkManager.Instance.SendRoomVariable(controlStatus2);
+            RoomVariable headSetStatus = new SFSRoomVariable("headSet", OVRTemp.isHmdPresent);
+            Network.NetworkManager.Instance.SendRoomVariable(headSetStatus);
         }
     }
     void UpdateCockpit() {
@@ -913,11 +913,9 @@ public class SmartfoxManager : MonoBehaviour
     {
         ISFSObject sfso = new SFSObject();
         sfso.PutBool("isLeftHand", false);
-        int[] array = new int[5];
-        sfso.PutIntArray("ffb", array);
+        sfso.PutIntArray("ffb", new int[5]);
         sfso.PutDouble("ffbDuration", 1f);
-        int[] array2 = new int[5];
-        sfso.PutIntArray("buzz", array2);
+        sfso.PutIntArray("buzz", new int[5]);
         sfso.PutDouble("buzzDuration", 1f);
         SmartfoxManager.instance.SendPublicMessage("sghaptics", sfso);
     }
@@ -1267,11 +1265,11 @@ public class SmartfoxManager : MonoBehaviour
     /// SEND EVENT
     /// </summary>
     public void SendSingleEvent(ISFSObject sfso) {
-        ISFSObject t = new SFSObject();
+        ISFSObject eventsObj = new SFSObject();
         ISFSArray array = new SFSArray();
         array.AddSFSObject(sfso);
-        t.PutSFSArray("events", array);
-        SmartfoxManager.instance.SendPublicMessage("events", t);
+        eventsObj.PutSFSArray("events", array);
+        SmartfoxManager.instance.SendPublicMessage("events", eventsObj);
     }
     // Handle joining a room
     void OnRoomJoin(BaseEvent evt)
@@ -1302,11 +1300,11 @@ public class SmartfoxManager : MonoBehaviour
         {
             Debug.Log("IsCockpit no value  " + roomVars.Count);
         }
-        ISFSObject event1 = new SFSObject();
-        event1.PutUtfString("id", "get_ui_state");
-        event1.PutUtfString("type", "update");
-        event1.PutUtfString("state", "");
-        SendSingleEvent(event1);
+        ISFSObject uiStateEvent = new SFSObject();
+        uiStateEvent.PutUtfString("id", "get_ui_state");
+        uiStateEvent.PutUtfString("type", "update");
+        uiStateEvent.PutUtfString("state", "");
+        SendSingleEvent(uiStateEvent);
         #endregion
         ChangeUserControl(DroneSettings.canControl);
         if (DroneSettings.isSector)
@@ -1560,7 +1558,7 @@ public class SmartfoxManager : MonoBehaviour
     public void SendPublicMessage(string msg)
     {
         if (myRoom == null) { return; }
-        if (DroneSettings.droneType == 3)
+        if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)
         {
             sfs.Send(new PublicMessageRequest(msg, null, myRoom));
         }
@@ -1574,7 +1572,7 @@ public class SmartfoxManager : MonoBehaviour
     {
         if (myRoom != null && myRoom.IsJoined)
         {
-            if (DroneSettings.droneType == 3)
+            if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)
             {
                 sfs.Send(new PublicMessageRequest(msg, sfso, myRoom));
             }
@@ -1598,7 +1596,7 @@ public class SmartfoxManager : MonoBehaviour
             return;
         }
         //check if we need a room or login request
-        if (DroneSettings.droneType == 3)
+        if (DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR)
         {
             instance.sfs.Send(new ExtensionRequest(msg, sfso, myRoom, useUdp));
         }
@@ -1792,7 +1790,7 @@ public class SmartfoxManager : MonoBehaviour
             {
                 if (droneAltitude != null)
                 {
-                    droneAltitude((float)current_altitude);
+                    droneAltitude(current_altitude);
                 }
             }
             DataCaptureManager.Instance.AddPosition(current_latitude, current_longitude, alt);
@@ -1999,26 +1997,26 @@ public class SmartfoxManager : MonoBehaviour
     {
         ISFSObject sfso = (SFSObject)evt.Params["data"];
         float horizontalTilt = 0;
-        float verticalTilt = (float)sfso.GetDouble("p");
-        float roll = (float)sfso.GetDouble("t");
-        float tilt = (float)sfso.GetDouble("r");
+        float pan = (float)sfso.GetDouble("p");
+        float tilt = (float)sfso.GetDouble("t");
+        float roll = (float)sfso.GetDouble("r");
         int roomId = DroneSettings.roomID;
         if (sfso.ContainsKey("roomId"))
         {
             roomId = sfso.GetInt("roomId");
         }
 
-        screenAngle(roll, verticalTilt + DroneSettings.magnetic_declination, tilt, roomId);
+        screenAngle(tilt, pan + DroneSettings.magnetic_declination, roll, roomId);
         if (sfso.ContainsKey("y"))
         {
             horizontalTilt = (float)sfso.GetDouble("y");
-            tiltPan(roll, horizontalTilt, tilt);
+            tiltPan(tilt, horizontalTilt, roll);
         }
         float prev_tilt_y = prev_tilt;
         horizontalTilt = UnwrapAngle(prev_actualpan, horizontalTilt);
-        roll = UnwrapAngle(prev_tilt, roll);
-        tilt = UnwrapAngle(prev_roll, tilt);
-        Vector3 delta_angles = new Vector3(roll, horizontalTilt, tilt) - prev_angles;
+        tilt = UnwrapAngle(prev_tilt, tilt);
+        roll = UnwrapAngle(prev_roll, roll);
+        Vector3 delta_angles = new Vector3(tilt, horizontalTilt, roll) - prev_angles;
         if (sfso.ContainsKey("head_translation"))
         {
             ISFSArray newTran = sfso.GetSFSArray("head_translation");
@@ -2028,10 +2026,10 @@ public class SmartfoxManager : MonoBehaviour
             float vps_screen_z = ht_x;
             screenPosition(vps_screen_x, vps_screen_y, vps_screen_z);
 
-            prev_tilt = roll;
+            prev_tilt = tilt;
             prev_actualpan = horizontalTilt;
-            prev_roll = tilt;
-            prev_angles = new Vector3(roll, horizontalTilt, tilt);
+            prev_roll = roll;
+            prev_angles = new Vector3(tilt, horizontalTilt, roll);
         }
     }
     float prev_tilt = 0;
@@ -2118,7 +2116,7 @@ public class SmartfoxManager : MonoBehaviour
                 val.GetSFSObjectValue().GetBool("isLeft");
             }
         }
-        if (GameStateManager.gameMode != "6")
+        if (GameStateManager.gameMode != GameStateManager.DiscoveryMode)
         {
             if (DroneSoundManager.instace != null)
             {
@@ -2159,7 +2157,7 @@ public class SmartfoxManager : MonoBehaviour
     void emission(BaseEvent evt) {
         Debug.Log("emission");
         User sender = (User)evt.Params["sender"];
-        if (sender.Id == sfs.MySelf.Id && DroneSettings.droneType == 3) {
+        if (sender.Id == sfs.MySelf.Id && DroneSettings.droneType == DroneSettings.DRONE_SIMULATOR) {
             CockpitLoader.simulationManager.EndMission();
             return;
         } else {
