@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps one 3D object per AR marker under ClientARObjectManager's arParent. Markers of type 3 and
-/// 4 go in fixedList, all others in list, keyed by marker id.
+/// Keeps one 3D object per AR marker under ClientARObjectManager's arParent. Markers of type
+/// TYPE_STATIC and TYPE_STATIC_IMAGE go in fixedList, all others in list, keyed by marker id.
 /// </summary>
 public class ARMakerList3DObjects : MonoBehaviour
 {
@@ -99,16 +99,16 @@ public class ARMakerList3DObjects : MonoBehaviour
     {
         if (arMakerPrefab == null)
             Debug.Log(" AddMakerObject 3D " + name);
-        bool isFixed = (marker.type == 3 || marker.type == 4);  
+        bool isFixed = (marker.type == ARMarkerManager.TYPE_STATIC || marker.type == ARMarkerManager.TYPE_STATIC_IMAGE);  
 
         GameObject makerObject;
-        // Prefab by type: 3 and any unlisted type such as 2 use arMakerPrefab, 4 uses the image
-        // prefab, 0 the admin prefab and 1 the ground prefab.
-        if (marker.type == 3)
+        // Prefab by type: TYPE_STATIC and any unlisted type such as TYPE_NORMAL use arMakerPrefab,
+        // TYPE_STATIC_IMAGE uses the image prefab, 0 the admin prefab and 1 the ground prefab.
+        if (marker.type == ARMarkerManager.TYPE_STATIC)
         {
             makerObject = Instantiate(arMakerPrefab, ClientARObjectManager.instance.arParent);
         }
-        else if (marker.type == 4)
+        else if (marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             makerObject = Instantiate(arMakerImage, ClientARObjectManager.instance.arParent);
         }
@@ -131,7 +131,7 @@ public class ARMakerList3DObjects : MonoBehaviour
         makerObject.transform.localPosition = makeLocationPostion;
 
         ARMarker3DItem markerItem = makerObject.GetComponent<ARMarker3DItem>();
-        if (marker.type == 4)
+        if (marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             markerItem.SetTitle(marker.placeName);
             markerItem.imageUrl = marker.imageURL;
@@ -139,7 +139,7 @@ public class ARMakerList3DObjects : MonoBehaviour
         else
         {
             // Non-image markers show the id in large text above the place name. Image markers
-            // (type 4) show only the name and carry the image URL.
+            // (TYPE_STATIC_IMAGE) show only the name and carry the image URL.
             markerItem.SetTitle("<size=200>" + marker.id.ToString() + "</size>\n" + marker.placeName);
         }
         // Dictionary.Add throws if the id is already in the target dictionary.

@@ -4,8 +4,8 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>
-/// Paged menu of AR markers with an auto-fly button. Fixed markers (type 3 and 4) go in fixedList
-/// and the rest in list, keyed by marker id.
+/// Paged menu of AR markers with an auto-fly button. Fixed markers (TYPE_STATIC and
+/// TYPE_STATIC_IMAGE) go in fixedList and the rest in list, keyed by marker id.
 /// </summary>
 public class ARMakerListMenu : MonoBehaviour
 {
@@ -212,12 +212,12 @@ public class ARMakerListMenu : MonoBehaviour
     {
         GameObject listObject;
 
-        if (marker.type == 3 || marker.type == 4)
+        if (marker.type == ARMarkerManager.TYPE_STATIC || marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             listObject = Instantiate(ARMakerMenuItemGroundPrefab, placeListParent, false);
         }
         else
-        if (marker.type == 2)
+        if (marker.type == ARMarkerManager.TYPE_NORMAL)
         {
             listObject = Instantiate(ARMakerMenuItemLPrefab, placeListParent, false);
         }
@@ -234,7 +234,7 @@ public class ARMakerListMenu : MonoBehaviour
 
         int id = marker.id;
         int markerType = marker.type;
-        bool isFixed = (marker.type == 3 || marker.type == 4);
+        bool isFixed = (marker.type == ARMarkerManager.TYPE_STATIC || marker.type == ARMarkerManager.TYPE_STATIC_IMAGE);
 
         makerItem.SetPlace(id.ToString(), marker.placeName);
 
@@ -246,7 +246,7 @@ public class ARMakerListMenu : MonoBehaviour
                 ARMarkerManager.Instance.ItemSelected(id, isFixed);
             });
         }
-        if (marker.type == 3 || marker.type == 4)
+        if (marker.type == ARMarkerManager.TYPE_STATIC || marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             fixedList.Add(id, makerItem);
         }

@@ -80,12 +80,12 @@ public class ARMarkerMapItem : MonoBehaviour , ISelectHandler, IDeselectHandler
         numberText.text = titleStr;
         type = t;
 
-        // Types 0/1 use the admin sprite and 3/4 the ground-unit sprite. Any other type keeps the
-        // current sprite until UpdateImages runs, where 2 maps to normal and the rest fall back to
-        // admin.
+        // Types 0/1 use the admin sprite and TYPE_STATIC/TYPE_STATIC_IMAGE the ground-unit sprite.
+        // Any other type keeps the current sprite until UpdateImages runs, where TYPE_NORMAL maps
+        // to normal and the rest fall back to admin.
         if(type == 0 || type == 1) {
             image.sprite = buttonAdmin;
-        }else if(type == 3 || type == 4) {
+        }else if(type == ARMarkerManager.TYPE_STATIC || type == ARMarkerManager.TYPE_STATIC_IMAGE) {
             image.sprite = buttonGroundUnit;
         }
     }
@@ -104,10 +104,10 @@ public class ARMarkerMapItem : MonoBehaviour , ISelectHandler, IDeselectHandler
         }
         else
         {
-            if(type == 2)
+            if(type == ARMarkerManager.TYPE_NORMAL)
             {
                 image.sprite = buttonNormal;
-            }else if(type == 3 || type == 4)
+            }else if(type == ARMarkerManager.TYPE_STATIC || type == ARMarkerManager.TYPE_STATIC_IMAGE)
             {
                 image.sprite = buttonGroundUnit;
             }else
