@@ -393,17 +393,17 @@ public class MapControl : MonoBehaviour {
         objectsRoot.GetComponent<RectTransform>().localRotation = Quaternion.identity;
         objectsRoot.GetComponent<RectTransform>().sizeDelta = objectsParent.GetComponent<RectTransform>().sizeDelta;
 
-        // Mode "3" lays out tour buttons, modes "1" and "9" get no objects, and every other mode
-        // lays out mission icons.
+        // TourismMode lays out tour buttons, FreeFlightMode and RobotMode get no objects, and every
+        // other mode lays out mission icons.
         switch (GameStateManager.gameMode)
         {
-			case "3":
+			case GameStateManager.TourismMode:
 			LoadTourismObjects();
 			break;
 
-			case "1":
+			case GameStateManager.FreeFlightMode:
 			break;
-            case "9":
+            case GameStateManager.RobotMode:
             break;
 
 			default:

@@ -8,9 +8,9 @@ public class MapTourisimEnable : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Only mode "3" swaps in the tour map. Other modes leave both objects as the scene set
+        // Only TourismMode swaps in the tour map. Other modes leave both objects as the scene set
         // them.
-        if(GameStateManager.gameMode == "3")
+        if(GameStateManager.gameMode == GameStateManager.TourismMode)
         {
             mapTourisim.SetActive(true);
             mapNormal.SetActive(false);
