@@ -65,7 +65,7 @@ public class LocationAddress : MonoBehaviour
         // A degree of longitude shrinks with cos(latitude), and the constant converts degrees to
         // radians. At latitude 60, cos is 0.5, so 182086.5 units in x equal one degree. The cosine
         // uses the clicked point's latitude, not the drone's.
-        double d_lon = x / (364173.0* System.Math.Cos(d_lat * 0.01745329238474369)) + SmartfoxManager.instance.current_longitude;
+        double d_lon = x / (364173.0* System.Math.Cos(d_lat * Mathf.Deg2Rad)) + SmartfoxManager.instance.current_longitude;
         StartCoroutine(LoadAddress(d_lon, d_lat, point3d, screenPoint));
 
     }
