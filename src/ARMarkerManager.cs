@@ -182,7 +182,7 @@ public class ARMarkerManager : MonoBehaviour
         float z = (float)(latitude - DroneSettings.mapData.centerLatitude) * 364173.0f;
 
         // Height is the reported altitude here, not arAltitude as in the other paths.
-        Vector3 pos = new Vector3((float)x, (float)altitude, (float)z);
+        Vector3 pos = new Vector3(x, (float)altitude, z);
 
         if (groundUnits.ContainsKey(sender))
         {
@@ -280,7 +280,7 @@ public class ARMarkerManager : MonoBehaviour
         x = (float)((longitude - DroneSettings.mapData.centerLongitude) * kf) * 364173.0f;
         z = (float)(latitude - DroneSettings.mapData.centerLatitude) * 364173.0f;
 
-        Vector3 pos = new Vector3((float)x, (float)DroneSettings.arAltitude, (float)z);
+        Vector3 pos = new Vector3(x, DroneSettings.arAltitude, z);
 
         ARMarker marker = new ARMarker()
         {
@@ -380,7 +380,7 @@ public class ARMarkerManager : MonoBehaviour
                 z = (float)(latitude - DroneSettings.mapData.centerLatitude) * 364173.0f;
             }
 
-            Vector3 pos = new Vector3((float)x, (float)DroneSettings.arAltitude, (float)z);
+            Vector3 pos = new Vector3(x, DroneSettings.arAltitude, z);
 
             // Updates go only to units already tracked; new ones are created on the main pilot.
             if (groundUnits.ContainsKey(sfsxId))
@@ -445,7 +445,7 @@ public class ARMarkerManager : MonoBehaviour
             z = (float)(latitude - DroneSettings.mapData.centerLatitude) * 364173.0f;
         }
 
-        Vector3 pos = new Vector3((float)x, (float)DroneSettings.arAltitude, (float)z);
+        Vector3 pos = new Vector3(x, DroneSettings.arAltitude, z);
         instance.AddMarker(pos, longitude, latitude, TYPE_NORMAL, 0);
     }
 
@@ -472,7 +472,7 @@ public class ARMarkerManager : MonoBehaviour
             z = (float)(latitude - DroneSettings.mapData.centerLatitude) * 364173.0f;
         }
 
-        Vector3 pos = new Vector3((float)x, (float)DroneSettings.arAltitude, (float)z);
+        Vector3 pos = new Vector3(x, DroneSettings.arAltitude, z);
         return instance.AddMarker(pos, longitude, latitude, TYPE_NORMAL, 0 , makerName);
     }
 
