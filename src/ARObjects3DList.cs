@@ -44,15 +44,15 @@ public class ARObjects3DList : MonoBehaviour
                 }
 
                 // Every marker gets the same height, DroneSettings.arAltitude.
-                var markerPos = new Vector3((float)xx, (float)DroneSettings.arAltitude, (float)yy);
+                var markerPos = new Vector3(xx, DroneSettings.arAltitude, yy);
 
                 var go = Instantiate(arMakerPrefab, transform);
                 go.transform.localPosition = markerPos;
 
-                var msg = go.GetComponent<ARMarker3DItem>();
+                var markerItem = go.GetComponent<ARMarker3DItem>();
 
                 // The size tag renders the sequence number large above the short name.
-                msg.SetTitle("<size=200>" + no + "</size>\n" + name);
+                markerItem.SetTitle("<size=200>" + no + "</size>\n" + name);
             }
         }
     }
