@@ -83,11 +83,11 @@ public class ARMakerList3DObjects : MonoBehaviour
             // This holds the cosine of the centre latitude and narrows east-west spacing. At
             // latitude 60 it is 0.5, so 0.001 degrees of longitude maps to about 182 units, while
             // 0.001 degrees of latitude maps to about 364.
-            float degreesPerLatitude = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
+            float centerLatitudeCos = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
 
             // Every marker uses the shared arAltitude for y, not a height of its own. This formula
             // must match the one in AddMakerObject, or a ground update will shift markers.
-            Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * degreesPerLatitude) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
+            Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * centerLatitudeCos) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
 
             // Only non-fixed markers are moved. Ids found only in fixedList are ignored.
             list[marker.id].SetTargetPosition(makeLocationPostion);
@@ -125,8 +125,8 @@ public class ARMakerList3DObjects : MonoBehaviour
             makerObject = Instantiate(arMakerPrefab, ClientARObjectManager.instance.arParent);
         }
 
-        float degreesPerLatitude = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
-        Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * degreesPerLatitude) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
+        float centerLatitudeCos = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
+        Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * centerLatitudeCos) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
 
         makerObject.transform.localPosition = makeLocationPostion;
 
