@@ -17,10 +17,9 @@ public class ReferencePointSet : MonoBehaviour
     private TMP_Text radiusText;
     private void Awake()
     {
-        GameObject buttonObject = this.gameObject;
         // The toggle component is added at runtime, not found on the object, and is handed its
         // four sprite keys to load.
-        referenceButton = buttonObject.AddComponent<ToggleButton>();
+        referenceButton = gameObject.AddComponent<ToggleButton>();
         referenceButton.LoadFromAddresables("reference_set_button.png", "reference_set__done_button.png", "reference_set_button_gp.png", "reference_set__done_button_gp.png");
         if (!DroneSettings.isObserver)
         {
