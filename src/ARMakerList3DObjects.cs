@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps one 3D object per AR marker under ClientARObjectManager's arParent. Markers of type 3 and
-/// 4 go in fixedList, all others in list, keyed by marker id.
+/// Keeps one 3D object per AR marker under ClientARObjectManager's arParent. Markers of type
+/// TYPE_STATIC and TYPE_STATIC_IMAGE go in fixedList, all others in list, keyed by marker id.
 /// </summary>
 public class ARMakerList3DObjects : MonoBehaviour
 {
@@ -83,11 +83,11 @@ public class ARMakerList3DObjects : MonoBehaviour
             // This holds the cosine of the centre latitude and narrows east-west spacing. At
             // latitude 60 it is 0.5, so 0.001 degrees of longitude maps to about 182 units, while
             // 0.001 degrees of latitude maps to about 364.
-            float degreesPerLatitude = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
+            float centerLatitudeCos = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
 
             // Every marker uses the shared arAltitude for y, not a height of its own. This formula
             // must match the one in AddMakerObject, or a ground update will shift markers.
-            Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * degreesPerLatitude) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
+            Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * centerLatitudeCos) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
 
             // Only non-fixed markers are moved. Ids found only in fixedList are ignored.
             list[marker.id].SetTargetPosition(makeLocationPostion);
@@ -99,16 +99,16 @@ public class ARMakerList3DObjects : MonoBehaviour
     {
         if (arMakerPrefab == null)
             Debug.Log(" AddMakerObject 3D " + name);
-        bool isFixed = (marker.type == 3 || marker.type == 4);  
+        bool isFixed = (marker.type == ARMarkerManager.TYPE_STATIC || marker.type == ARMarkerManager.TYPE_STATIC_IMAGE);  
 
         GameObject makerObject;
-        // Prefab by type: 3 and any unlisted type such as 2 use arMakerPrefab, 4 uses the image
-        // prefab, 0 the admin prefab and 1 the ground prefab.
-        if (marker.type == 3)
+        // Prefab by type: TYPE_STATIC and any unlisted type such as TYPE_NORMAL use arMakerPrefab,
+        // TYPE_STATIC_IMAGE uses the image prefab, 0 the admin prefab and 1 the ground prefab.
+        if (marker.type == ARMarkerManager.TYPE_STATIC)
         {
             makerObject = Instantiate(arMakerPrefab, ClientARObjectManager.instance.arParent);
         }
-        else if (marker.type == 4)
+        else if (marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             makerObject = Instantiate(arMakerImage, ClientARObjectManager.instance.arParent);
         }
@@ -125,13 +125,13 @@ public class ARMakerList3DObjects : MonoBehaviour
             makerObject = Instantiate(arMakerPrefab, ClientARObjectManager.instance.arParent);
         }
 
-        float degreesPerLatitude = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
-        Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * degreesPerLatitude) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
+        float centerLatitudeCos = Mathf.Cos((float)DroneSettings.mapData.centerLatitude * Mathf.Deg2Rad);
+        Vector3 makeLocationPostion = new Vector3((float)((marker.longitude - DroneSettings.mapData.centerLongitude) * centerLatitudeCos) * 364173f, DroneSettings.arAltitude, (float)(marker.latitude - DroneSettings.mapData.centerLatitude) * 364173f);
 
         makerObject.transform.localPosition = makeLocationPostion;
 
         ARMarker3DItem markerItem = makerObject.GetComponent<ARMarker3DItem>();
-        if (marker.type == 4)
+        if (marker.type == ARMarkerManager.TYPE_STATIC_IMAGE)
         {
             markerItem.SetTitle(marker.placeName);
             markerItem.imageUrl = marker.imageURL;
@@ -139,7 +139,7 @@ public class ARMakerList3DObjects : MonoBehaviour
         else
         {
             // Non-image markers show the id in large text above the place name. Image markers
-            // (type 4) show only the name and carry the image URL.
+            // (TYPE_STATIC_IMAGE) show only the name and carry the image URL.
             markerItem.SetTitle("<size=200>" + marker.id.ToString() + "</size>\n" + marker.placeName);
         }
         // Dictionary.Add throws if the id is already in the target dictionary.
