@@ -4,8 +4,8 @@ public class DisableOnGameMode : MonoBehaviour
 {
 
      /// <summary>
-     /// Runs once, in Awake, so later changes have no effect. Modes are compared as strings: "0"
-     /// race, "3" tourism, "6" discovery.
+     /// Runs once, in Awake, so later changes have no effect. Modes are compared as strings:
+     /// MissionMode race, TourismMode tourism, DiscoveryMode discovery.
      /// </summary>
      private void Awake()
     {
@@ -13,15 +13,15 @@ public class DisableOnGameMode : MonoBehaviour
        {
             gameObject.SetActive(false);
        }
-        if (discoverymode && GameStateManager.gameMode == "6")
+        if (discoverymode && GameStateManager.gameMode == GameStateManager.DiscoveryMode)
         {
             gameObject.SetActive(false);
         }
-        if (tourism && GameStateManager.gameMode == "3")
+        if (tourism && GameStateManager.gameMode == GameStateManager.TourismMode)
         {
             gameObject.SetActive(false);
         }
-        if (racemode && GameStateManager.gameMode == "0")
+        if (racemode && GameStateManager.gameMode == GameStateManager.MissionMode)
         {
             gameObject.SetActive(false);
         }

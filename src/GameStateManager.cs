@@ -29,9 +29,9 @@ public class GameStateManager : MonoBehaviour
     public const string DiscoveryMode = "6";
     public const string RobotMode = "9";
     /// <summary>
-    /// Modes are compared as strings. The default "1" is FreeFlightMode.
+    /// Modes are compared as strings. The default is FreeFlightMode.
     /// </summary>
-    public static string gameMode = "1";
+    public static string gameMode = FreeFlightMode;
     public static bool IsRvr = false;
 
     public Transform twitchTrans;
