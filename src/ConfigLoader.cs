@@ -154,12 +154,12 @@ public class ConfigLoader : MonoBehaviour
             // Load's download.
             if(isConfigLoaded)
             {
-                // 2 is enterprise and 1 is pro. Any other value falls back to basic.
-                if (currentConfig == 2)
+                // Enterprise and pro have their own data. Any other value falls back to basic.
+                if (currentConfig == CONFIG_ENTERPRISE)
                 {
                     LoadCurrentConfig(enterpriseJsonData);
                 }
-                else if (currentConfig == 1)
+                else if (currentConfig == CONFIG_PRO)
                 {
                     LoadCurrentConfig(proJsonData);
                 }
