@@ -201,11 +201,11 @@ public class ConfigLoader : MonoBehaviour
             {
                 if (configData["cockpit"][i]["key"].str == "controls")
                 {
-                    JSONObject x = configData["cockpit"][i];
-                    leftStick = x["leftstick"].b;
-                    rightStick = x["rightstick"].b;
-                    xrController = x["xrcontroller"].b;
-                    xrHead = x["xrhead"].b;
+                    JSONObject controls = configData["cockpit"][i];
+                    leftStick = controls["leftstick"].b;
+                    rightStick = controls["rightstick"].b;
+                    xrController = controls["xrcontroller"].b;
+                    xrHead = controls["xrhead"].b;
                 }
             }
 
@@ -243,10 +243,10 @@ public class ConfigLoader : MonoBehaviour
         // Width and height are truncated to whole pixels.
         DroneSettings.videoPartWidth = (int)configData["videodetails"][quality]["width"].n;
         DroneSettings.videoPartHeight = (int)configData["videodetails"][quality]["height"].n;
-        DroneSettings.hFOV = (float)configData["videodetails"][quality]["fovh"].n;
-        DroneSettings.vFOV = (float)configData["videodetails"][quality]["fovv"].n;
-        DroneSettings.hFOVZoom = (float)configData["videodetails"][quality]["fovhzoom"].n;
-        DroneSettings.vFOVZoom = (float)configData["videodetails"][quality]["fovvzoom"].n;
+        DroneSettings.hFOV = configData["videodetails"][quality]["fovh"].n;
+        DroneSettings.vFOV = configData["videodetails"][quality]["fovv"].n;
+        DroneSettings.hFOVZoom = configData["videodetails"][quality]["fovhzoom"].n;
+        DroneSettings.vFOVZoom = configData["videodetails"][quality]["fovvzoom"].n;
     }
 
     /// <summary>
