@@ -25,17 +25,17 @@ public class ConfigJSONGenarator
     /// </summary>
     static ISFSObject CreateElement(string key)
     {
-        ISFSObject x = new SFSObject();
-        x.PutUtfString("key", key);
-        return x;
+        ISFSObject element = new SFSObject();
+        element.PutUtfString("key", key);
+        return element;
     }
 
     static ISFSObject CreatDynamic(string key)
     {
-        ISFSObject x = new SFSObject();
-        x.PutUtfString("key", "dynamic");
-        x.PutUtfString("subkey", key);
-        return x;
+        ISFSObject element = new SFSObject();
+        element.PutUtfString("key", "dynamic");
+        element.PutUtfString("subkey", key);
+        return element;
     }
 
     public static void ToConfigJSON()
@@ -226,104 +226,104 @@ public class ConfigJSONGenarator
 
     static ISFSObject createMarkersObject()
     {
-        ISFSObject x = CreateElement("markers");
-        x.PutInt("height", 150);
+        ISFSObject markers = CreateElement("markers");
+        markers.PutInt("height", 150);
         // Gimbal layouts hide the markers strip: 0 of 150 visible, against 30 otherwise.
         if (gimbal)
         {
-            x.PutInt("visibleheight", 0);
+            markers.PutInt("visibleheight", 0);
         }
         else
         {
-            x.PutInt("visibleheight", 30);
+            markers.PutInt("visibleheight", 30);
         }
         
-        return x;
+        return markers;
     }
 
     static ISFSObject createMessageObject()
     {
-        ISFSObject x = CreateElement("messages");
+        ISFSObject messages = CreateElement("messages");
         // Gimbal and robot sessions start with "session" and map vertical input to tilt. Drone
         // sessions use "takeoff" and "forward".
         if(gimbal || xprise)
         {
-            x.PutUtfString("startmessage", "session");
-            x.PutUtfString("inputvertical", "tilt");
+            messages.PutUtfString("startmessage", "session");
+            messages.PutUtfString("inputvertical", "tilt");
         }
         else
         {
-            x.PutUtfString("startmessage", "takeoff");
-            x.PutUtfString("inputvertical", "forward");
+            messages.PutUtfString("startmessage", "takeoff");
+            messages.PutUtfString("inputvertical", "forward");
         }      
         
-        return x;
+        return messages;
     }
 
     static ISFSObject createControlsObject()
     {
-        ISFSObject x = CreateElement("controls");
+        ISFSObject controls = CreateElement("controls");
         // Mobile layouts drop the left stick, and gimbal layouts drop the right stick.
         if (mobile)
         {
-            x.PutBool("leftstick", false);
+            controls.PutBool("leftstick", false);
         }
         else
         {
-            x.PutBool("leftstick", true);
+            controls.PutBool("leftstick", true);
         }      
         
         if (gimbal)
         {
-            x.PutBool("rightstick", false);       
+            controls.PutBool("rightstick", false);       
         }
         else
         {
-            x.PutBool("rightstick", true);
+            controls.PutBool("rightstick", true);
         }
 
         // The head tracker is on in every layout. The XR controller is on only for robots.
         if (xprise)
         {
-            x.PutBool("xrcontroller", true);
-            x.PutBool("xrhead", true);
+            controls.PutBool("xrcontroller", true);
+            controls.PutBool("xrhead", true);
         }
         else
         {
-            x.PutBool("xrcontroller", false);
-            x.PutBool("xrhead", true);
+            controls.PutBool("xrcontroller", false);
+            controls.PutBool("xrhead", true);
         }
         
-        return x;
+        return controls;
     }
 
     static ISFSObject createHelpObject()
     {
-        ISFSObject x = CreateElement("help");
-        x.PutUtfString("pc", "url");
-        x.PutUtfString("mobile", "url");
-        x.PutUtfString("vr", "url");
+        ISFSObject help = CreateElement("help");
+        help.PutUtfString("pc", "url");
+        help.PutUtfString("mobile", "url");
+        help.PutUtfString("vr", "url");
        
-        return x;
+        return help;
     }
     
     static ISFSObject CreateDynamicMenu()
     {
-        ISFSObject d = CreateElement("jsonmenu");
-        ISFSArray a = new SFSArray();    
-        a.AddSFSObject(CreateZoomSlider());
-        d.PutSFSArray("elements", a);
-        return d;
+        ISFSObject menu = CreateElement("jsonmenu");
+        ISFSArray elements = new SFSArray();    
+        elements.AddSFSObject(CreateZoomSlider());
+        menu.PutSFSArray("elements", elements);
+        return menu;
     }
 
     static ISFSObject CreateZoomSlider()
     {
-        ISFSObject x = CreateElement("zoomslider");
+        ISFSObject zoomSlider = CreateElement("zoomslider");
         // This zoom slider appears only in the jsonmenu, which non-basic, non-race layouts get.
-        x.PutDouble("min", 1);
-        x.PutDouble("max", 7);
-        x.PutDouble("default", 3.5);
-        return x;
+        zoomSlider.PutDouble("min", 1);
+        zoomSlider.PutDouble("max", 7);
+        zoomSlider.PutDouble("default", 3.5);
+        return zoomSlider;
     }
     
     static ISFSObject CreateButtons()
@@ -462,9 +462,9 @@ public class ConfigJSONGenarator
 
     static ISFSObject CreateGenaralSettings()
     {
-        ISFSObject x = CreateElement("general");
+        ISFSObject general = CreateElement("general");
         ISFSArray array = new SFSArray();
-        x.PutSFSArray("elements", array);
+        general.PutSFSArray("elements", array);
 
         array.AddSFSObject(CreateElement("pushtotalk"));
         if (!basicMode)
@@ -478,29 +478,29 @@ public class ConfigJSONGenarator
         array.AddSFSObject(CreateVideoVolume());
         array.AddSFSObject(CreateElement("vibration"));
 
-        return x;
+        return general;
     }
 
     static ISFSObject CreateVideoVolume()
     {
-        ISFSObject x = CreateElement("videovolume");
+        ISFSObject videoVolume = CreateElement("videovolume");
         // Gimbal layouts start with video audio at 100, and all others start muted at 0.
         if (gimbal)
         {
-            x.PutInt("volume", 100);
+            videoVolume.PutInt("volume", 100);
         }
         else
         {
-            x.PutInt("volume", 0);
+            videoVolume.PutInt("volume", 0);
         }
-        return x;
+        return videoVolume;
     }
 
     static ISFSObject CreateEnterpriseSettings()
     {
-        ISFSObject x = CreateElement("enterprise");
+        ISFSObject enterpriseSettings = CreateElement("enterprise");
         ISFSArray array = new SFSArray();
-        x.PutSFSArray("elements", array);
+        enterpriseSettings.PutSFSArray("elements", array);
 
         array.AddSFSObject(CreateElement("waypoint_speed"));
         array.AddSFSObject(CreateElement("angular_rate"));
@@ -516,23 +516,23 @@ public class ConfigJSONGenarator
         array.AddSFSObject(CreateElement("imagecategory"));
         array.AddSFSObject(CreateElement("boundaries"));
 
-        return x;
+        return enterpriseSettings;
     }
 
     static ISFSObject createPhotoFrequency()
     {
-        ISFSObject x = CreateElement("photofrequency");
+        ISFSObject photoFrequency = CreateElement("photofrequency");
         // The minimum photo frequency is 1 for format 0 and 10 for format 1.
-        x.PutInt("format0min", 1);
-        x.PutInt("format1min", 10);
-        return x;
+        photoFrequency.PutInt("format0min", 1);
+        photoFrequency.PutInt("format1min", 10);
+        return photoFrequency;
     }
 
     static ISFSObject CreateAlertIcons()
     {
-        ISFSObject x = CreateElement("alerticons");
+        ISFSObject alertIcons = CreateElement("alerticons");
         ISFSArray array = new SFSArray();
-        x.PutSFSArray("elements", array);
+        alertIcons.PutSFSArray("elements", array);
 
         // Gimbal layouts keep only the gps, battery, network and admin alerts. Race drone layouts
         // drop disk and sdcard.
@@ -556,7 +556,7 @@ public class ConfigJSONGenarator
         }
         array.AddSFSObject(CreateElement("admin"));
 
-        return x;
+        return alertIcons;
     }
 
     /// <summary>
@@ -564,20 +564,20 @@ public class ConfigJSONGenarator
     /// </summary>
     static ISFSObject CreateOpenXRTrackers()
     {
-        ISFSObject x = CreateElement("xrtrackers");
-        x.PutBool("leftelbow", false);
-        x.PutBool("rightelbow", false);
-        x.PutBool("leftfoot", false);
-        x.PutBool("rightfoot", false);
-        x.PutBool("leftshoulder", false);
-        x.PutBool("rightshoulder", false);
-        x.PutBool("leftknee", false);
-        x.PutBool("rightknee", false);
-        x.PutBool("waist", false);
-        x.PutBool("chest", false);
-        x.PutBool("camera", false);
-        x.PutBool("keyboard", false);
+        ISFSObject trackers = CreateElement("xrtrackers");
+        trackers.PutBool("leftelbow", false);
+        trackers.PutBool("rightelbow", false);
+        trackers.PutBool("leftfoot", false);
+        trackers.PutBool("rightfoot", false);
+        trackers.PutBool("leftshoulder", false);
+        trackers.PutBool("rightshoulder", false);
+        trackers.PutBool("leftknee", false);
+        trackers.PutBool("rightknee", false);
+        trackers.PutBool("waist", false);
+        trackers.PutBool("chest", false);
+        trackers.PutBool("camera", false);
+        trackers.PutBool("keyboard", false);
 
-        return x;
+        return trackers;
     }
 }
