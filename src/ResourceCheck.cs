@@ -178,27 +178,27 @@ public class ResourceCheck : MonoBehaviour
         // next run asks again.
         if (!urlLoaded)
         {
-            string ur = "https://admin.dronerace.example/admin/apisessions.php?action=download_assets";
+            string descriptorUrl = "https://admin.dronerace.example/admin/apisessions.php?action=download_assets";
             if (ServerSettingsPopup.privateServerSelected == 1)
             {
-                ur = DroneSettings.baseUrl + "admin/apisessions.php?action=download_assets";
+                descriptorUrl = DroneSettings.baseUrl + "admin/apisessions.php?action=download_assets";
             }
-            using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(ur))
+            using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(descriptorUrl))
             {
                 yield return uwr.SendWebRequest();
                 
                 if (uwr.result != UnityWebRequest.Result.ConnectionError && uwr.result != UnityWebRequest.Result.ProtocolError)
                 {
-                    JSONObject j = new JSONObject(uwr.downloadHandler.text);
+                    JSONObject descriptor = new JSONObject(uwr.downloadHandler.text);
 
                     // The leading slash lets the file name be appended straight after a host name.
-                    assetFileName = '/'+j["asset_filename"].str;
-                    assetUrl = j["asset_url"].str;
-                    int a = 0;
-                    // A missing or non-numeric size leaves a at 0. The division is in integers, so
+                    assetFileName = '/'+descriptor["asset_filename"].str;
+                    assetUrl = descriptor["asset_url"].str;
+                    int assetSize = 0;
+                    // A missing or non-numeric size leaves assetSize at 0. The division is in integers, so
                     // 12345 gives 98760 / 1000 = 98.
-                    int.TryParse("" + j["asset_size"].str, out a);
-                    downloadSize = (a * 8) / (1000);
+                    int.TryParse("" + descriptor["asset_size"].str, out assetSize);
+                    downloadSize = (assetSize * 8) / (1000);
                     urlLoaded = true;
                 }
             }
