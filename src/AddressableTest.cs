@@ -33,23 +33,23 @@ public class AddressableTest : MonoBehaviour
         }
     }
 
-    IEnumerator LoadObjectRemote(string str, Vector3 pos, Quaternion rot)
+    IEnumerator LoadObjectRemote(string address, Vector3 pos, Quaternion rot)
     {
-        var obj = Addressables.LoadAssetAsync<GameObject>(str);
+        var handle = Addressables.LoadAssetAsync<GameObject>(address);
         var startTime = Time.time;
         // Polls once per frame until the handle finishes, whether it succeeded or failed.
-        while (!obj.IsDone)
+        while (!handle.IsDone)
         {
             yield return null;
         }
         // A null result is reported in the status text and nothing is instantiated.
-        if (obj.Result == null)
+        if (handle.Result == null)
         {
             statusText.text = "Load failed";
             yield break;
         }
         // Parented to this object, so pos and rot are local to it.
-        GameObject effect = GameObject.Instantiate(obj.Result, transform);
+        GameObject effect = GameObject.Instantiate(handle.Result, transform);
         effect.transform.localPosition = pos;
         effect.transform.localRotation = rot;
     }
