@@ -294,7 +294,7 @@ public class GameStateManager : MonoBehaviour
                     loadingState = LoadingState.Outro;
                     
                     var mainCamera = CameraController.Instance.transform;
-                    Camera.main.cullingMask = (int)mainCameraLayerMask;
+                    Camera.main.cullingMask = mainCameraLayerMask;
                     {
                         if (gameState == DroneGameState.ControlRoom)
                         {
@@ -697,8 +697,7 @@ public class GameStateManager : MonoBehaviour
                             twitchTrans.localScale = Vector3.one;
                             twitchTrans.rotation = Quaternion.Euler(0, 88.6f, 0);
                         }
-                        string cockpitSceneName = "cockpit";
-                        SceneManager.LoadScene(cockpitSceneName);
+                        SceneManager.LoadScene("cockpit");
                         DroneSettings.isInCockpit = true;
                         HapticsManager.isInsideCockpit = true;
                         isMissionCompleted = false;
@@ -880,12 +879,12 @@ public class GameStateManager : MonoBehaviour
                 SmartfoxManager.OnMapReady += ReloadMap;
                 if (DroneSettings.isReplayRoom)
                 {
-                    Sfs2X.Entities.Data.ISFSObject dataObj2 = new Sfs2X.Entities.Data.SFSObject();
+                    Sfs2X.Entities.Data.ISFSObject dataObj = new Sfs2X.Entities.Data.SFSObject();
                     // Send request to get mission and get videos joined in mission
-                    dataObj2.PutInt("mId", DroneSettings.missionData.missionId);
-                    dataObj2.PutInt("lId", 1);
-                    dataObj2.PutInt("rId", DroneSettings.roomID);
-                    SmartfoxManager.instance.SendExtentionResponce("$Unity.mset", dataObj2);
+                    dataObj.PutInt("mId", DroneSettings.missionData.missionId);
+                    dataObj.PutInt("lId", 1);
+                    dataObj.PutInt("rId", DroneSettings.roomID);
+                    SmartfoxManager.instance.SendExtentionResponce("$Unity.mset", dataObj);
                 }
                 if (WaitingScreenControl.directCockpitflag)
                 {
