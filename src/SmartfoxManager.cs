@@ -538,7 +538,7 @@ public class SmartfoxManager : MonoBehaviour
     {
         if (DroneSettings.isReplayRoom && DroneSettings.videoMode == VideoMode.MONO)
         {
-            SendCommand("t1");
+            SendCommand(InputCotrol.takeoff);
             if (GameStateManager.instace.ARObjectsLoaded)
             {
                 GameStateManager.instace.cockpitLoader.Load();
@@ -1149,12 +1149,12 @@ public class SmartfoxManager : MonoBehaviour
     public void SendLandCommand()
     {
         Debug.Log("landing ");
-        sfs.Send(new PublicMessageRequest("t0"));
+        sfs.Send(new PublicMessageRequest(InputCotrol.land));
     }
     public void SendHomeCommand()
     {
         Debug.Log("landing ");
-        sfs.Send(new PublicMessageRequest("nh_start"));
+        sfs.Send(new PublicMessageRequest(InputCotrol.home));
     }
     public void SendRecordCommand()
     {
@@ -2758,7 +2758,7 @@ public class SmartfoxManager : MonoBehaviour
                 LiveCommentsManager.instance.PrintReaction(outData);
             }
         }
-        else if (message == "t0")
+        else if (message == InputCotrol.land)
         {
             isTakeOff = false;
             InputCotrol.instance.OnLand();
