@@ -123,7 +123,7 @@ public class InputCommands : MonoBehaviour
     public void SetControlsActive(bool enable)
     {
         Debug.Log("Controls " + enable);
-        // Latches true once after takeoff, outside game mode "6" and for non-crew users; nothing
+        // Latches true once after takeoff, outside discovery mode and for non-crew users; nothing
         // here resets it.
         if (GameStateManager.gameMode != GameStateManager.DiscoveryMode && !isRaceStarted && SmartfoxManager.instance.isTakeOff && !DroneSettings.isCrew)
         {
