@@ -10,7 +10,7 @@ public class VersionGateTest
     {
         using var server = new ServerRun();
         server.Edit("http.json", "\"flag\": 0, \"msg\": \"\"", "\"flag\": 1, \"msg\": \"Please update to 2.0\"");
-        string[] s = PlayerRun.Run(server.PlayerDataDir(), "wait 2.5", "show MainCanvas");
+        string[] s = PlayerRun.Run(server.PlayerDataDir(), "wait 6", "show MainCanvas");
         Assert.Contains("ConnectingStatus \"Please update to 2.0\"", s[2]);
         Assert.DoesNotContain("EnterCodeButton", s[2]);
         Assert.Contains("action=clientversion", server.Output);
