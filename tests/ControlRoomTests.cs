@@ -152,7 +152,7 @@ public class ReplayTest
     {
         using var server = new ServerRun();
         server.Edit("sfs.json", "\"$Unity.mset\":", "\"$Unity.mset-off\":");
-        using var p = new LivePlayer(Room.Player(server), "wait 2.5", "listen SmartfoxManager.OnRingPassed", "call MainMenu MainMenu.ReplayStartClicked");
+        using var p = new LivePlayer(Room.Player(server), "wait 2.5", PlayerRun.Menu, "listen SmartfoxManager.OnRingPassed", "call MainMenu MainMenu.ReplayStartClicked");
         Assert.True(server.WaitFor("\"m\":\"replayFlight\",\"p\":{\"flightID\":7}", 40000));
         var clock = Stopwatch.StartNew();
         while (!p.Do("get GameStateManager.instace.ARObjectsLoaded").Contains("True\n") && clock.ElapsedMilliseconds < 40000)
